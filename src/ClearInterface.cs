@@ -1,0 +1,8 @@
+using UnityEngine;
+/// <summary>
+/// Contract for views that can be returned to their initial display.
+/// </summary>
+public interface ClearInterface
+{
+    void ResetView();
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component that exists only as a marker.
+/// </summary>
+public class DeskWidgetGroup : MonoBehaviour {
+
+}

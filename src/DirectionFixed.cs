@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class DirectionFixed : MonoBehaviour
+{
+
+    private FairyActionController actionController;
+    public float moveY;
+    private Vector3 temp = Vector3.zero;
+
+    public void SetActionController(FairyActionController actionController)
+    {
+        this.actionController = actionController;
+        // Angles above 180 become 180 minus the angle, so 270 becomes -90.
+        moveY = actionController.animation.gameObject.transform.localRotation.eulerAngles.y;
+        if (moveY > 180)
+        {
+            moveY = 180 - moveY;
+        }
+    }
+
+    public void RefreshFace()
+    {
+        var model = this.transform.parent.transform.localEulerAngles.y;
+        this.transform.localEulerAngles = new Vector3(0, moveY - model, 0);
+        // The direction changes only when the next path corner changes, not on every frame.
+        if (actionController.nav.path.corners.Length > 1 && temp != actionController.nav.path.corners[1])
+        {
+            temp = actionController.nav.path.corners[1];
+            actionController.ChangeDirection(temp);
+        }
+    }
+
+    void Update()
+    {
+        if (actionController != null && actionController.isMovingWork)
+        {
+            RefreshFace();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using Com.Game.Module;
+using UnityEngine;
+
+/// <summary>
+/// All behaviour comes from BaseEventObject.
+/// </summary>
+public class JoinEventObject : BaseEventObject, IEventHandler
+{
+   
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+
+public class NoteData:ISerializeData
+{
+    public int day;
+    public  List<NoteTimeLineData> timeLines = new List<NoteTimeLineData>();
+
+    public NoteData()
+    {
+
+    }
+
+    public NoteData(List<NoteTimeLineData> timeLines)
+    {
+        this.timeLines = timeLines;
+    }
+
+    public void AddTimeLine(NoteTimeLineData dt)
+    {
+        // Entries with the same timeStr and pointStr are fused, so each pair appears at most once.
+        NoteTimeLineData last = GetTimeLineData(dt);
+        if (last != null)
+        {
+            last.Fuse(dt);
+            return;
+        }
+        timeLines.Add(dt);
+    }
+
+    NoteTimeLineData GetTimeLineData(NoteTimeLineData data)
+    {
+        return timeLines.Find((NoteTimeLineData dt) => { return dt.timeStr.Equals(data.timeStr) && dt.pointStr.Equals(data.pointStr); });
+    } 
+
+    public string SerializValue()
+    {
+        // Serialized through NoteData_s rather than this object.
+        return JsonUtility.ToJson(new NoteData_s(this));
+    }
+
+    public void DeSerializValue(string value)
+    {
+        NoteData_s s = JsonUtility.FromJson<NoteData_s>(value);
+        this.day = s.day;
+        // Appends to the existing timeLines without clearing them or fusing duplicates.
+        foreach (var x in s.timeLines)
+        {
+            NoteTimeLineData dt = new NoteTimeLineData();
+            dt.DeSerializValue(x);
+            timeLines.Add(dt);
+        }
+    }
+}

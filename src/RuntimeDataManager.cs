@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no state; the constructor does nothing.
+/// </summary>
+public class RuntimeDataManager
+{
+    public RuntimeDataManager()
+    {
+
+    }
+
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+
+public class SignBtn : MonoBehaviour, IEventHandler
+{
+    private TweenScale tweenScale;
+    private UISprite sprite;
+    private System.Action action;
+    // Use this for initialization
+    void Start ()
+    {
+        EventManager.instance.AddEventListener(EventEnum.ExcuteEvent, this);
+        EventManager.instance.AddEventListener(EventEnum.EndEventDrama, this);
+        gameObject.SetActive(false);
+        sprite = transform.Find("Sprite").GetComponent<UISprite>(); 
+        tweenScale = gameObject.GetComponent<TweenScale>();
+        tweenScale.enabled = false;
+    }
+
+    public void OnClickSignBtn()
+    {
+        if (action != null)
+            action();
+    }
+
+    public void OnEvent(EventEnum e, Character character = null, System.Object obj = null)
+    {
+        if (obj is LogicEvent)
+        {
+            LogicEvent tempEvent = (LogicEvent) obj;
+            if (tempEvent is ExploreLogicEvent || tempEvent.baseData.maxChooseCount == 999) return;
+        }
+        if(e == EventEnum.ExcuteEvent)
+            gameObject.SetActive(true);
+        else
+        {
+            gameObject.SetActive(false);
+            return;
+        }
+        DayLogicEvent tempDayEvent = (DayLogicEvent) obj;
+        sprite.spriteName = tempDayEvent.data.icon.ToString();
+        action = tempDayEvent.OnClickSign;
+        tweenScale.enabled = true;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// All behaviour comes from BaseEventObject.
+/// </summary>
+public class WildAnimalEventObject : BaseEventObject, IEventHandler
+{
+   
+}
