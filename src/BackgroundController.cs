@@ -199,7 +199,7 @@ public class BackgroundController : MonoBehaviour {
 	/// <summary>
 	/// Also fades the home page hour label in step with the background.
 	/// </summary>
-	public void ChangeAlpha(float fm , float to , float time , System.Action complete , System.Action<float> update = null){
+	public void ChangeAlpha(float fm , float to , float time , System.Action complete = null, System.Action<float> update = null){
 		SetRendersAlpha (fm);
 		TweenCenter.ValueTo (
 			this.gameObject,

@@ -11,7 +11,7 @@ public class BaseDesk : BaseObject
         {
             return;
         }
-        if (e == EventEnum.Event_Chu)
+        if (e == EventEnum.ClickSceneObj)
         {
             // A selected character takes priority over the passed object.
             if(GameManager.instance.chooseCha != null)

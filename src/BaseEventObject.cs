@@ -67,7 +67,7 @@ public class BaseEventObject : BaseObject
         // non-GameObject obj still passes.
         if (!isActive() || (obj is GameObject && (GameObject)obj != gameObject)) return;
 
-        if (e == EventEnum.ButtonClick && isEvent)
+        if (e == EventEnum.ClickSceneObj && isEvent)
         {
 
             // Each click spends one life before ExcuteHandle, so handlers see the lowered count.

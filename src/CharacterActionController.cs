@@ -277,7 +277,7 @@ public void RandomWlak(){
 
   [ContextMenu("RandomMoveTest")]
   public void RandomMoveTest() {   
-    Vector3 randomPos = GameManager.instance.RandomPosition(null);
+    Vector3 randomPos = GameManager.instance.RandomPosition();
 
     MoveToTarget(randomPos, () => {
       StartIdle();

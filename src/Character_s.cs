@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using Fairy;
+using static Fairy;
 
 /// <summary>
 /// Flat JSON form of a Character; each dictionary is stored as a key list plus a value list in

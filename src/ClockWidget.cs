@@ -1,5 +1,3 @@
-using FullInspector;
-using ScratchCardAsset;
 using UnityEngine;
 
 public class ClockWidget : MonoBehaviour

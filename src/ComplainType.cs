@@ -95,5 +95,7 @@ public enum ComplainType
     AVP_Suicide,
     AVP_MoodZero,
     AVP_LastHour,
-    AVP_Nothing
+    AVP_Nothing,
+    AVP_Mood3,
+    AVP_Mood4
 }

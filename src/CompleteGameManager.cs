@@ -156,7 +156,7 @@ public class CompleteGameManager
 	/// </summary>
 	private void MoveOutComplete(Character c)
 	{
-		c.fairyActionController.ChangeChaAlpha(0, 1, 0.1f);
+		c.fairyActionController.ChangeChaAlpha(0, 1, 0.1f, 0);
 		outCount++;
 		if (outCount >= GameManager.instance.user.chas.Count)
 		{

@@ -43,7 +43,7 @@ public class ConsumeItem : Item
             {
                 Fairy.LivePara conValue = (Fairy.LivePara)System.Enum.Parse(typeof(Fairy.LivePara), str);
                 actType.Add(conValue);
-                if (actMainType == Fairy.LivePara.none)
+                if (actMainType == Fairy.LivePara.None)
                 {
                     actMainType = conValue;
                 }

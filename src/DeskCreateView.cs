@@ -114,7 +114,7 @@ public class DeskCreateView : UIView
       stateWidget.GetComponent<BoxCollider>().enabled = false;
     }
 
-    stateWidget.SetData(GameManager.instance.chooseCha, hideBtn: true, showRewardBox: false, isTitle: true, isHaloData: false);
+    stateWidget.SetData(GameManager.instance.chooseCha, true, false, true, false);
 
     deskName.transform.parent.gameObject.SetActive(!desk.isShabby);
     deskName.text = deskItem.name;

@@ -233,7 +233,7 @@ public class ExploreBagWidget : MonoBehaviour
 		widget.OnClickAction = OnClickItem;
 	}
 
-	public void RefreshNamtLbl(Item item)
+	public void RefreshNamtLbl(Item item = null)
 	{
 		lblItemName.text = item != null ? item.name : string.Empty;
 	}

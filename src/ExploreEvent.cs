@@ -1,4 +1,3 @@
-using RootMotion.Demos;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -895,7 +894,7 @@ public class TaskBattleEvent : TaskEvent
 			ShowPlot(plotData.plotMessage, delegate
 			{
 				exploreController.EnterBattle(cha, enemy, this);
-			}, endEventWhileComplete: false);
+			});
 		}
 		else
 		{

@@ -10,7 +10,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.Purchasing;
 using UnityEngine.Rendering.PostProcessing;
-using BestHTTP;
 
 
 

@@ -310,7 +310,7 @@ public class GuideDramaManager : MonoBehaviour
     {
         string text = GetChat(id);
         // Display time grows with the text: 3 lines at f = 3 stay 9 seconds.
-        float timeLen = BubbleWidget.Line(text) * f;
+        float timeLen = BubbleWidget.Line(text, 30) * f;
         ShowChat(text, complete, timeLen);
     }
 

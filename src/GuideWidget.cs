@@ -521,10 +521,10 @@ public class GuideWidget : MonoBehaviour, IEventHandler
     {
         avp.gameObject.SetActive(true);
         avp.alpha = fm;
-        TweenCenter.ValueTo(avp.gameObject, fm, to, 0.2f,delay:0, onUpdate: f =>
+        TweenCenter.ValueTo(avp.gameObject, fm, to, 0.2f,delay:0, update: f =>
         {
             avp.alpha = (float)f;
-        }, oncomplete: (obj) =>
+        }, complete: (obj) =>
         {
             complete();
         });

@@ -1,4 +1,3 @@
-using FullInspector;
 using UnityEngine;
 
 /// <summary>

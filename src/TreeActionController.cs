@@ -20,9 +20,9 @@ public class TreeActionController : BaseActionController
 		}));
 
 		EffectsController effect = null;
-		// Only Modern and winter styles drop leaves; other styles play no effect.
+		// Only the normal and winter styles drop leaves; other styles play no effect.
 		switch (SceneStyleController.currentStyle) {
-		case SceneStyle.Modern:
+		case SceneStyle.normal:
 			effect = luoyeEffect;
 			break;
 		case SceneStyle.winter:

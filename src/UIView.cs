@@ -116,7 +116,7 @@ public class UIView : MonoBehaviour
 		isTweening = false;
 	}
 
-	public T ParseParams<T>(object[] obj, int index, T defaultValue)
+	public T ParseParams<T>(object[] obj, int index, T defaultValue = default(T))
 	{
 		// A missing trailing argument returns the default; a wrong type throws
 		// InvalidCastException.

@@ -90,9 +90,9 @@ public class User_s
 
         this.inventory = user.inventory.SerializValue();
         this.task = user.task.SerializValue();
-        // While exploration is Inside, explore is left null. DeSerializValue then skips
+        // While exploring inside a ruin (Explore), explore is left null. DeSerializValue then skips
         // exploreController, so a save made inside a ruin keeps no explore state.
-        if (user.exploreController.state != ExploreController.State.Inside)
+        if (user.exploreController.state != ExploreController.ExploreState.Explore)
         {
             this.explore = user.exploreController.SerializValue();
         }
