@@ -1,7 +1,185 @@
-// The start: does the engine's part for the game's scenes, then reads typed commands.
+// The start: does the engine's part for the game's two scenes (the splash and the main scene), runs the frames
+// and turns each typed line into input. Everything else is the game's own code.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
 public static class Program
 {
-    public static void Main(string[] args)
-    {
-    }
+	// Desks placed in the main scene: id and the desk class the object carries.
+	static readonly (int id, Type type)[] sceneDesks = {
+		(201, typeof(Desk)), (202, typeof(Greenhouse)), (209, typeof(Desk)), (212, typeof(Desk)), (213, typeof(Guitar)),
+		(214, typeof(Desk)), (501, typeof(Furnace)), (504, typeof(Radio)), (506, typeof(Desk)), (507, typeof(Desk)), (508, typeof(Wood)) };
+
+	public static void Main(string[] args)
+	{
+		Server.LocalServer server = null;
+		if (args.Contains("--server"))
+		{
+			server = Server.LocalServer.Start();
+			Environment.SetEnvironmentVariable("GAME_NET_HOST", server.Host);
+		}
+		Boot("game.prefs", Environment.TickCount);
+		string line;
+		while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+		{
+			Console.WriteLine(Run(line));
+		}
+		Host.Quit();
+		if (server != null) server.Stop();
+	}
+
+	/// <summary>Points the engine at the game's data and the PlayerPrefs file, registers the scenes and opens the splash.</summary>
+	public static void Boot(string prefsFile, int seed)
+	{
+		Host.SetResourcesRoot(Path.Combine(AppContext.BaseDirectory, "Resources"));
+		Host.SetPlayerPrefsFile(prefsFile);
+		Host.Seed(seed);
+		Host.RegisterScene(0, BuildSplash);
+		Host.RegisterScene(1, BuildMain);
+		Host.LoadScene(0);
+		Host.RunSeconds(8f);
+	}
+
+	static T Make<T>(string name, Transform parent = null) where T : Component
+	{
+		GameObject go = Host.CreatePlaceholder(name);
+		if (parent != null) go.transform.SetParent(parent);
+		return go.AddComponent<T>();
+	}
+
+	public static void BuildSplash()
+	{
+		Make<LicenseManager>("LicenseManager");
+		Make<ChangeScenceManager>("ChangeScenceManager");
+	}
+
+	public static void BuildMain()
+	{
+		GameObject ingameCam = Host.CreatePlaceholder("InGameCamera");
+		ingameCam.tag = "MainCamera";
+		ingameCam.AddComponent<Camera>();
+		ingameCam.AddComponent<CameraController>();
+		CameraManager cameras = Host.CreatePlaceholder("CameraManager").AddComponent<CameraManager>();
+		cameras.GO_ingameCam = ingameCam;
+
+		Transform uiRoot = Host.CreatePlaceholder("UI Root").transform;
+		Camera uiCamera = Make<Camera>("UICamera", uiRoot);
+		uiCamera.orthographicSize = 1;
+		uiCamera.gameObject.AddComponent<UICamera>();
+		MainUI mainUI = Host.CreatePlaceholder("MainUI").AddComponent<MainUI>();
+		mainUI.transform.SetParent(uiRoot);
+		mainUI.homePageView = Make<HomePageView>("HomePageView", uiRoot);
+		mainUI.exploreRecView = Make<ExploreRecView>("ExploreRecView", uiRoot);
+		Make<HintWidget>("HintWidget", uiRoot);
+
+		DotManager dots = Make<DotManager>("DotManager");
+		foreach (FieldInfo field in typeof(DotManager).GetFields().Where(f => f.FieldType == typeof(List<Transform>)))
+		{
+			var points = new List<Transform>();
+			for (int i = 0; i < 4; i++)
+			{
+				Transform point = Host.CreatePlaceholder(field.Name + "_" + i).transform;
+				point.SetParent(dots.transform);
+				point.position = new Vector3(i * 2 - 3, 0, field.Name.Length % 5 - 2);
+				points.Add(point);
+			}
+			field.SetValue(dots, points);
+		}
+
+		CollisionModeManager collision = Make<CollisionModeManager>("CollisionModeManager");
+		foreach (var (id, type) in sceneDesks)
+		{
+			GameObject go = Host.CreatePlaceholder("SO_" + id);
+			go.transform.SetParent(collision.SceneDeskParent);
+			go.transform.position = new Vector3(id % 10 * 2 - 8, 0, id / 100 - 3);
+			Desk desk = (Desk)go.AddComponent(type);
+			desk.deskId = id;
+			desk.globalId = id;
+		}
+
+		Make<GameManager>("GameManager");
+		Make<SceneController>("SceneController");
+		Make<SceneEffectMangager>("SceneEffectMangager");
+		Make<LightEffectManager>("LightEffectManager");
+		Make<OverlayEffect>("OverlayEffect");
+		Make<CollectItemManager>("CollectItemManager");
+		Make<SceneStyleController>("SceneStyleController");
+		Make<ExploreScene>("ExploreScene");
+		Make<BackgroundController>("BackgroundController");
+	}
+
+	/// <summary>Runs one typed command and says what happened.</summary>
+	public static string Run(string line)
+	{
+		string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) return "";
+		try
+		{
+			switch (words[0])
+			{
+				case "call": return Call(words[1], words.Skip(2).ToArray());
+				case "tap":
+					if (Host.Find(words[1]) == null) return "no object named " + words[1];
+					Host.Tap(words[1]);
+					return "tapped " + words[1];
+				case "drag":
+					GameObject item = Host.Find(words[1]), target = Host.Find(words[2]);
+					if (item == null || target == null) return "no object named " + (item == null ? words[1] : words[2]);
+					Host.Drag(item, target);
+					return "dragged " + words[1] + " to " + words[2];
+				case "key":
+					Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+					return "pressed " + words[1];
+				case "wait":
+					Host.RunSeconds(float.Parse(words[1]));
+					return "waited " + words[1] + " s";
+				case "screen": return Screen();
+				default: return "unknown command: " + words[0];
+			}
+		}
+		catch (Exception e)
+		{
+			return "cannot run '" + line.Trim() + "': " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message;
+		}
+	}
+
+	static string Call(string target, string[] args)
+	{
+		int dot = target.LastIndexOf('.');
+		if (dot < 0) return "call takes Type.Method";
+		Type type = typeof(GameManager).Assembly.GetType(target.Substring(0, dot));
+		UnityEngine.Object live = type == null || !type.IsSubclassOf(typeof(UnityEngine.Object)) ? null
+			: (UnityEngine.Object)typeof(UnityEngine.Object).GetMethod("FindObjectOfType").MakeGenericMethod(type).Invoke(null, null);
+		if (live == null) return "no live object of type " + target.Substring(0, dot);
+		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+			.FirstOrDefault(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+		if (method == null) return "no method " + target + " taking " + args.Length + " arguments";
+		ParameterInfo[] pars = method.GetParameters();
+		object[] values = pars.Select((p, i) => i >= args.Length ? p.DefaultValue
+			: p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i], true)
+			: Convert.ChangeType(args[i], p.ParameterType)).ToArray();
+		object result = method.Invoke(live, values);
+		Host.RunFrames(1);
+		return "called " + target + (method.ReturnType == typeof(void) ? "" : " = " + result);
+	}
+
+	/// <summary>The views that are showing, with the text of their active labels.</summary>
+	static string Screen()
+	{
+		var lines = new List<string>();
+		foreach (UIView view in UnityEngine.Object.FindObjectsOfType<UIView>().Where(v => v.gameObject.activeInHierarchy && v.isShowing))
+		{
+			lines.Add(view.GetType().Name + ":");
+			foreach (UILabel label in view.GetComponentsInChildren<UILabel>().Where(l => l.gameObject.activeInHierarchy && !string.IsNullOrEmpty(l.text)))
+				lines.Add("  " + label.name + ": " + label.text);
+		}
+		if (HintWidget.instance != null)
+			foreach (UILabel label in HintWidget.instance.GetComponentsInChildren<UILabel>().Where(l => l.gameObject.activeInHierarchy && !string.IsNullOrEmpty(l.text)))
+				lines.Add("hint: " + label.text);
+		return lines.Count == 0 ? "no view is showing" : string.Join("\n", lines);
+	}
 }

@@ -421,6 +421,7 @@ public class GameManager : MonoBehaviour
 
         isEnterGame = true;
         Debug.Log("GameManager Init---------------------------");
+        MainUI.instance.InitScene();
     }
 
     public void RegisterProgressBar(ProgressWidget progressBar)

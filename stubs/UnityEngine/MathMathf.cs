@@ -12,6 +12,8 @@ namespace UnityEngine
 
 		public static float Abs(float f) => Math.Abs(f);
 		public static int Abs(int i) => Math.Abs(i);
+		// 1 for zero and above, -1 below.
+		public static float Sign(float f) => f >= 0f ? 1f : -1f;
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);

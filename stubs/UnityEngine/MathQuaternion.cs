@@ -83,7 +83,9 @@ namespace UnityEngine
 			a %= 360f;
 			if (a < 0f)
 				a += 360f;
-			return a;
+			if (a >= 360f)
+				a -= 360f;
+			return a + 0f;
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)

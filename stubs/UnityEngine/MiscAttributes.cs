@@ -3,12 +3,11 @@ using System;
 
 namespace UnityEngine
 {
-	[AttributeUsage(AttributeTargets.Field)]
+	// Also placed on properties in the game's code.
 	public sealed class HideInInspector : Attribute
 	{
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute
 	{
 	}

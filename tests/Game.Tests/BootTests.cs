@@ -1,10 +1,12 @@
+using UnityEngine;
 using Xunit;
 
 public class BootTests
 {
     [Fact]
-    public void StartRuns()
+    public void StartShowsTheMainMenu()
     {
-        Program.Main(new string[0]);
+        Program.Boot(System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid() + ".prefs"), 1);
+        Assert.True(UIController.instance.GetUI<MainMenuView>().isShowing);
     }
 }

@@ -1,0 +1,6 @@
+/// <summary>
+/// Game-wide settings, held by GameManager.gameConfig.
+/// </summary>
+public class GameConfig
+{
+}

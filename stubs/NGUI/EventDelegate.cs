@@ -1,0 +1,101 @@
+// Stand-in for NGUI: EventDelegate.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// A call to make later: either a parameterless callback, or a method of a behaviour named by a
+/// string and found by reflection. Two delegates for the same call are equal.
+/// </summary>
+public class EventDelegate
+{
+    public delegate void Callback();
+
+    readonly Callback callback;
+    readonly MonoBehaviour target;
+    readonly string methodName;
+
+    public EventDelegate(Callback call)
+    {
+        callback = call;
+    }
+
+    public EventDelegate(MonoBehaviour target, string methodName)
+    {
+        this.target = target;
+        this.methodName = methodName;
+    }
+
+    /// <summary>
+    /// Makes the call; false when there is nothing to call (no callback, a destroyed target or no
+    /// such method).
+    /// </summary>
+    public bool Execute()
+    {
+        if (callback != null)
+        {
+            callback();
+            return true;
+        }
+        if (target == null || string.IsNullOrEmpty(methodName))
+        {
+            return false;
+        }
+        const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        for (System.Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            foreach (MethodInfo method in type.GetMethods(flags))
+            {
+                if (method.Name == methodName && method.GetParameters().Length == 0)
+                {
+                    method.Invoke(target, null);
+                    return true;
+                }
+            }
+        }
+        Debug.LogWarning("EventDelegate: " + target.GetType().Name + " has no method " + methodName);
+        return false;
+    }
+
+    /// <summary>
+    /// Runs every delegate of the list. The list may change while it runs (a callback may clear it
+    /// or add to it); the delegates it held at the start are the ones run.
+    /// </summary>
+    public static void Execute(List<EventDelegate> list)
+    {
+        if (list == null)
+        {
+            return;
+        }
+        foreach (EventDelegate del in list.ToArray())
+        {
+            if (del != null)
+            {
+                del.Execute();
+            }
+        }
+    }
+
+    public override bool Equals(object obj)
+    {
+        EventDelegate other = obj as EventDelegate;
+        if (other == null)
+        {
+            return false;
+        }
+        if (callback != null || other.callback != null)
+        {
+            return Equals(callback, other.callback);
+        }
+        return ReferenceEquals(target, other.target) && methodName == other.methodName;
+    }
+
+    public override int GetHashCode()
+    {
+        if (callback != null)
+        {
+            return callback.GetHashCode();
+        }
+        return methodName != null ? methodName.GetHashCode() : 0;
+    }
+}

@@ -1,0 +1,260 @@
+// Stand-in for the Unity engine: Host, not Unity's API but the class the start and the tests drive the engine with.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	// Not Unity's API: the one class the start (play/) and the tests drive the engine with — data folder,
+	// PlayerPrefs file, seed, scenes, frames on simulated time, and the input a player would give.
+	public static class Host
+	{
+		static readonly List<KeyCode> pendingKeyUps = new List<KeyCode>();
+
+		// The object under the finger during a tap or a drop (the NGUI stand-in's UICamera.hoveredObject).
+		public static GameObject TappedObject;
+
+		public static void SetResourcesRoot(string path) { Resources.SetRoot(path); }
+
+		public static void SetPlayerPrefsFile(string path) { PlayerPrefs.SetFile(path); }
+
+		public static void Seed(int seed) { Random.InitState(seed); }
+
+		public static void RegisterScene(int index, Action build) { Engine.scenes[index] = build; }
+
+		// Destroys the scene's objects (but those kept with DontDestroyOnLoad) and runs the scene's builder.
+		public static void LoadScene(int index) { SceneManagement.SceneManager.LoadScene(index); }
+
+		// An active scene object by name, searched depth first.
+		public static GameObject Find(string name) { return Engine.FindActive(name); }
+
+		// A blank scene object standing for art that carried components (see DESIGN.md, Placeholders).
+		public static GameObject CreatePlaceholder(string name)
+		{
+			GameObject go = new GameObject(name);
+			go.isPlaceholder = true;
+			return go;
+		}
+
+		public static void RunFrames(int n)
+		{
+			for (int i = 0; i < n; i++)
+				Frame(null);
+		}
+
+		// Runs frames until s seconds of simulated (unscaled) time have passed.
+		public static void RunSeconds(float s)
+		{
+			RunFrames((int)Math.Ceiling(s / Engine.FrameStep - 1e-4));
+		}
+
+		// One frame with the key pressed (GetKeyDown and GetKey true); GetKeyUp comes the next frame.
+		public static void Key(KeyCode key)
+		{
+			Frame(() =>
+			{
+				Input.keysDown.Add(key);
+				Input.keysHeld.Add(key);
+			});
+			pendingKeyUps.Add(key);
+		}
+
+		public static void Tap(string name)
+		{
+			GameObject go = Find(name);
+			if (go == null)
+			{
+				Debug.LogError("Host.Tap: no active object named " + name);
+				return;
+			}
+			Tap(go);
+		}
+
+		// Two frames: the touch (and mouse button) goes down on the object's screen point, then comes up
+		// there. In both, rays hit the object and TappedObject points at it; NGUI's OnPress(true), then
+		// OnPress(false) and OnClick, are sent to it as NGUI would.
+		public static void Tap(GameObject go)
+		{
+			Vector2 p = ScreenPoint(go);
+			try
+			{
+				Frame(() =>
+				{
+					Touch(p, p, TouchPhase.Began);
+					Aim(go, go);
+					Messages.Send(go, "OnPress", true, true, SendMessageOptions.DontRequireReceiver);
+				});
+				Frame(() =>
+				{
+					Touch(p, p, TouchPhase.Ended);
+					Aim(go, go);
+					Messages.Send(go, "OnPress", false, true, SendMessageOptions.DontRequireReceiver);
+					Messages.Send(go, "OnClick", null, false, SendMessageOptions.DontRequireReceiver);
+				});
+			}
+			finally
+			{
+				EndInput();
+			}
+		}
+
+		// Three frames: the touch goes down on the item, moves to the target and comes up there, where the
+		// NGUI stand-in's UIDragDropItem.HostDragTo(target) drops it. Over a scene object the finger is
+		// over the UI root (as NGUI sees it) while rays hit the target.
+		public static void Drag(GameObject item, GameObject target)
+		{
+			Vector2 from = ScreenPoint(item), to = ScreenPoint(target);
+			GameObject over = HostInput.IsUIObject(target) ? target : (Find("UI Root") ?? target);
+			try
+			{
+				Frame(() =>
+				{
+					Touch(from, from, TouchPhase.Began);
+					Aim(item, item);
+				});
+				Frame(() =>
+				{
+					Touch(to, from, TouchPhase.Moved);
+					Aim(over, target);
+				});
+				Frame(() =>
+				{
+					Touch(to, to, TouchPhase.Ended);
+					Aim(over, target);
+					DropOn(item, target);
+				});
+			}
+			finally
+			{
+				EndInput();
+			}
+		}
+
+		static void DropOn(GameObject item, GameObject target)
+		{
+			Type type = typeof(Object).Assembly.GetType("UIDragDropItem");
+			Component drag = type == null ? null : item.GetComponent(type);
+			MethodInfo drop = drag == null ? null : drag.GetType().GetMethod("HostDragTo", new[] { typeof(GameObject) });
+			if (drop == null)
+			{
+				Debug.LogError("Host.Drag: " + item.name + " has no UIDragDropItem to drag");
+				return;
+			}
+			Messages.Call(drop, drag, new object[] { target });
+		}
+
+		// A touch that goes down at from, moves to to and comes up there (four frames), as for the camera.
+		public static void TouchMove(Vector2 from, Vector2 to)
+		{
+			Vector2 mid = new Vector2((from.x + to.x) / 2f, (from.y + to.y) / 2f);
+			try
+			{
+				Frame(() => Touch(from, from, TouchPhase.Began));
+				Frame(() => Touch(mid, from, TouchPhase.Moved));
+				Frame(() => Touch(to, mid, TouchPhase.Moved));
+				Frame(() => Touch(to, to, TouchPhase.Ended));
+			}
+			finally
+			{
+				EndInput();
+			}
+		}
+
+		// Sends OnApplicationPause(paused) to every active component that has it.
+		public static void Pause(bool paused)
+		{
+			Engine.Broadcast(false, paused);
+		}
+
+		// Sends OnApplicationQuit and writes PlayerPrefs out.
+		public static void Quit()
+		{
+			Engine.Broadcast(true, false);
+			PlayerPrefs.Flush();
+		}
+
+		// ---- input plumbing ----
+
+		static void Frame(Action input)
+		{
+			Engine.Frame(() =>
+			{
+				Input.Clear();
+				foreach (KeyCode k in pendingKeyUps)
+					Input.keysUp.Add(k);
+				pendingKeyUps.Clear();
+				if (input != null)
+					input();
+			});
+		}
+
+		static void Touch(Vector2 at, Vector2 previous, TouchPhase phase)
+		{
+			Input.touchList = new[]
+			{
+				new UnityEngine.Touch
+				{
+					fingerId = 0,
+					position = at,
+					deltaPosition = new Vector2(at.x - previous.x, at.y - previous.y),
+					phase = phase,
+					tapCount = 1
+				}
+			};
+			Input.mousePos = new Vector3(at.x, at.y, 0f);
+			Input.mouseDown = phase == TouchPhase.Began;
+			Input.mouseHeld = phase != TouchPhase.Ended;
+			Input.mouseUp = phase == TouchPhase.Ended;
+		}
+
+		static void Aim(GameObject hovered, GameObject rayTarget)
+		{
+			TappedObject = hovered;
+			HostInput.rayTarget = rayTarget;
+		}
+
+		static void EndInput()
+		{
+			TappedObject = null;
+			HostInput.rayTarget = null;
+			Input.Clear();
+		}
+
+		// Where an object shows on screen, through the camera that draws it; never the screen's origin
+		// (the game reads (0,0) as no touch).
+		static Vector2 ScreenPoint(GameObject go)
+		{
+			Camera cam = Camera.For(go);
+			Vector3 p = cam != null ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+			if (p.x == 0f && p.y == 0f)
+				p = new Vector3(1f, 1f, 0f);
+			return new Vector2(p.x, p.y);
+		}
+	}
+
+	internal static class HostInput
+	{
+		// The object rays hit this frame (the one being tapped or dropped on).
+		public static GameObject rayTarget;
+
+		// Part of the NGUI interface: on the UI layer (5), or under the UI root or a UI panel.
+		public static bool IsUIObject(GameObject go)
+		{
+			if (ReferenceEquals(go, null))
+				return false;
+			for (Transform t = go.transform; !ReferenceEquals(t, null); t = t.parentTransform)
+			{
+				GameObject g = t.owner;
+				if (g.layer == 5 || g.name == "UI Root")
+					return true;
+				foreach (Component c in g.components)
+				{
+					string n = c.GetType().Name;
+					if (n == "UIRoot" || n == "UIPanel")
+						return true;
+				}
+			}
+			return false;
+		}
+	}
+}
