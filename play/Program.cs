@@ -59,38 +59,30 @@ public static class Program
 
 	public static void BuildMain()
 	{
-		GameObject ingameCam = Host.CreatePlaceholder("InGameCamera");
-		ingameCam.tag = "MainCamera";
-		ingameCam.AddComponent<Camera>();
-		ingameCam.AddComponent<CameraController>();
-		CameraManager cameras = Host.CreatePlaceholder("CameraManager").AddComponent<CameraManager>();
-		cameras.GO_ingameCam = ingameCam;
+		// The characters' prefabs carry the character controller that Character casts to.
+		foreach (string row in Resources.Load<TextAsset>("Data/ChaData").text.Split('\n'))
+			Host.CreatePrefab(string.Format("Prefab/Cha/NO_{0:000}", int.Parse(row.Split('|')[0])), typeof(CharacterActionController));
 
-		Transform uiRoot = Host.CreatePlaceholder("UI Root").transform;
-		Camera uiCamera = Make<Camera>("UICamera", uiRoot);
-		uiCamera.orthographicSize = 1;
-		uiCamera.gameObject.AddComponent<UICamera>();
-		MainUI mainUI = Host.CreatePlaceholder("MainUI").AddComponent<MainUI>();
-		mainUI.transform.SetParent(uiRoot);
-		mainUI.homePageView = Make<HomePageView>("HomePageView", uiRoot);
-		mainUI.exploreRecView = Make<ExploreRecView>("ExploreRecView", uiRoot);
-		Make<HintWidget>("HintWidget", uiRoot);
-
+		// Singletons that others reference come first, so the references find them.
+		SceneEffectMangager effects = Make<SceneEffectMangager>("SceneEffectMangager");
+		Make<TextureEffectController>("29daysEffect", effects.transform);
+		foreach (string effect in SceneEffectMangager.baseSceneEffect)
+			Make<EffectsController>(effect, effects.transform);
+		Make<LightEffectManager>("LightEffectManager");
+		Make<OverlayEffect>("OverlayEffect");
+		Make<CollectItemManager>("CollectItemManager");
+		Make<ExploreScene>("ExploreScene");
+		Make<BackgroundController>("BackgroundController");
 		DotManager dots = Make<DotManager>("DotManager");
 		foreach (FieldInfo field in typeof(DotManager).GetFields().Where(f => f.FieldType == typeof(List<Transform>)))
-		{
-			var points = new List<Transform>();
-			for (int i = 0; i < 4; i++)
-			{
-				Transform point = Host.CreatePlaceholder(field.Name + "_" + i).transform;
-				point.SetParent(dots.transform);
-				point.position = new Vector3(i * 2 - 3, 0, field.Name.Length % 5 - 2);
-				points.Add(point);
-			}
-			field.SetValue(dots, points);
-		}
+			field.SetValue(dots, Points(field.Name, dots.transform, 4));
+		foreach (string group in new[] { "Animal/S", "Animal/E", "Animal/LineA", "Animal/LineB", "Animal/LineC", "Animal/LineD", "Meeting",
+			"CompleteGame", "AWildAnimalEscapePos", "PYA", "PYB", "AWildAnimalPos", "BWildAnimalPos" })
+			Points("Point", dots.transform.Find(group), 5);
 
 		CollisionModeManager collision = Make<CollisionModeManager>("CollisionModeManager");
+		List<Transform> mapPoints = Points("MP_Point", collision.mapManager.transform, 8);
+		collision.mapManager.pointList = mapPoints.Select(p => p.gameObject.AddComponent<MapPoint>()).ToList();
 		foreach (var (id, type) in sceneDesks)
 		{
 			GameObject go = Host.CreatePlaceholder("SO_" + id);
@@ -100,16 +92,40 @@ public static class Program
 			desk.deskId = id;
 			desk.globalId = id;
 		}
+		Make<SceneController>("SceneController");
+
+		GameObject ingameCam = Host.CreatePlaceholder("InGameCamera");
+		ingameCam.tag = "MainCamera";
+		ingameCam.transform.SetParent(Host.CreatePlaceholder("CameraRig").transform);
+		ingameCam.AddComponent<Camera>();
+		ingameCam.AddComponent<CameraController>();
+		CameraManager cameras = Host.CreatePlaceholder("CameraManager").AddComponent<CameraManager>();
+		cameras.GO_ingameCam = ingameCam;
+
+		Transform uiRoot = Host.CreatePlaceholder("UI Root").transform;
+		Camera uiCamera = Make<Camera>("UICamera", uiRoot);
+		uiCamera.orthographicSize = 1;
+		uiCamera.gameObject.AddComponent<UICamera>();
+		Make<HintWidget>("HintWidget", uiRoot);
+		MainUI mainUI = Make<MainUI>("MainUI", uiRoot);
+		mainUI.homePageView = Make<HomePageView>("HomePageView", uiRoot);
+		mainUI.exploreRecView = Make<ExploreRecView>("ExploreRecView", uiRoot);
 
 		Make<GameManager>("GameManager");
-		Make<SceneController>("SceneController");
-		Make<SceneEffectMangager>("SceneEffectMangager");
-		Make<LightEffectManager>("LightEffectManager");
-		Make<OverlayEffect>("OverlayEffect");
-		Make<CollectItemManager>("CollectItemManager");
-		Make<SceneStyleController>("SceneStyleController");
-		Make<ExploreScene>("ExploreScene");
-		Make<BackgroundController>("BackgroundController");
+	}
+
+	// Blank points named NAME_1 .. NAME_n under parent, a step apart.
+	static List<Transform> Points(string name, Transform parent, int n)
+	{
+		var points = new List<Transform>();
+		for (int i = 1; i <= n; i++)
+		{
+			Transform point = Host.CreatePlaceholder(name + "_" + i).transform;
+			point.SetParent(parent);
+			point.position = new Vector3(i * 2 - n - 1, 0, parent.name.Length % 5 - 3);
+			points.Add(point);
+		}
+		return points;
 	}
 
 	/// <summary>Runs one typed command and says what happened.</summary>

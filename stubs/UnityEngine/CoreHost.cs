@@ -36,6 +36,17 @@ namespace UnityEngine
 			return go;
 		}
 
+		// A blank prefab at a Resources path, carrying the given components (art that carried a derived component).
+		public static GameObject CreatePrefab(string path, params Type[] components)
+		{
+			GameObject prefab = new GameObject(System.IO.Path.GetFileName(path), true);
+			prefab.isPlaceholder = true;
+			foreach (Type t in components)
+				prefab.AddComponent(t);
+			Resources.Register(path, prefab);
+			return prefab;
+		}
+
 		public static void RunFrames(int n)
 		{
 			for (int i = 0; i < n; i++)

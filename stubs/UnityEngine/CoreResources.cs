@@ -45,6 +45,13 @@ namespace UnityEngine
 			cache.Clear();
 		}
 
+		// A prefab the host made, in place of the missing asset at path.
+		internal static void Register(string path, GameObject prefab)
+		{
+			cache[path + "|" + typeof(Object).FullName] = prefab;
+			cache[path + "|" + typeof(GameObject).FullName] = prefab;
+		}
+
 		public static Object Load(string path)
 		{
 			return Load(path, typeof(Object));

@@ -200,7 +200,9 @@ namespace UnityEngine
 					if (!t.IsValueType)
 						blank = Engine.CreateInstance(t);
 				}
-				else if (!deep)
+				// A reference hidden from the inspector, or one its own class assigns, is state the code sets
+				// at run time, not a reference wired in the scene.
+				else if (!deep || f.IsDefined(typeof(HideInInspector), true) || AssignedByOwnCode(f))
 					continue;
 				else if (t == typeof(GameObject))
 					blank = BlankChild(owner, f.Name, owner.fillDepth + 1);
@@ -222,6 +224,28 @@ namespace UnityEngine
 				if (blank != null)
 					f.SetValue(c, blank);
 			}
+		}
+
+		static readonly Dictionary<FieldInfo, bool> assigned = new Dictionary<FieldInfo, bool>();
+
+		// Whether a method of the field's class (lambdas included, constructors and their initializers not) stores into it.
+		static bool AssignedByOwnCode(FieldInfo f)
+		{
+			bool found;
+			if (assigned.TryGetValue(f, out found))
+				return found;
+			const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			var types = new List<Type> { f.DeclaringType };
+			types.AddRange(f.DeclaringType.GetNestedTypes(BindingFlags.NonPublic));
+			foreach (Type t in types)
+				foreach (MethodInfo m in t.GetMethods(all))
+				{
+					byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+					for (int i = 0; il != null && !found && i + 4 < il.Length; i++)
+						found = il[i] == 0x7D && BitConverter.ToInt32(il, i + 1) == f.MetadataToken && m.Module == f.Module;
+				}
+			assigned[f] = found;
+			return found;
 		}
 
 		// A class that keeps its one live instance in a static field of its own type is not made blank:
