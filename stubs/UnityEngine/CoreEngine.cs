@@ -282,6 +282,14 @@ namespace UnityEngine
 
 		// ---- scenes ----
 
+		// Every object goes, those kept with DontDestroyOnLoad too: a fresh start for the host.
+		public static void Reset()
+		{
+			foreach (GameObject root in roots.ToArray())
+				DestroyNow(root);
+			FlushDestroyQueue();
+		}
+
 		public static void LoadScene(int index)
 		{
 			Action build;

@@ -47,6 +47,9 @@ namespace UnityEngine
 			return prefab;
 		}
 
+		// Destroys every object, those kept with DontDestroyOnLoad too, so a new start begins from nothing.
+		public static void Reset() { Engine.Reset(); }
+
 		public static void RunFrames(int n)
 		{
 			for (int i = 0; i < n; i++)

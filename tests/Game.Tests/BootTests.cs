@@ -1,4 +1,3 @@
-using UnityEngine;
 using Xunit;
 
 public class BootTests
@@ -6,7 +5,8 @@ public class BootTests
     [Fact]
     public void StartShowsTheMainMenu()
     {
-        Program.Boot(System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid() + ".prefs"), 1);
+        Play.Boot();
         Assert.True(UIController.instance.GetUI<MainMenuView>().isShowing);
+        Assert.Contains("no live object", Program.Run("call NoSuchView.Open"));
     }
 }

@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game as the start does, on a PlayerPrefs file of the test's own and a seeded Random.</summary>
+public static class Play
+{
+    public static string prefsFile;
+
+    public static void Boot(int seed = 1, string prefs = null)
+    {
+        Host.Reset();
+        prefsFile = prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+        Program.Boot(prefsFile, seed);
+    }
+
+    /// <summary>Runs typed commands as the start reads them; returns the last answer.</summary>
+    public static string Run(params string[] lines)
+    {
+        string answer = null;
+        foreach (string line in lines)
+        {
+            answer = Program.Run(line);
+            Assert.DoesNotContain("cannot run", answer);
+        }
+        return answer;
+    }
+
+    /// <summary>A new game with the default lead, through the menu, past the day-0 guide to day 1.</summary>
+    public static void NewGame(int seed = 1)
+    {
+        Boot(seed);
+        Run("call MainMenuView.OnClickNewGame", "wait 60");
+    }
+}
