@@ -12,7 +12,7 @@ public static class Program
 	// Desks placed in the main scene: id and the desk class the object carries.
 	static readonly (int id, Type type)[] sceneDesks = {
 		(201, typeof(Desk)), (202, typeof(Greenhouse)), (209, typeof(Desk)), (212, typeof(Desk)), (213, typeof(Guitar)),
-		(214, typeof(Desk)), (501, typeof(Furnace)), (504, typeof(Radio)), (506, typeof(Desk)), (507, typeof(Desk)), (508, typeof(Wood)) };
+		(214, typeof(Desk)), (501, typeof(Furnace)), (504, typeof(Radio)), (506, typeof(ActionDesk)), (507, typeof(ActionDesk)), (508, typeof(Wood)) };
 
 	public static void Main(string[] args)
 	{
@@ -62,6 +62,40 @@ public static class Program
 		// The characters' prefabs carry the character controller that Character casts to.
 		foreach (string row in Resources.Load<TextAsset>("Data/ChaData").text.Split('\n'))
 			Host.CreatePrefab(string.Format("Prefab/Cha/NO_{0:000}", int.Parse(row.Split('|')[0])), typeof(CharacterActionController));
+		// The bug's prefab wires its event object to the walker on the same object.
+		BugEventObject bug = Host.CreatePrefab("Prefab/EventPrefab/SO_Bug", typeof(BugEventObject)).GetComponent<BugEventObject>();
+		bug.actionController = bug.GetComponent<FairyActionController>();
+		// The loading screen's prefab opens it over the view underneath.
+		Host.CreatePrefab("Prefab/UI/View/LoadingView", typeof(LoadingView)).GetComponent<LoadingView>().keepOnScreenIfOtherUiOpen = true;
+		// The menu's prefab wires the settings page's sliders to its volume handlers.
+		GameSettingsView settings = Host.CreatePrefab("Prefab/UI/View/MainMenuView", typeof(MainMenuView)).GetComponent<MainMenuView>().gameSettingsView;
+		settings.UIS_soundEffectSlider.onChange.Add(new EventDelegate(settings, "OnUpdateSoundVolume"));
+		settings.UIS_musicEffectSlider.onChange.Add(new EventDelegate(settings, "OnUpdateMusicVolume"));
+		// The desk panel locks the scene camera while it shows (DeskCreateView.RefreshMode) and frees it when it hides.
+		DeskCreateView deskView = Host.CreatePrefab("Prefab/UI/View/DeskCreateView", typeof(DeskCreateView)).GetComponent<DeskCreateView>();
+		deskView.isMaskView = true;
+		// Its buttons take taps through their colliders, which UIWidgetTools turns off to grey them.
+		foreach (GameObject button in new[] { deskView.btnCreate, deskView.btnRepair, deskView.btnLearm, deskView.btnPlayMusic })
+			button.AddComponent<BoxCollider>();
+		// The map's prefab: Go takes taps through its collider (greyed off), and a button per ruin (0 marks home)
+		// sits under its buttons controller.
+		MapView map = Host.CreatePrefab("Prefab/UI/View/MapView", typeof(MapView)).GetComponent<MapView>();
+		map.Btn_Go.AddComponent<BoxCollider>();
+		foreach (int id in new[] { 0, 1, 2, 3 })
+		{
+			MapBtn mapBtn = Make<MapBtn>("MapBtn_" + id, map.btnsController.transform);
+			mapBtn.ID = id;
+			mapBtn.gameObject.AddComponent<UIEventTrigger>().onClick.Add(new EventDelegate(mapBtn, "OnClick_Btn"));
+		}
+		// An item cell's prefab hands its taps to the cell (the bags and the chest list them).
+		WarehouseItemWidget cell = Host.CreatePrefab("Prefab/UI/Widget/WarehouseItemWidget", typeof(WarehouseItemWidget)).GetComponent<WarehouseItemWidget>();
+		cell.gameObject.AddComponent<UIEventTrigger>().onClick.Add(new EventDelegate(cell, "OnWidgetClick"));
+		// The explore bag's prefab keeps its chest list hidden until a chest is opened.
+		Host.CreatePrefab("Prefab/UI/Widget/ExploreBagWidget", typeof(ExploreBagWidget)).GetComponent<ExploreBagWidget>().chestWidget.gameObject.SetActive(false);
+
+		// The desks the workbench builds (its designs in ActionDesk) load from prefabs that carry their id.
+		foreach (int id in new[] { 203, 204, 205, 206, 207, 208, 210, 211 })
+			Host.CreatePrefab("Prefab/Scene/SO_" + id, typeof(Desk)).GetComponent<Desk>().deskId = id;
 
 		// Singletons that others reference come first, so the references find them.
 		SceneEffectMangager effects = Make<SceneEffectMangager>("SceneEffectMangager");
@@ -71,7 +105,9 @@ public static class Program
 		Make<LightEffectManager>("LightEffectManager");
 		Make<OverlayEffect>("OverlayEffect");
 		Make<CollectItemManager>("CollectItemManager");
-		Make<ExploreScene>("ExploreScene");
+		ExploreScene explore = Make<ExploreScene>("ExploreScene");
+		// The ruin's camera turns taps on reward points into the game's clicks.
+		explore.exploreCamera.gameObject.AddComponent<ExploreCameraController>();
 		Make<BackgroundController>("BackgroundController");
 		DotManager dots = Make<DotManager>("DotManager");
 		foreach (FieldInfo field in typeof(DotManager).GetFields().Where(f => f.FieldType == typeof(List<Transform>)))
@@ -88,10 +124,21 @@ public static class Program
 			GameObject go = Host.CreatePlaceholder("SO_" + id);
 			go.transform.SetParent(collision.SceneDeskParent);
 			go.transform.position = new Vector3(id % 10 * 2 - 8, 0, id / 100 - 3);
+			// The collider that takes its taps (the guide and the open panels turn it off).
+			go.AddComponent<BoxCollider>();
 			Desk desk = (Desk)go.AddComponent(type);
 			desk.deskId = id;
 			desk.globalId = id;
+			// The icebox, the medicine box and the woodpile show what they keep (CameraController's feed desks).
+			desk.isShowInventory = id >= 506;
 		}
+		// The scene's fun spots: trees, the graves shown one per fallen companion, the helper robot's post.
+		Transform fun = collision.transform.Find("SceneFun");
+		for (int i = 1; i <= 3; i++)
+			effects.treeList.Add(Make<TreeActionController>("SF_Tree_" + i, fun));
+		for (int i = 1; i <= 6; i++)
+			effects.graveList.Add(Make<BoxCollider>("SF_Grave_" + i, fun).gameObject);
+		Make<BoxCollider>("SF_AvpHelp", fun);
 		Make<SceneController>("SceneController");
 
 		GameObject ingameCam = Host.CreatePlaceholder("InGameCamera");
@@ -99,8 +146,13 @@ public static class Program
 		ingameCam.transform.SetParent(Host.CreatePlaceholder("CameraRig").transform);
 		ingameCam.AddComponent<Camera>();
 		ingameCam.AddComponent<CameraController>();
-		CameraManager cameras = Host.CreatePlaceholder("CameraManager").AddComponent<CameraManager>();
+		// The manager's Awake takes its cameras, so they are wired before it wakes.
+		GameObject cameraManager = Host.CreatePlaceholder("CameraManager");
+		cameraManager.SetActive(false);
+		CameraManager cameras = cameraManager.AddComponent<CameraManager>();
 		cameras.GO_ingameCam = ingameCam;
+		cameras.GO_exploreCam = explore.exploreCamera.gameObject;
+		cameraManager.SetActive(true);
 
 		Transform uiRoot = Host.CreatePlaceholder("UI Root").transform;
 		Camera uiCamera = Make<Camera>("UICamera", uiRoot);
@@ -109,7 +161,21 @@ public static class Program
 		Make<HintWidget>("HintWidget", uiRoot);
 		MainUI mainUI = Make<MainUI>("MainUI", uiRoot);
 		mainUI.homePageView = Make<HomePageView>("HomePageView", uiRoot);
-		mainUI.exploreRecView = Make<ExploreRecView>("ExploreRecView", uiRoot);
+		ExploreRecView rec = Make<ExploreRecView>("ExploreRecView", uiRoot);
+		mainUI.exploreRecView = rec;
+		// The bag's slide tells the view when it is done.
+		rec.bagTween.onFinished.Add(new EventDelegate(rec, "BagTweenFinished"));
+		// Its two choice labels sit on the buttons it shows and hides.
+		foreach (UILabel label in new[] { rec.lblLeftBtn, rec.lblRightBtn })
+		{
+			Transform button = Host.CreatePlaceholder(label.name.Replace("lbl", "")).transform;
+			button.SetParent(rec.transform);
+			label.transform.SetParent(button);
+		}
+		// The guide's helper icon steps aside beside the guide panel, which hides between guides.
+		mainUI.guide.animtor = Make<StateChangeAnimatorController>("GuideAnimator", uiRoot);
+		// The wild animal's escape button is hidden until a fight arms it.
+		mainUI.escapeBtn.gameObject.SetActive(false);
 
 		Make<GameManager>("GameManager");
 	}
@@ -178,8 +244,12 @@ public static class Program
 		object[] values = pars.Select((p, i) => i >= args.Length ? p.DefaultValue
 			: p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i], true)
 			: Convert.ChangeType(args[i], p.ParameterType)).ToArray();
-		object result = method.Invoke(live, values);
-		Host.RunFrames(1);
+		object result = null;
+		// The button's tap is a touch on the screen too, which the scene camera sees (and lets pass); the
+		// handler runs as that touch comes up, in the frame where the camera sees it end.
+		GameObject root = Host.Find("UI Root");
+		if (root != null) Host.Tap(root, () => result = method.Invoke(live, values));
+		else { result = method.Invoke(live, values); Host.RunFrames(1); }
 		return "called " + target + (method.ReturnType == typeof(void) ? "" : " = " + result);
 	}
 

@@ -41,18 +41,18 @@ public class CharaDialogView : UIView
     public override void OnShowSetup(params object[] obj)
     {
         IDictionary dict = (IDictionary)obj[0];
-        string iconName = GetValue(dict, "icon", string.Empty);
-        float iconScale = GetValue(dict, "iconScale", 1f);
-        bool isLeft = GetValue(dict, "isLeft", true);
-        string confirmText = GetValue<string>(dict, "onConfirmLabel", null);
-        string cancelText = GetValue<string>(dict, "onCancelLabel", null);
-        onConfirm = GetValue<Action>(dict, "onConfirm", null);
-        onCancel = GetValue<Action>(dict, "onCancel", null);
-        callBack = GetValue<Action>(dict, "callBack", null);
-        clueId = GetValue(dict, "Clue_ID", string.Empty);
+        string iconName = PublicDialogView.GetValue(dict, "icon", string.Empty);
+        float iconScale = PublicDialogView.GetValue(dict, "iconScale", 1f);
+        bool isLeft = PublicDialogView.GetValue(dict, "isLeft", true);
+        string confirmText = PublicDialogView.GetValue<string>(dict, "onConfirmLabel", null);
+        string cancelText = PublicDialogView.GetValue<string>(dict, "onCancelLabel", null);
+        onConfirm = PublicDialogView.GetValue<Action>(dict, "onConfirm", null);
+        onCancel = PublicDialogView.GetValue<Action>(dict, "onCancel", null);
+        callBack = PublicDialogView.GetValue<Action>(dict, "callBack", null);
+        clueId = PublicDialogView.GetValue(dict, "Clue_ID", string.Empty);
 
-        messageLabel.text = GetValue(dict, "message", string.Empty);
-        nameLabel.text = GetValue(dict, "iconName", string.Empty);
+        messageLabel.text = PublicDialogView.GetValue(dict, "message", string.Empty);
+        nameLabel.text = PublicDialogView.GetValue(dict, "iconName", string.Empty);
 
         UISprite icon = isLeft ? leftIcon : rightIcon;
         leftIcon.gameObject.SetActive(isLeft);
@@ -66,7 +66,7 @@ public class CharaDialogView : UIView
         cancelLabel.text = cancelText ?? string.Empty;
         clueBtn.SetActive(!string.IsNullOrEmpty(clueId));
 
-        mask.gameObject.SetActive(GetValue(dict, "shouldShowMask", true));
+        mask.gameObject.SetActive(PublicDialogView.GetValue(dict, "shouldShowMask", true));
     }
 
     public override void OnBackPressed()
@@ -136,14 +136,5 @@ public class CharaDialogView : UIView
         {
             after();
         }
-    }
-
-    private static T GetValue<T>(IDictionary dict, string key, T defaultValue)
-    {
-        if (dict.Contains(key) && dict[key] is T)
-        {
-            return (T)dict[key];
-        }
-        return defaultValue;
     }
 }

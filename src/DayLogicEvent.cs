@@ -28,7 +28,7 @@ public class DayLogicEvent : LogicEvent
 
     /// <summary>
     /// Picks the class named by the row's classKey; a key with no class of its own (NullEvent,
-    /// PYEvent, WeatherEvent...) gets a plain DayLogicEvent.
+    /// PYEvent, MeetingEvent...) gets a plain DayLogicEvent.
     /// </summary>
     public static DayLogicEvent GetEvent(DayEventData data)
     {
@@ -48,23 +48,38 @@ public class DayLogicEvent : LogicEvent
         {
             return new ThiefEvent(data);
         }
+        if (data.classKey.Equals("JoinEvent"))
+        {
+            return new JoinEvent(data);
+        }
+        if (data.classKey.Equals("WeatherEvent"))
+        {
+            return new WeatherEvent(data);
+        }
         return new DayLogicEvent(data);
     }
 
     public override void OnStartEvent()
     {
         base.OnStartEvent();
-        // An event with no class of its own has no scene object: it warns, then after the warning
-        // applies its result, lets the characters talk and ends.
         if (GetType() == typeof(DayLogicEvent))
         {
-            ProcessChaWarning();
-            Timer.RunTimer(() =>
-            {
-                OnEventSuccess();
-                ProcessChasChat(OnEndEvent, 3f);
-            }, 3f);
+            RunWithoutObject();
         }
+    }
+
+    /// <summary>
+    /// An event with no scene object warns, then after the warning applies its result, lets the
+    /// characters talk and ends.
+    /// </summary>
+    protected void RunWithoutObject()
+    {
+        ProcessChaWarning();
+        Timer.RunTimer(() =>
+        {
+            OnEventSuccess();
+            ProcessChasChat(OnEndEvent, 3f);
+        }, 3f);
     }
 
     public void OnClickSign()

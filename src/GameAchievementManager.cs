@@ -115,10 +115,10 @@ public class GameAchievementManager : MonoBehaviour
         if (learderboardKey.ContainsKey(key))
         {
             int totalMinute = 0;
-            // The "GameTime" value must be an integer string, or int.Parse throws; integer
+            // A "GameTime" never written counts as 0, as SaveGameTime reads it; integer
             // division drops partial minutes, e.g. 150 becomes 2.
             string minute = SerializeData.instance.GetValue("GameTime");
-            totalMinute = int.Parse (minute) / 60;
+            totalMinute = string.IsNullOrEmpty(minute) ? 0 : int.Parse (minute) / 60;
             Social.ReportScore(totalMinute, learderboardKey[key], (bool success) =>
             {
                 Watchdog.Log("PostLeaderboard " + key + "\t" + learderboardKey[key] + "\t" + totalMinute + "\t" + success);

@@ -68,11 +68,16 @@ public class ItemWidget : MonoBehaviour, IEventHandler
     }
 
     /// <summary>
-    /// NGUI press: a row item is raised by its group.
+    /// NGUI press: a row item is raised by its group while held, and lowered when the finger lifts.
     /// </summary>
     public void OnPress(bool isPressed)
     {
-        if (!isPressed || isExploreMode || isCloneObj || isDraging || item == null)
+        if (!isPressed)
+        {
+            OnItemRelease();
+            return;
+        }
+        if (isExploreMode || isCloneObj || isDraging || item == null)
         {
             return;
         }

@@ -75,6 +75,18 @@ public class MainMenuView : UIView
         });
     }
 
+    /// <summary>
+    /// The settings page switches the language while the menu shows: its own texts follow.
+    /// </summary>
+    public override void RefreshLanguage()
+    {
+        base.RefreshLanguage();
+        if (isShowing && SerializeData.instance.hasKey("LastHour"))
+        {
+            continueDayLabel.text = Common.GetDayStr("NoteView_1", GameManager.instance.user.currentDay);
+        }
+    }
+
     public override void OnBackPressed()
     {
         if (subViewController.Enum_currentView != MainMenuSubViewController.Enum_SubView.None)
@@ -94,10 +106,9 @@ public class MainMenuView : UIView
         leadItems = GameDataManager.instance.purchaseItemDic.Values
             .Where(item => item.itemType == PurchaseItem.ItemType.Single)
             .OrderBy(item => item.itemId).ToList();
-        if (chosenLead == null || !chosenLead.isOwned || !leadItems.Contains(chosenLead))
-        {
-            chosenLead = leadItems.FirstOrDefault(item => item.isOwned);
-        }
+        // A language switch reloads the tables, so the choice is matched by id.
+        PurchaseItem same = chosenLead == null ? null : leadItems.FirstOrDefault(item => item.itemId == chosenLead.itemId);
+        chosenLead = same != null && same.isOwned ? same : leadItems.FirstOrDefault(item => item.isOwned);
 
         if (leadItemContainer == null)
         {

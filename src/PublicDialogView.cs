@@ -161,7 +161,7 @@ public class PublicDialogView : UIView
         }
     }
 
-    private static T GetValue<T>(IDictionary dict, string key, T defaultValue)
+    public static T GetValue<T>(IDictionary dict, string key, T defaultValue)
     {
         if (dict.Contains(key) && dict[key] is T)
         {

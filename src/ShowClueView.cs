@@ -29,13 +29,13 @@ public class ShowClueView : UIView
     public override void OnShowSetup(params object[] obj)
     {
         IDictionary dict = (IDictionary)obj[0];
-        string message = GetValue(dict, "Message", string.Empty);
-        clueSprite.spriteName = GetValue(dict, "Texture_Id", string.Empty);
+        string message = PublicDialogView.GetValue(dict, "Message", string.Empty);
+        clueSprite.spriteName = PublicDialogView.GetValue(dict, "Texture_Id", string.Empty);
         letterGroup.SetActive(!string.IsNullOrEmpty(message));
         messageLabel.text = message;
-        nameLabel.text = GetValue(dict, "Name", string.Empty);
-        mask.gameObject.SetActive(GetValue(dict, "ShowMask", false));
-        onClose = GetValue<Action>(dict, "OnClose", null);
+        nameLabel.text = PublicDialogView.GetValue(dict, "Name", string.Empty);
+        mask.gameObject.SetActive(PublicDialogView.GetValue(dict, "ShowMask", false));
+        onClose = PublicDialogView.GetValue<Action>(dict, "OnClose", null);
     }
 
     protected override void OnWillShow()
@@ -70,14 +70,5 @@ public class ShowClueView : UIView
         {
             action();
         }
-    }
-
-    private static T GetValue<T>(IDictionary dict, string key, T defaultValue)
-    {
-        if (dict.Contains(key) && dict[key] is T)
-        {
-            return (T)dict[key];
-        }
-        return defaultValue;
     }
 }

@@ -1,19 +1,22 @@
 // Stand-in for NGUI: EventDelegate.
+using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
 /// <summary>
 /// A call to make later: either a parameterless callback, or a method of a behaviour named by a
-/// string and found by reflection. Two delegates for the same call are equal.
+/// string and found by reflection. Two delegates for the same call are equal. A prefab's copy keeps
+/// the named call, aimed at the copy's behaviour.
 /// </summary>
+[Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
     readonly Callback callback;
-    readonly MonoBehaviour target;
-    readonly string methodName;
+    [SerializeField] MonoBehaviour target;
+    [SerializeField] string methodName;
 
     public EventDelegate(Callback call)
     {
@@ -46,9 +49,14 @@ public class EventDelegate
         {
             foreach (MethodInfo method in type.GetMethods(flags))
             {
-                if (method.Name == methodName && method.GetParameters().Length == 0)
+                if (method.Name == methodName)
                 {
-                    method.Invoke(target, null);
+                    // Parameters the inspector left unset are passed as their type's default.
+                    ParameterInfo[] pars = method.GetParameters();
+                    object[] args = new object[pars.Length];
+                    for (int i = 0; i < pars.Length; i++)
+                        args[i] = pars[i].ParameterType.IsValueType ? Activator.CreateInstance(pars[i].ParameterType) : null;
+                    method.Invoke(target, args);
                     return true;
                 }
             }

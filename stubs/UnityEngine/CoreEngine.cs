@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the scene (its root objects), the life of components, Destroy and the frame loop.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
@@ -68,11 +69,15 @@ namespace UnityEngine
 								yield return c;
 		}
 
+		// "a/b" names the first active b under the first active a.
 		public static GameObject FindActive(string name)
 		{
+			string[] parts = name.Split('/');
 			foreach (GameObject root in roots.ToArray())
 			{
-				GameObject found = FindActive(root, name);
+				GameObject found = FindActive(root, parts[0]);
+				for (int i = 1; found != null && i < parts.Length; i++)
+					found = found.transform.children.Select(c => FindActive(c.owner, parts[i])).FirstOrDefault(g => g != null);
 				if (found != null)
 					return found;
 			}
@@ -416,6 +421,7 @@ namespace UnityEngine
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			GameObject root = CloneTree(source, map);
 			root.name = source.name + "(Clone)";
+			root.fillDepth = 0; // a copy is a new object of its own: its blanks fill as deep as a scene object's
 			foreach (KeyValuePair<Object, Object> pair in map)
 				if (pair.Key is Component from && !(from is Transform))
 					Cloner.CopyFields(from, (Component)pair.Value, map);

@@ -25,7 +25,7 @@ namespace UnityEngine
 		// Destroys the scene's objects (but those kept with DontDestroyOnLoad) and runs the scene's builder.
 		public static void LoadScene(int index) { SceneManagement.SceneManager.LoadScene(index); }
 
-		// An active scene object by name, searched depth first.
+		// An active scene object by name, searched depth first ("a/b": the first b under the first a).
 		public static GameObject Find(string name) { return Engine.FindActive(name); }
 
 		// A blank scene object standing for art that carried components (see DESIGN.md, Placeholders).
@@ -86,8 +86,9 @@ namespace UnityEngine
 
 		// Two frames: the touch (and mouse button) goes down on the object's screen point, then comes up
 		// there. In both, rays hit the object and TappedObject points at it; NGUI's OnPress(true), then
-		// OnPress(false) and OnClick, are sent to it as NGUI would.
-		public static void Tap(GameObject go)
+		// OnPress(false) and OnClick, are sent to it as NGUI would, and then released (a button's handler)
+		// is called, before the scripts see the touch come up.
+		public static void Tap(GameObject go, Action released = null)
 		{
 			Vector2 p = ScreenPoint(go);
 			try
@@ -104,6 +105,8 @@ namespace UnityEngine
 					Aim(go, go);
 					Messages.Send(go, "OnPress", false, true, SendMessageOptions.DontRequireReceiver);
 					Messages.Send(go, "OnClick", null, false, SendMessageOptions.DontRequireReceiver);
+					if (released != null)
+						released();
 				});
 			}
 			finally
@@ -167,6 +170,26 @@ namespace UnityEngine
 				Frame(() => Touch(mid, from, TouchPhase.Moved));
 				Frame(() => Touch(to, mid, TouchPhase.Moved));
 				Frame(() => Touch(to, to, TouchPhase.Ended));
+			}
+			finally
+			{
+				EndInput();
+			}
+		}
+
+		// Two fingers about the screen's centre whose spread goes from from to to pixels, then lift (four frames),
+		// as for a pinch: apart zooms in, together zooms out.
+		public static void Pinch(float from, float to)
+		{
+			Vector2 c = new Vector2(Screen.width / 2f, Screen.height / 2f);
+			try
+			{
+				foreach (var (spread, phase) in new[] { (from, TouchPhase.Began), ((from + to) / 2f, TouchPhase.Moved), (to, TouchPhase.Moved), (to, TouchPhase.Ended) })
+					Frame(() => Input.touchList = new[]
+					{
+						new UnityEngine.Touch { fingerId = 0, position = new Vector2(c.x - spread / 2f, c.y), phase = phase, tapCount = 1 },
+						new UnityEngine.Touch { fingerId = 1, position = new Vector2(c.x + spread / 2f, c.y), phase = phase, tapCount = 1 }
+					});
 			}
 			finally
 			{

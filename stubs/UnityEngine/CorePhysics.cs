@@ -27,6 +27,16 @@ namespace UnityEngine
 				return false;
 			if (HostInput.IsUIObject(target) != Camera.IsUIRay(ray))
 				return false;
+			// An object whose colliders are all turned off is not hit (one with none stands for art that had one).
+			bool hasCollider = false, enabled = false;
+			foreach (Component c in target.components)
+				if (c is Collider col && !c.destroyed)
+				{
+					hasCollider = true;
+					enabled |= col.enabled;
+				}
+			if (hasCollider && !enabled)
+				return false;
 			hitInfo.transform = target.transform;
 			hitInfo.point = target.transform.position;
 			hitInfo.distance = Vector3.Distance(ray.origin, hitInfo.point);

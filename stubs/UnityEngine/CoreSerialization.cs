@@ -211,7 +211,10 @@ namespace UnityEngine
 				else if (typeof(Component).IsAssignableFrom(t))
 				{
 					FieldInfo single = SingletonField(t);
-					if (single != null)
+					Component above = Above(owner, t);
+					if (above != null)
+						blank = above;
+					else if (single != null)
 					{
 						Object live = single.GetValue(null) as Object;
 						blank = live ? live : null;
@@ -224,6 +227,19 @@ namespace UnityEngine
 				if (blank != null)
 					f.SetValue(c, blank);
 			}
+		}
+
+		// A part that refers to a game component its enclosing object carries (a widget back to its view) is
+		// wired to that one, as the art is.
+		static Component Above(GameObject owner, Type t)
+		{
+			if (t.Assembly == typeof(Object).Assembly)
+				return null;
+			for (Transform p = owner.transform.parentTransform; !ReferenceEquals(p, null); p = p.parentTransform)
+				foreach (Component c in p.owner.components)
+					if (t.IsInstanceOfType(c))
+						return c;
+			return null;
 		}
 
 		static readonly Dictionary<FieldInfo, bool> assigned = new Dictionary<FieldInfo, bool>();

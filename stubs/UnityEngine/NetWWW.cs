@@ -21,6 +21,7 @@ namespace UnityEngine
 		volatile bool done;
 		byte[] body = new byte[0];
 		string failure;
+		bool yielded;
 
 		public WWW(string url) : this(url, null)
 		{
@@ -112,8 +113,12 @@ namespace UnityEngine
 
 		object IEnumerator.Current { get { return null; } }
 
+		// A coroutine that yields a request resumes on a later frame at the earliest, as in Unity, even when
+		// the answer is already here.
 		bool IEnumerator.MoveNext()
 		{
+			if (!yielded)
+				return yielded = true;
 			return !isDone;
 		}
 

@@ -1,0 +1,313 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+/// <summary>Death, the notebook and diary, going back in time, the ending, tickets, the gift and achievements.</summary>
+public class NotebookTests
+{
+    const string Receipt = "{\"Store\":\"GooglePlay\",\"Payload\":\"receipt\"}";
+
+    /// <summary>A new game for a player who has done the guide once, played through the game's own nights to the day.</summary>
+    static void NewGameAt(int day)
+    {
+        Play.Boot();
+        GameManager.isGuideState = false; // a static an earlier test's guide may have left set, as a new app would not
+        GameReach.instance.CompleteGameGuide();
+        Play.Run("call MainMenuView.OnClickNewGame", "wait 60", "call CharaDialogView.OnClickConfirm");
+        for (int d = 1; d < day; d++)
+        {
+            GameManager.instance.user.currentHour = GameManager.dayEndHour;
+            GameManager.instance.EndDay();
+            Play.Run("wait 10", "call CharaDialogView.OnClickConfirm");
+        }
+    }
+
+    static void Online(Action body)
+    {
+        Server.LocalServer server = Server.LocalServer.Start();
+        Environment.SetEnvironmentVariable("GAME_NET_HOST", server.Host);
+        try { body(); }
+        finally { Environment.SetEnvironmentVariable("GAME_NET_HOST", null); server.Stop(); }
+    }
+
+    static string Log(Action body)
+    {
+        TextWriter was = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try { body(); }
+        finally { Console.SetOut(was); }
+        return log.ToString();
+    }
+
+    static bool Showing<T>() where T : UIView
+    {
+        T view = UIController.instance.GetUI<T>();
+        return view != null && view.isShowing;
+    }
+
+    static string DialogText(string label)
+    {
+        return Play.Run("screen").Split('\n').FirstOrDefault(l => l.Trim().StartsWith(label + ":"))?.Split(':')[1].Trim();
+    }
+
+    static void KillLead()
+    {
+        GameManager.instance.user.LeadCha.changeLivePar(Fairy.LivePara.hp, -100000);
+        Play.Run("wait 10");
+    }
+
+    static void OpenDiaryAt(int day)
+    {
+        Play.Run("call HomePageView.OnClick_NotebookButton", "wait 1");
+        NoteDaysPan pan = UnityEngine.Object.FindObjectOfType<NoteDaysPan>();
+        pan.DayClick(pan.GetComponentsInChildren<UILabel>().First(l => l.text == "Day " + day));
+    }
+
+    [Fact]
+    public void LeadDeathOnDayOneWipesTheSaveAndLeadsToTheMenu()
+    {
+        Play.NewGame();
+        string log = Log(KillLead);
+
+        NoteBookView notebook = UIController.instance.GetUI<NoteBookView>();
+        Assert.True(notebook.isShowing && notebook.mode == NoteBookView.NoteBookMode.LeadingDeath);
+        Assert.False(notebook.dieWidget.transform.Find("btn_Back").gameObject.activeSelf);
+        Assert.Contains("gameFail\tno network", log);
+        Assert.False(PlayerPrefs.HasKey("LastHour") || PlayerPrefs.HasKey("Day_1"));
+
+        Play.Run("call NoteBookDieWidget.OnClickMainMenu", "wait 2");
+        Assert.True(Showing<MainMenuView>() && !Showing<NoteBookView>());
+    }
+
+    [Fact]
+    public void LeadDeathLaterKeepsTheDaysAndLeadsToTicketsAndTheDiary()
+    {
+        NewGameAt(3);
+        PlayerPrefs.SetString("Shuttle", "0");
+        string log = null;
+        Online(() => log = Log(KillLead));
+        Assert.DoesNotContain("gameFail", log);
+        Assert.True(PlayerPrefs.HasKey("Day_3") && PlayerPrefs.HasKey("LastHour"));
+        NoteBookView notebook = UIController.instance.GetUI<NoteBookView>();
+        Assert.True(notebook.dieWidget.transform.Find("btn_Back").gameObject.activeSelf);
+
+        Play.Run("call NoteBookView.ChangeDieWidgetState false", "call NoteBookView.LeftClickStart", "call NoteBookView.OnClick_TimeShuttle", "wait 1");
+        Assert.True(Showing<ShuttleView>() && UIController.instance.GetUI<ShuttleView>().ticketCountLabel.text == "0");
+        Play.Run("call ShuttleView.OnClickBack", "wait 1");
+        Assert.True(notebook.isShowing && notebook.currentDay == 2);
+
+        Play.Run("call NoteBookDieWidget.OnClickBack", "wait 1");
+        Assert.True(Showing<NoteView>());
+        Assert.Equal("Day 2", UnityEngine.Object.FindObjectOfType<NoteDaysPan>().dayKey);
+    }
+
+    [Fact]
+    public void CompanionDeathShowsDieViewAndPlayGoesOn()
+    {
+        NewGameAt(2);
+        Character carl = new Character(3, new Vector3(-5, -1.2f, -1));
+        GameManager.instance.JoinCha(carl);
+        carl.changeLivePar(Fairy.LivePara.hp, -100000);
+        Play.Run("wait 5");
+        Assert.True(Showing<DieView>() && UIController.instance.GetUI<DieView>().nameLabel.text == "Carl‧Moss");
+
+        Play.Run("call DieView.OnClickConfirm", "wait 1", "call HomePageView.OnClickStartGame", "wait 30");
+        Assert.True(Showing<HomePageView>() && GameManager.instance.user.chas.Single().isLeading);
+        Assert.Equal(9, GameManager.instance.currentHour);
+    }
+
+    [Fact]
+    public void NotebookTurnsPagesAndKeepsTheNightNote()
+    {
+        NewGameAt(3);
+        UIController.instance.Show<NoteBookView>();
+        Play.Run("wait 3");
+        NoteBookView notebook = UIController.instance.GetUI<NoteBookView>();
+        Assert.True(notebook.btnContinue.activeSelf && !notebook.btnRight.activeSelf);
+        Play.Run("call NoteBookView.LeftClickStart");
+        Assert.Equal(2, notebook.currentDay);
+        Assert.True(notebook.btnTimeShuttle.activeSelf && notebook.btnRight.activeSelf && !notebook.btnContinue.activeSelf);
+        Play.Run("call NoteBookView.RightClickStart");
+        Assert.Equal(3, notebook.currentDay);
+
+        notebook.noteLabel.text = "Cold night.\u3000";
+        PlayerPrefs.SetString("TempNote", "draft");
+        Play.Run("call NoteBookView.OnClick_ContinueOrGameOver", "wait 10");
+        Assert.Equal("Cold night.", SerializeData.instance.GetNoteBookDataByDay(4).desc);
+        Assert.False(PlayerPrefs.HasKey("TempNote"));
+
+        Play.Run("call CharaDialogView.OnClickConfirm");
+        UIController.instance.Show<NoteBookView>(0);
+        Play.Run("wait 1");
+        Assert.Equal(NoteBookView.NoteBookMode.ViewOnly, notebook.mode);
+        notebook.noteLabel.text = "Snow.";
+        Play.Run("call NoteBookView.OnClick_Back", "wait 1");
+        Assert.True(Showing<HomePageView>());
+        Assert.Equal(("Snow.", "Snow."), (GameManager.instance.user.nightNote, PlayerPrefs.GetString("TempNote")));
+    }
+
+    [Fact]
+    public void DiaryGoesBackToAnEarlierDayWithATicket()
+    {
+        NewGameAt(3);
+        Assert.Equal(5, GameReach.instance.GetShuttleCount());
+        Assert.True(SerializeData.instance.hasDayData(2) && PlayerPrefs.HasKey("Day_2_End") && !PlayerPrefs.HasKey("Day_3_End"));
+        OpenDiaryAt(2);
+        Play.Run("call NoteView.EnterBtnClick", "wait 1");
+        Assert.Equal("Day 2", DialogText("shuttleDayLabel"));
+
+        Play.Run("call PublicDialogView.OnClickConfirm", "wait 15");
+        Assert.Equal((2, 8), (GameManager.instance.currentDay, GameManager.instance.currentHour));
+        Assert.True(GameManager.instance.user.LeadCha.isAlive && Showing<HomePageView>());
+        Assert.Equal(4, GameReach.instance.GetShuttleCount());
+        Assert.True(!PlayerPrefs.HasKey("Day_3") && PlayerPrefs.HasKey("Day_2") && PlayerPrefs.HasKey("Day_2_End"));
+    }
+
+    [Fact]
+    public void DiaryRefusesWhileAnHourRunsOrWithoutSnapshot()
+    {
+        NewGameAt(3);
+        Play.Run("call HomePageView.OnClickStartGame", "wait 1");
+        OpenDiaryAt(2);
+        Play.Run("call NoteView.EnterBtnClick");
+        Assert.Contains("hint: Not while the hour runs.", Play.Run("screen"));
+        Assert.False(Showing<PublicDialogView>());
+
+        Play.Run("call NoteView.CloseBtnClick", "wait 60", "call CharaDialogView.OnClickConfirm");
+        PlayerPrefs.DeleteKey("Day_3");
+        Play.Run("call HomePageView.OnClick_NotebookButton", "wait 1", "call NoteView.EnterBtnClick", "wait 1");
+        Assert.Equal("Day 3 has no record.", DialogText("messageLabel"));
+        Assert.Equal((3, 5), (GameManager.instance.currentDay, GameReach.instance.GetShuttleCount()));
+    }
+
+    static void Finish()
+    {
+        Play.Run("call GameManager.StartNewDay 29", "wait 10", "call CharaDialogView.OnClickConfirm", "call GameManager.EndDay");
+        for (int i = 0; i < 40 && !Showing<ComicView>(); i++)
+            Play.Run("wait 0.5");
+    }
+
+    [Fact]
+    public void Day29EndsTheGameWithTheComicAndTheUnlock()
+    {
+        NewGameAt(1);
+        string log = Log(Finish);
+        Assert.Contains("PostLeaderboard Complate_1\t<LEADERBOARD_ID_COMPLATE_1>\t0\tFalse", log);
+        Assert.True(Showing<ComicView>());
+        Assert.Equal(("1", "0"), (PlayerPrefs.GetString("CompleteCharacter"), PlayerPrefs.GetString("CompleteMissionNum_1")));
+
+        Play.Run("wait 3", "call ComicView.OnClickShowNextStep", "wait 1", "call ComicView.OnClickSkip", "wait 3");
+        Assert.True(Showing<MainMenuView>());
+        Assert.Equal("Ben can now be played.", DialogText("messageLabel"));
+        Assert.False(PlayerPrefs.HasKey("ShowNewChaDialog"));
+    }
+
+    [Fact]
+    public void ASecondCompletionKeepsTheRecordAndShowsNoUnlock()
+    {
+        NewGameAt(1);
+        PlayerPrefs.SetString("CompleteCharacter", "1");
+        PlayerPrefs.SetString("CompleteMissionNum_1", "4");
+        Finish();
+        Play.Run("call ComicView.OnClickSkip", "wait 3");
+        Assert.True(Showing<MainMenuView>() && !Showing<PublicDialogView>());
+        Assert.Equal(("1", "4"), (PlayerPrefs.GetString("CompleteCharacter"), PlayerPrefs.GetString("CompleteMissionNum_1")));
+        Assert.False(PlayerPrefs.HasKey("ShowNewChaDialog"));
+    }
+
+    static void BuyFromTheDiary(bool paid)
+    {
+        OpenDiaryAt(2);
+        Play.Run("call NoteView.EnterBtnClick", "wait 2");
+        Assert.Equal("Buy for 0.99 USD and get 5 tickets?", DialogText("notEnoughLabel"));
+        if (paid)
+            UnityPurchasing.TestSetNextPurchasePaid(Receipt);
+        Play.Run("call PublicDialogView.OnClickConfirm", "wait 2");
+    }
+
+    [Fact]
+    public void WithoutTicketsAnUnpaidPurchaseAddsNone()
+    {
+        NewGameAt(3);
+        PlayerPrefs.SetString("Shuttle", "0");
+        BuyFromTheDiary(false);
+        Assert.True(Showing<NoteView>() && !Showing<PublicDialogView>());
+        Assert.Equal((0, 3), (GameReach.instance.GetShuttleCount(), GameManager.instance.currentDay));
+    }
+
+    [Fact]
+    public void APaidReceiptIsRefusedOnlineAndUncheckedOffline()
+    {
+        NewGameAt(3);
+        PlayerPrefs.SetString("Shuttle", "0");
+        Online(() =>
+        {
+            BuyFromTheDiary(true);
+            Assert.Equal("Check failed.", DialogText("messageLabel"));
+            Assert.Equal("OK", DialogText("confirmLabel"));
+            Play.Run("call PublicDialogView.OnClickConfirm", "wait 1");
+        });
+        Assert.True(Showing<NoteView>() && GameReach.instance.GetShuttleCount() == 0);
+
+        BuyFromTheDiary(true);
+        Assert.Equal("No connection.", DialogText("messageLabel"));
+        Assert.Equal("Retry", DialogText("confirmLabel"));
+        Play.Run("call PublicDialogView.OnClickCancel", "wait 1");
+        Assert.True(Showing<NoteView>() && GameReach.instance.GetShuttleCount() == 0);
+    }
+
+    [Fact]
+    public void GiftGivesATicketAfterEightHoursOfServerTime()
+    {
+        GiftView gift = null;
+        BoxCollider button = null;
+        Online(() =>
+        {
+            Play.Boot();
+            gift = UnityEngine.Object.FindObjectOfType<GiftView>();
+            button = gift.GetComponentInChildren<BoxCollider>();
+            Play.Run("wait 2");
+            long saved = long.Parse(PlayerPrefs.GetString(GiftView.GiftTimeKey));
+            Assert.InRange(DateTimeOffset.UtcNow.ToUnixTimeSeconds() - saved, -5, 5);
+            Assert.InRange(gift.GiftLeftTime, GiftView.GiftTimeDis - 5, GiftView.GiftTimeDis);
+            Assert.Contains(gift.GetComponentsInChildren<UILabel>(), l => l.text.StartsWith("07:59:"));
+            Assert.False(button.enabled);
+
+            PlayerPrefs.SetString(GiftView.GiftTimeKey, (saved - GiftView.GiftTimeDis + 3).ToString());
+            gift.NewTimeStateCheck();
+            Play.Run("wait 1");
+            Assert.True(gift.GiftLeftTime is >= 1 and <= 3 && !button.enabled);
+            Play.Run("wait 5");
+            Assert.True(button.enabled);
+            Play.Run("call GiftView.OnGiftBtnClick", "wait 1");
+        });
+        Assert.Equal((6, "1", false), (GameReach.instance.GetShuttleCount(), DialogText("giftNumLabel"), button.enabled));
+
+        Play.Run("call PublicDialogView.OnClickConfirm", "wait 1");
+        Assert.Contains("nowifi", gift.GetComponentsInChildren<UISprite>().Select(s => s.spriteName));
+    }
+
+    [Fact]
+    public void AchievementsNeverSignInAndPlayGoesOn()
+    {
+        NewGameAt(1);
+        PlayerPrefs.SetString("GameTime", "150");
+        string log = Log(() =>
+        {
+            GameAchievementManager.instance.CompleteAchivement("JoinCha");
+            GameAchievementManager.instance.CompleteAchivement("NoSuchKey");
+            GameAchievementManager.instance.ShowAchievement();
+            GameAchievementManager.instance.ShowLearderboard();
+            GameAchievementManager.instance.PostLeaderboard("Complate_1");
+            Play.Run("call HomePageView.OnClickStartGame", "wait 30");
+        });
+        Assert.False(Social.localUser.authenticated);
+        Assert.Contains("PostLeaderboard Complate_1\t<LEADERBOARD_ID_COMPLATE_1>\t2\tFalse", log);
+        File.WriteAllText("/tmp/je/ach.txt", log); Assert.DoesNotContain("Exception", log);
+        Assert.Equal(9, GameManager.instance.currentHour);
+    }
+}
