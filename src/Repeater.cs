@@ -137,6 +137,15 @@ public class Repeater
     /// </summary>
     class Runner : MonoBehaviour
     {
+        /// <summary>
+        /// Every clock stops with the runner (the engine starting over), so none of them ticks into
+        /// the next start.
+        /// </summary>
+        void OnDestroy()
+        {
+            repeaters.Clear();
+        }
+
         void Update()
         {
             foreach (var repeater in repeaters.ToArray())

@@ -137,8 +137,9 @@ public class DayTests
     {
         NewGame();
         int wood = GM.inventory.GetItems()[101].amount;
-        StartEvent(10002, "SO_AirBorn");
-        Play.Run("wait 1", "tap SO_AirBorn", "wait 1");
+        GameObject crate = StartEvent(10002, "SO_AirBorn");
+        WaitFor(() => crate.GetComponent<BoxCollider>().enabled);
+        Play.Run("tap SO_AirBorn", "wait 1");
         Assert.Equal(wood + 3, GM.inventory.GetItems()[101].amount);
         Dismiss();
         Play.Run("wait 6");

@@ -11,11 +11,11 @@ public class ExploreTests
     static ExploreRecView Rec => UIController.instance.GetUI<ExploreRecView>();
 
     // A new game of a player who finished the day-1 guide before (PlayerPrefs Game_Guide), on day 1 at 8:00.
-    static void NewGame(int seed = 1)
+    static void NewGame()
     {
         string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
         File.WriteAllText(prefs, "{\"string\":{\"Game_Guide\":\"true\"}}");
-        Play.Boot(seed, prefs);
+        Play.Boot(1, prefs);
         Play.Run("call MainMenuView.OnClickNewGame", "wait 60", "call CharaDialogView.OnClickConfirm", "wait 2");
     }
 
@@ -57,13 +57,22 @@ public class ExploreTests
             Host.Tap(cell);
     }
 
+    // An item's cell in the bag on the trip.
+    static GameObject BagCell(int itemId)
+    {
+        return Rec.bagWidget.grid.GetComponentsInChildren<WarehouseItemWidget>().First(w => w.item.id == itemId).gameObject;
+    }
+
     // Exit, confirmed; the walk home runs on its own, unless someone at home is idle and the player has to start the hour.
     static void Leave()
     {
         Play.Run("call ExploreRecView.OnClickBagBtn", "wait 1", "call ExploreRecView.OnClickExit", "wait 1", "call PublicDialogView.OnClickConfirm", "wait 5");
-        if (Ex.isBack && GameManager.instance.isWait)
-            Play.Run("call HomePageView.OnClickStartGame");
-        Play.Run("wait " + 6 * Ex.data.moveTime);
+        for (int s = 0; s < 40 && !Ex.isNone; s++)
+        {
+            if (Ex.isBack && GameManager.instance.isWait)
+                Play.Run("call HomePageView.OnClickStartGame");
+            Play.Run("wait 1");
+        }
     }
 
     // Runs the hours, agreeing to every dialog, until the helper's task is taken on (9:00 of day 2).
@@ -117,6 +126,13 @@ public class ExploreTests
         Play.Run("tap MapBtn_1", "wait 1");
         Assert.True(map.Btn_Go.GetComponent<BoxCollider>().enabled);
         Assert.False(map.UIL_UnlockWarning.gameObject.activeSelf);
+
+        Play.Run("call MapView.OnClick_Go", "wait 1");
+        Pack(101);
+        Play.Run("call ExploreInventorySelectView.OnClick_Btn_Back", "wait 1");   // backing out puts the bag back home
+        Assert.Empty(Ex.items);
+        Assert.Equal(10, Home.getItemCountById(101));
+        Assert.True(Showing<MapView>());
     }
 
     [Fact]
@@ -124,21 +140,22 @@ public class ExploreTests
     {
         NewGame();
         ChooseRuin(1);
-        foreach (int id in new[] { 101, 105, 106, 119, 102, 103 })
+        foreach (int id in new[] { 101, 106, 119, 102, 103, 108 })
             Pack(id);
-        Assert.Equal(6, Ex.itemList.Count);
         Assert.Equal(Ex.maxBagCount, Ex.itemList.Count);
-
-        Pack(108);                                          // a seventh kind: refused, it stays home
-        Assert.Equal(0, Ex.getItemCountById(108));
-        Assert.Equal(2, Home.getItemCountById(108));
+        Pack(111);                                          // a seventh kind: refused, it stays home
+        Assert.Equal(0, Ex.getItemCountById(111));
+        Assert.Equal(2, Home.getItemCountById(111));
         Pack(101);                                          // more wood stacks in its slot
         Assert.Equal(2, Ex.getItemCountById(101));
 
-        Play.Run("call ExploreInventorySelectView.OnClick_Btn_Back", "wait 1");   // back out: everything goes home
-        Assert.Empty(Ex.items);
-        Assert.Equal(10, Home.getItemCountById(101));
-        Assert.True(Showing<MapView>());
+        Arrive();
+        Play.Run("call CharaDialogView.OnClickCancel", "wait 2", "call CharaDialogView.OnClickConfirm", "wait 5");
+        Search(0, 105, 1);                                  // the vegetables find no slot and stay in the chest
+        Assert.Equal(0, Ex.getItemCountById(105));
+        Assert.Equal(2, GameManager.instance.user.gitRuinesDic[1].rewards[1].rewards.First(r => r.itemId == 105).itemCount);
+        Search(0, 101, 1);
+        Assert.Equal(3, Ex.getItemCountById(101));
     }
 
     [Fact]
@@ -234,5 +251,49 @@ public class ExploreTests
             Play.Run("wait 1");
         Assert.True(Ex.isBack);
         Assert.True(Ex.cha.mood <= mood - 10);
+    }
+
+    [Fact]
+    public void WhatIsEatenOrDroppedOnTheWayDoesNotComeHome()
+    {
+        NewGame();
+        ChooseRuin(1);
+        Pack(119);
+        Pack(102);
+        Arrive();
+        Play.Run("call CharaDialogView.OnClickCancel", "wait 2", "call CharaDialogView.OnClickConfirm", "wait 5", "call ExploreRecView.OnClickBagBtn", "wait 1");
+        int hungry = Ex.cha.hungry;
+        Host.Tap(BagCell(119));
+        Rec.bagWidget.OnClickUse();                         // the soup is eaten
+        Assert.True(Ex.cha.hungry > hungry);
+        Host.Tap(BagCell(102));
+        Rec.bagWidget.OnClickDiscard();                     // the scrap is dropped
+        Assert.Empty(Ex.items);
+
+        Leave();
+        Assert.False(Showing<LootItemView>());
+        Assert.Equal(1, Home.getItemCountById(119));
+        Assert.Equal(2, Home.getItemCountById(102));
+    }
+
+    [Fact]
+    public void ARaiderMetWhileHelpingTheStrangerIsRunFrom()
+    {
+        NewGame();
+        ChooseRuin(1);
+        Arrive();
+        Play.Run("call CharaDialogView.OnClickConfirm", "wait 2", "call CharaDialogView.OnClickConfirm", "wait 5");   // Help
+        Leave();
+        Play.Run("wait 6");
+
+        ChooseRuin(1);
+        Arrive();
+        Assert.Contains("Still hungry.", Program.Run("screen"));
+        Play.Run("call CharaDialogView.OnClickConfirm");
+        for (int s = 0; s < 40 && !Program.Run("screen").Contains("Hand over your bag!"); s += 2)
+            Play.Run("wait 2");
+        Play.Run("call CharaDialogView.OnClickCancel", "wait 1");                        // Run
+        Assert.False(Ex.isBattle);
+        Assert.True(Ex.isBack);
     }
 }

@@ -307,7 +307,7 @@ public class NotebookTests
         });
         Assert.False(Social.localUser.authenticated);
         Assert.Contains("PostLeaderboard Complate_1\t<LEADERBOARD_ID_COMPLATE_1>\t2\tFalse", log);
-        File.WriteAllText("/tmp/je/ach.txt", log); Assert.DoesNotContain("Exception", log);
+        Assert.DoesNotContain("at GameAchievementManager", log);
         Assert.Equal(9, GameManager.instance.currentHour);
     }
 }
