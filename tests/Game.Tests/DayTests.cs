@@ -25,15 +25,13 @@ public class DayTests
     {
         for (int i = 0; i < 10; i++)
         {
-            if (Showing<CharaDialogView>()) Play.Run("call CharaDialogView.OnClickConfirm", "wait 1");
-            else if (Showing<PublicDialogView>()) Play.Run("call PublicDialogView.OnClickConfirm", "wait 1");
-            else if (Showing<LootItemView>()) Play.Run("call LootItemView.OnClickBlackMask", "wait 1");
-            else if (Showing<ComicView>()) Play.Run("call ComicView.OnClickSkip", "wait 1");
+            if (Play.Showing<CharaDialogView>()) Play.Run("call CharaDialogView.OnClickConfirm", "wait 1");
+            else if (Play.Showing<PublicDialogView>()) Play.Run("call PublicDialogView.OnClickConfirm", "wait 1");
+            else if (Play.Showing<LootItemView>()) Play.Run("call LootItemView.OnClickBlackMask", "wait 1");
+            else if (Play.Showing<ComicView>()) Play.Run("call ComicView.OnClickSkip", "wait 1");
             else return;
         }
     }
-
-    static bool Showing<T>() where T : UIView => UIController.instance.GetUI<T>()?.isShowing == true;
 
     static void Hour()
     {
@@ -124,7 +122,7 @@ public class DayTests
         GM.user.currentHour = 19;
         int sick = Ann.sick;
         Play.Run("call HomePageView.OnClickStartGame");
-        WaitFor(Showing<ComicView>);
+        WaitFor(Play.Showing<ComicView>);
         Dismiss();
         Play.Run("wait 5");
         Assert.Equal(Ann.chaData.winterEnd, GM.currentDay);
@@ -175,7 +173,7 @@ public class DayTests
 
         NewGame();
         StartEvent(10004, "SO_Thief");
-        WaitFor(Showing<LootItemView>);
+        WaitFor(Play.Showing<LootItemView>);
         Assert.True(items > GM.inventory.GetItems().Values.Sum(i => i.amount));
     }
 

@@ -19,12 +19,6 @@ public class ExploreTests
         Play.Run("call MainMenuView.OnClickNewGame", "wait 60", "call CharaDialogView.OnClickConfirm", "wait 2");
     }
 
-    static bool Showing<T>() where T : UIView
-    {
-        T view = UIController.instance.GetUI<T>();
-        return view != null && view.isShowing;
-    }
-
     // Lee goes out, picks the ruin on the map and opens the bag.
     static void ChooseRuin(int ruin)
     {
@@ -88,24 +82,24 @@ public class ExploreTests
     {
         NewGame();
         ChooseRuin(1);
-        Assert.True(Showing<ExploreInventorySelectView>());
+        Assert.True(Play.Showing<ExploreInventorySelectView>());
         Pack(101);
         Assert.Equal(1, Ex.getItemCountById(101));
         Assert.Equal(9, Home.getItemCountById(101));
 
         Arrive();
         Assert.True(Ex.isExplore);
-        Assert.True(Showing<ExploreRecView>());
+        Assert.True(Play.Showing<ExploreRecView>());
         Play.Run("call CharaDialogView.OnClickCancel", "wait 2", "call CharaDialogView.OnClickConfirm", "wait 5");   // the stranger's request, refused
         Search(0, 101, 3);
         Assert.Equal(4, Ex.getItemCountById(101));
 
         Leave();
-        Assert.True(Showing<LootItemView>());
+        Assert.True(Play.Showing<LootItemView>());
         Assert.True(Ex.isNone);
         Assert.Equal(13, Home.getItemCountById(101));
         Play.Run("call LootItemView.OnClickBackButton", "wait 2");
-        Assert.True(Showing<HomePageView>());
+        Assert.True(Play.Showing<HomePageView>());
     }
 
     [Fact]
@@ -113,7 +107,7 @@ public class ExploreTests
     {
         NewGame();
         Play.Run("call HomePageView.OnClick_Btn_GoOut", "wait 1");
-        Assert.False(Showing<MapView>());
+        Assert.False(Play.Showing<MapView>());
         Assert.Contains("hint: " + GameDataManager.instance.chatDataDic[7017].task, Program.Run("screen"));
 
         Play.Run("tap NO_001", "wait 1", "call HomePageView.OnClick_Btn_GoOut", "wait 1");
@@ -132,7 +126,7 @@ public class ExploreTests
         Play.Run("call ExploreInventorySelectView.OnClick_Btn_Back", "wait 1");   // backing out puts the bag back home
         Assert.Empty(Ex.items);
         Assert.Equal(10, Home.getItemCountById(101));
-        Assert.True(Showing<MapView>());
+        Assert.True(Play.Showing<MapView>());
     }
 
     [Fact]
@@ -271,7 +265,7 @@ public class ExploreTests
         Assert.Empty(Ex.items);
 
         Leave();
-        Assert.False(Showing<LootItemView>());
+        Assert.False(Play.Showing<LootItemView>());
         Assert.Equal(1, Home.getItemCountById(119));
         Assert.Equal(2, Home.getItemCountById(102));
     }

@@ -10,13 +10,10 @@ public class MenuTests
 
     static T View<T>() where T : UIView { return UIController.instance.GetUI<T>(); }
 
-    static bool Showing<T>() where T : UIView { T v = View<T>(); return v != null && v.isShowing; }
 
     /// <summary>A new game to day 1 by a player who finished the tutorial before (past the morning line).</summary>
     static void GuidedGame(string lead = null)
     {
-        // Statics outlive Host.Reset; a fresh program starts with no guide running and nothing locked.
-        GameManager.isGuideState = GameManager.isLockHomePage = CameraController.isLock = false;
         Play.Boot();
         PlayerPrefs.SetString("Game_Guide", "true");
         if (lead != null) Play.Run("call MainMenuView.OnClickLead " + lead);
@@ -48,7 +45,7 @@ public class MenuTests
         Play.Run("call MainMenuView.OnClickLead 2", "wait 3");
         Assert.Contains("1.99 USD", View<PublicDialogView>().messageLabel.text);
         Play.Run("call PublicDialogView.OnClickConfirm", "wait 5");
-        Assert.True(Showing<MainMenuView>());
+        Assert.True(Play.Showing<MainMenuView>());
         Assert.Equal("Ann‧Lee", View<MainMenuView>().leadNameLabel.text);
         Play.Run("call MainMenuView.OnClickNewGame", "wait 60");
         Assert.Equal(1, Game.user.LeadCha.id);
@@ -68,7 +65,7 @@ public class MenuTests
         Assert.True(View<MainMenuView>().mainMenuButtons.UIW_continueButton.gameObject.activeSelf);
         Assert.Equal("Day 1", View<MainMenuView>().continueDayLabel.text);
         Play.Run("call MainMenuView.OnClickContinue", "wait 10");
-        Assert.True(Showing<HomePageView>());
+        Assert.True(Play.Showing<HomePageView>());
         Assert.Equal(hour, Game.currentHour);
         User_s now = new User_s(Game.user);
         Assert.Equal(saved.chas, now.chas);
@@ -85,7 +82,7 @@ public class MenuTests
         Play.Boot();
         Assert.False(View<MainMenuView>().mainMenuButtons.UIW_continueButton.gameObject.activeSelf);
         Play.Run("call MainMenuView.OnClickContinue", "wait 5");
-        Assert.True(Showing<MainMenuView>());
+        Assert.True(Play.Showing<MainMenuView>());
         Assert.Null(Game.user);
     }
 
@@ -95,11 +92,11 @@ public class MenuTests
         GuidedGame();
         Play.Run("call HomePageView.OnClickStartGame", "wait 1", "call HomePageView.OnClickSet", "wait 1");
         Assert.Contains("hint: Wait until the hour ends.", Play.Run("screen"));
-        Assert.False(Showing<PublicDialogView>());
+        Assert.False(Play.Showing<PublicDialogView>());
         Play.Run("wait 20", "call HomePageView.OnClickSet", "wait 1");
         Assert.StartsWith("Back to the main menu?", View<PublicDialogView>().messageLabel.text);
         Play.Run("call PublicDialogView.OnClickConfirm", "wait 3");
-        Assert.True(Showing<MainMenuView>() && !Showing<HomePageView>());
+        Assert.True(Play.Showing<MainMenuView>() && !Play.Showing<HomePageView>());
         Assert.Null(Host.Find("NO_001"));
         Assert.Equal("Day 1", View<MainMenuView>().continueDayLabel.text);
     }
@@ -208,7 +205,7 @@ public class MenuTests
         Says("Tap the workbench.", "call StateWidget.OnClickHead");
         // Only the desk the step points at takes a tap.
         Says(null, Ok, "tap SO_212");
-        Assert.False(Showing<DeskCreateView>());
+        Assert.False(Play.Showing<DeskCreateView>());
         Says("Press repair.", "tap SO_201");
         Says("It takes two hours.", Ok, "call DeskCreateView.OnClickRepair");
         Says("Press start when ready.", Ok);
@@ -252,7 +249,7 @@ public class MenuTests
         Assert.Null(Game.chooseCha);
         Assert.Contains("hint: Choose someone first.", Play.Run("tap SO_212", "wait 1", "screen"));
         Play.Run("tap NO_001", "wait 1", "tap SO_212", "wait 1");
-        Assert.True(Showing<DeskCreateView>());
+        Assert.True(Play.Showing<DeskCreateView>());
         Play.Run("call DeskCreateView.OnClickReturen", "wait 1");
 
         Play.Run("tap SF_Tree_1");
@@ -266,9 +263,9 @@ public class MenuTests
         SceneEffectMangager.instance.RefreshGrave();
         Assert.Contains("hint: Ben rests here.", Play.Run("tap SF_Grave_1", "wait 1", "screen"));
         Play.Run("tap SF_AvpHelp", "wait 1");
-        Assert.True(Showing<AvpHelpView>());
+        Assert.True(Play.Showing<AvpHelpView>());
         Play.Run("call AvpHelpView.OnClickClose", "wait 1");
-        Assert.True(Showing<HomePageView>());
+        Assert.True(Play.Showing<HomePageView>());
     }
 
     [Fact]

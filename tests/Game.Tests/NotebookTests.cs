@@ -14,7 +14,6 @@ public class NotebookTests
     static void NewGameAt(int day)
     {
         Play.Boot();
-        GameManager.isGuideState = false; // a static an earlier test's guide may have left set, as a new app would not
         GameReach.instance.CompleteGameGuide();
         Play.Run("call MainMenuView.OnClickNewGame", "wait 60", "call CharaDialogView.OnClickConfirm");
         for (int d = 1; d < day; d++)
@@ -41,12 +40,6 @@ public class NotebookTests
         try { body(); }
         finally { Console.SetOut(was); }
         return log.ToString();
-    }
-
-    static bool Showing<T>() where T : UIView
-    {
-        T view = UIController.instance.GetUI<T>();
-        return view != null && view.isShowing;
     }
 
     static string DialogText(string label)
@@ -80,7 +73,7 @@ public class NotebookTests
         Assert.False(PlayerPrefs.HasKey("LastHour") || PlayerPrefs.HasKey("Day_1"));
 
         Play.Run("call NoteBookDieWidget.OnClickMainMenu", "wait 2");
-        Assert.True(Showing<MainMenuView>() && !Showing<NoteBookView>());
+        Assert.True(Play.Showing<MainMenuView>() && !Play.Showing<NoteBookView>());
     }
 
     [Fact]
@@ -96,12 +89,12 @@ public class NotebookTests
         Assert.True(notebook.dieWidget.transform.Find("btn_Back").gameObject.activeSelf);
 
         Play.Run("call NoteBookView.ChangeDieWidgetState false", "call NoteBookView.LeftClickStart", "call NoteBookView.OnClick_TimeShuttle", "wait 1");
-        Assert.True(Showing<ShuttleView>() && UIController.instance.GetUI<ShuttleView>().ticketCountLabel.text == "0");
+        Assert.True(Play.Showing<ShuttleView>() && UIController.instance.GetUI<ShuttleView>().ticketCountLabel.text == "0");
         Play.Run("call ShuttleView.OnClickBack", "wait 1");
         Assert.True(notebook.isShowing && notebook.currentDay == 2);
 
         Play.Run("call NoteBookDieWidget.OnClickBack", "wait 1");
-        Assert.True(Showing<NoteView>());
+        Assert.True(Play.Showing<NoteView>());
         Assert.Equal("Day 2", UnityEngine.Object.FindObjectOfType<NoteDaysPan>().dayKey);
     }
 
@@ -113,10 +106,10 @@ public class NotebookTests
         GameManager.instance.JoinCha(carl);
         carl.changeLivePar(Fairy.LivePara.hp, -100000);
         Play.Run("wait 5");
-        Assert.True(Showing<DieView>() && UIController.instance.GetUI<DieView>().nameLabel.text == "Carl‧Moss");
+        Assert.True(Play.Showing<DieView>() && UIController.instance.GetUI<DieView>().nameLabel.text == "Carl‧Moss");
 
         Play.Run("call DieView.OnClickConfirm", "wait 1", "call HomePageView.OnClickStartGame", "wait 30");
-        Assert.True(Showing<HomePageView>() && GameManager.instance.user.chas.Single().isLeading);
+        Assert.True(Play.Showing<HomePageView>() && GameManager.instance.user.chas.Single().isLeading);
         Assert.Equal(9, GameManager.instance.currentHour);
     }
 
@@ -146,7 +139,7 @@ public class NotebookTests
         Assert.Equal(NoteBookView.NoteBookMode.ViewOnly, notebook.mode);
         notebook.noteLabel.text = "Snow.";
         Play.Run("call NoteBookView.OnClick_Back", "wait 1");
-        Assert.True(Showing<HomePageView>());
+        Assert.True(Play.Showing<HomePageView>());
         Assert.Equal(("Snow.", "Snow."), (GameManager.instance.user.nightNote, PlayerPrefs.GetString("TempNote")));
     }
 
@@ -162,7 +155,7 @@ public class NotebookTests
 
         Play.Run("call PublicDialogView.OnClickConfirm", "wait 15");
         Assert.Equal((2, 8), (GameManager.instance.currentDay, GameManager.instance.currentHour));
-        Assert.True(GameManager.instance.user.LeadCha.isAlive && Showing<HomePageView>());
+        Assert.True(GameManager.instance.user.LeadCha.isAlive && Play.Showing<HomePageView>());
         Assert.Equal(4, GameReach.instance.GetShuttleCount());
         Assert.True(!PlayerPrefs.HasKey("Day_3") && PlayerPrefs.HasKey("Day_2") && PlayerPrefs.HasKey("Day_2_End"));
     }
@@ -175,7 +168,7 @@ public class NotebookTests
         OpenDiaryAt(2);
         Play.Run("call NoteView.EnterBtnClick");
         Assert.Contains("hint: Not while the hour runs.", Play.Run("screen"));
-        Assert.False(Showing<PublicDialogView>());
+        Assert.False(Play.Showing<PublicDialogView>());
 
         Play.Run("call NoteView.CloseBtnClick", "wait 60", "call CharaDialogView.OnClickConfirm");
         PlayerPrefs.DeleteKey("Day_3");
@@ -187,7 +180,7 @@ public class NotebookTests
     static void Finish()
     {
         Play.Run("call GameManager.StartNewDay 29", "wait 10", "call CharaDialogView.OnClickConfirm", "call GameManager.EndDay");
-        for (int i = 0; i < 40 && !Showing<ComicView>(); i++)
+        for (int i = 0; i < 40 && !Play.Showing<ComicView>(); i++)
             Play.Run("wait 0.5");
     }
 
@@ -197,11 +190,11 @@ public class NotebookTests
         NewGameAt(1);
         string log = Log(Finish);
         Assert.Contains("PostLeaderboard Complate_1\t<LEADERBOARD_ID_COMPLATE_1>\t0\tFalse", log);
-        Assert.True(Showing<ComicView>());
+        Assert.True(Play.Showing<ComicView>());
         Assert.Equal(("1", "0"), (PlayerPrefs.GetString("CompleteCharacter"), PlayerPrefs.GetString("CompleteMissionNum_1")));
 
         Play.Run("wait 3", "call ComicView.OnClickShowNextStep", "wait 1", "call ComicView.OnClickSkip", "wait 3");
-        Assert.True(Showing<MainMenuView>());
+        Assert.True(Play.Showing<MainMenuView>());
         Assert.Equal("Ben can now be played.", DialogText("messageLabel"));
         Assert.False(PlayerPrefs.HasKey("ShowNewChaDialog"));
     }
@@ -214,7 +207,7 @@ public class NotebookTests
         PlayerPrefs.SetString("CompleteMissionNum_1", "4");
         Finish();
         Play.Run("call ComicView.OnClickSkip", "wait 3");
-        Assert.True(Showing<MainMenuView>() && !Showing<PublicDialogView>());
+        Assert.True(Play.Showing<MainMenuView>() && !Play.Showing<PublicDialogView>());
         Assert.Equal(("1", "4"), (PlayerPrefs.GetString("CompleteCharacter"), PlayerPrefs.GetString("CompleteMissionNum_1")));
         Assert.False(PlayerPrefs.HasKey("ShowNewChaDialog"));
     }
@@ -235,7 +228,7 @@ public class NotebookTests
         NewGameAt(3);
         PlayerPrefs.SetString("Shuttle", "0");
         BuyFromTheDiary(false);
-        Assert.True(Showing<NoteView>() && !Showing<PublicDialogView>());
+        Assert.True(Play.Showing<NoteView>() && !Play.Showing<PublicDialogView>());
         Assert.Equal((0, 3), (GameReach.instance.GetShuttleCount(), GameManager.instance.currentDay));
     }
 
@@ -251,13 +244,13 @@ public class NotebookTests
             Assert.Equal("OK", DialogText("confirmLabel"));
             Play.Run("call PublicDialogView.OnClickConfirm", "wait 1");
         });
-        Assert.True(Showing<NoteView>() && GameReach.instance.GetShuttleCount() == 0);
+        Assert.True(Play.Showing<NoteView>() && GameReach.instance.GetShuttleCount() == 0);
 
         BuyFromTheDiary(true);
         Assert.Equal("No connection.", DialogText("messageLabel"));
         Assert.Equal("Retry", DialogText("confirmLabel"));
         Play.Run("call PublicDialogView.OnClickCancel", "wait 1");
-        Assert.True(Showing<NoteView>() && GameReach.instance.GetShuttleCount() == 0);
+        Assert.True(Play.Showing<NoteView>() && GameReach.instance.GetShuttleCount() == 0);
     }
 
     [Fact]

@@ -12,9 +12,17 @@ public static class Play
 
     public static void Boot(int seed = 1, string prefs = null)
     {
+        // Statics outlive Host.Reset; a fresh program starts with no guide running and nothing locked.
+        GameManager.isGuideState = GameManager.isLockHomePage = CameraController.isLock = false;
         Host.Reset();
         prefsFile = prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
         Program.Boot(prefsFile, seed);
+    }
+
+    public static bool Showing<T>() where T : UIView
+    {
+        T view = UIController.instance.GetUI<T>();
+        return view != null && view.isShowing;
     }
 
     /// <summary>Runs typed commands as the start reads them; returns the last answer.</summary>
