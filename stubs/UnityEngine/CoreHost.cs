@@ -84,7 +84,7 @@ namespace UnityEngine
 			Tap(go);
 		}
 
-		// Two frames: the touch (and mouse button) goes down on the object's screen point, then comes up
+		// Two frames: the touch goes down on the object's screen point, then comes up
 		// there. In both, rays hit the object and TappedObject points at it; NGUI's OnPress(true), then
 		// OnPress(false) and OnClick, are sent to it as NGUI would, and then released (a button's handler)
 		// is called, before the scripts see the touch come up.
@@ -238,10 +238,6 @@ namespace UnityEngine
 					tapCount = 1
 				}
 			};
-			Input.mousePos = new Vector3(at.x, at.y, 0f);
-			Input.mouseDown = phase == TouchPhase.Began;
-			Input.mouseHeld = phase != TouchPhase.Ended;
-			Input.mouseUp = phase == TouchPhase.Ended;
 		}
 
 		static void Aim(GameObject hovered, GameObject rayTarget)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input. There is no device: keys, the mouse and touches are what the host delivers.
+// Stand-in for the Unity engine: Input. There is no device: keys and touches are what the host delivers.
 using System;
 using System.Collections.Generic;
 
@@ -39,8 +39,6 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
 		internal static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
-		internal static bool mouseDown, mouseHeld, mouseUp;
-		internal static Vector3 mousePos;
 
 		internal static void Clear()
 		{
@@ -48,7 +46,6 @@ namespace UnityEngine
 			keysDown.Clear();
 			keysHeld.Clear();
 			keysUp.Clear();
-			mouseDown = mouseHeld = mouseUp = false;
 		}
 
 		public static int touchCount { get { return touchList.Length; } }
@@ -65,10 +62,5 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-
-		public static Vector3 mousePosition { get { return mousePos; } }
-		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 	}
 }

@@ -36,7 +36,6 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) { Scheduler.Stop(this, routine); }
 		public void StopCoroutine(Coroutine routine) { Scheduler.Stop(this, routine); }
 		public void StopCoroutine(string methodName) { Scheduler.Stop(this, methodName); }
-		public void StopAllCoroutines() { Scheduler.StopAll(this); }
 
 		public void Invoke(string methodName, float time) { Scheduler.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Scheduler.AddInvoke(this, methodName, time, repeatRate); }

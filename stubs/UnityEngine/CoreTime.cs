@@ -6,14 +6,12 @@ namespace UnityEngine
 	public static class Time
 	{
 		static double scaledTime;
-		static double unscaledTotal;
 		static double fixedTotal;
 		static float savedDeltaTime;
 
 		public static float time { get { return (float)scaledTime; } }
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float realtimeSinceStartup { get { return (float)unscaledTotal; } }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
 		internal const float fixedDeltaTime = 0.02f;
@@ -22,7 +20,6 @@ namespace UnityEngine
 		{
 			frameCount++;
 			unscaledDeltaTime = step;
-			unscaledTotal += step;
 			deltaTime = step * timeScale;
 			scaledTime += deltaTime;
 		}

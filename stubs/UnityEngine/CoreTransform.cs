@@ -155,13 +155,6 @@ namespace UnityEngine
 				Engine.ActivationChanged(go, after);
 		}
 
-		public int childCount { get { return children.Count; } }
-
-		public Transform GetChild(int index)
-		{
-			return children[index];
-		}
-
 		// A direct child by name, or a path of names separated by '/'. On a placeholder a missing
 		// child is made blank.
 		public Transform Find(string name)

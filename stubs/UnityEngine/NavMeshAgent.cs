@@ -24,7 +24,6 @@ namespace UnityEngine.AI
 		public float stoppingDistance { get; set; }
 		public bool isStopped { get; set; }
 
-		public bool hasPath { get { return pathSet; } }
 
 		public Vector3 destination
 		{

@@ -1,34 +1,12 @@
-// Stand-in for the Unity engine: ParticleSystem (holds whether it plays; no particles).
+// Stand-in for the Unity engine: ParticleSystem (no particles; nothing here reads whether it plays).
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
 	{
-		bool playing;
-		bool paused;
+		public void Play(bool withChildren = true) { }
 
-		public bool isPlaying { get { return playing; } }
-		public bool isPaused { get { return paused; } }
-		public bool isStopped { get { return !playing && !paused; } }
+		public void Pause(bool withChildren = true) { }
 
-		public void Play(bool withChildren = true)
-		{
-			playing = true;
-			paused = false;
-		}
-
-		public void Pause(bool withChildren = true)
-		{
-			if (playing)
-			{
-				playing = false;
-				paused = true;
-			}
-		}
-
-		public void Stop(bool withChildren = true)
-		{
-			playing = false;
-			paused = false;
-		}
+		public void Stop(bool withChildren = true) { }
 	}
 }

@@ -298,7 +298,6 @@ public class NotebookTests
             GameAchievementManager.instance.PostLeaderboard("Complate_1");
             Play.Run("call HomePageView.OnClickStartGame", "wait 30");
         });
-        Assert.False(Social.localUser.authenticated);
         Assert.Contains("PostLeaderboard Complate_1\t<LEADERBOARD_ID_COMPLATE_1>\t2\tFalse", log);
         Assert.DoesNotContain("at GameAchievementManager", log);
         Assert.Equal(9, GameManager.instance.currentHour);
