@@ -16,7 +16,6 @@ public class HTTPRequest
     /// </summary>
     public enum State
     {
-        Initial,
         Finished,
         Error,
         Timeout,

@@ -12,7 +12,7 @@ namespace UnityEngine
 		internal bool dontDestroyOnLoad;
 		internal int fillDepth;             // how many placeholder fills deep this blank object was made
 
-		// A blank object standing for art that carried components (see DESIGN.md, Placeholders).
+		// A blank object standing for art that carried components: a component it lacks is added blank when asked for.
 		public bool isPlaceholder;
 		public int layer;
 		public string tag = "Untagged";

@@ -28,7 +28,7 @@ namespace UnityEngine
 		// An active scene object by name, searched depth first ("a/b": the first b under the first a).
 		public static GameObject Find(string name) { return Engine.FindActive(name); }
 
-		// A blank scene object standing for art that carried components (see DESIGN.md, Placeholders).
+		// A blank scene object standing for art that carried components (a component it lacks is added blank when asked for).
 		public static GameObject CreatePlaceholder(string name)
 		{
 			GameObject go = new GameObject(name);

@@ -141,7 +141,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Blank objects standing for art: see DESIGN.md, Placeholders.
+	// Blank objects standing for art: blank components and children when asked for, null serialized references filled once.
 	internal static class Placeholders
 	{
 		const int MaxFillDepth = 3;
