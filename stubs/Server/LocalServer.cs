@@ -17,7 +17,7 @@ namespace Server
     /// (GAME_NET_HOST=127.0.0.1:port) keeping path and query, so it sees the game's own paths:
     /// "/" with app=life.time is the time service (the real current time), "/" otherwise is the
     /// resource server ping, /api/gameFail accepts the report, /api/shop/product/purchase refuses
-    /// the receipt. Anything else is 404.
+    /// the receipt. Anything else is 404. Each request answered is logged to standard output.
     /// </summary>
     public sealed class LocalServer : IDisposable
     {
@@ -122,6 +122,7 @@ namespace Server
                 body = "not found";
             }
 
+            Console.WriteLine("server\t" + path + "\t" + fields);
             byte[] bytes = Encoding.UTF8.GetBytes(body);
             context.Response.StatusCode = status;
             context.Response.ContentType = body.StartsWith("{") ? "application/json; charset=utf-8" : "text/plain; charset=utf-8";

@@ -83,7 +83,7 @@ public class NotebookTests
         PlayerPrefs.SetString("Shuttle", "0");
         string log = null;
         Online(() => log = Log(KillLead));
-        Assert.DoesNotContain("gameFail", log);
+        Assert.Matches("server\t/api/gameFail\t.*deathDay=3", log);
         Assert.True(PlayerPrefs.HasKey("Day_3") && PlayerPrefs.HasKey("LastHour"));
         NoteBookView notebook = UIController.instance.GetUI<NoteBookView>();
         Assert.True(notebook.dieWidget.transform.Find("btn_Back").gameObject.activeSelf);
