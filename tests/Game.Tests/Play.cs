@@ -15,6 +15,8 @@ public static class Play
         // Statics outlive Host.Reset; a fresh program starts with no guide running and nothing locked.
         GameManager.isGuideState = GameManager.isLockHomePage = CameraController.isLock = false;
         Host.Reset();
+        // The game takes its first language from the machine's (LANG); the tests read its English text.
+        Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
         prefsFile = prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
         Program.Boot(prefsFile, seed);
     }
