@@ -1,6 +1,6 @@
 using Xunit;
 
-public class BootTests
+public class BootTests : PlayTests
 {
     [Fact]
     public void StartShowsTheMainMenu()

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The hours and the days: the hour's ticks, day events, night, meeting, weather, temperature, winter, complaints.</summary>
-public class DayTests
+public class DayTests : PlayTests
 {
     static GameManager GM => GameManager.instance;
     static Character Ann => GM.user.LeadCha;

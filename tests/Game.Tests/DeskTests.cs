@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The desk jobs (work, build, repair, dismantle, collect) and the item jobs (eat and use, equip, blueprints).</summary>
-public class DeskTests
+public class DeskTests : PlayTests
 {
     static GameManager Game => GameManager.instance;
     static Character Ann => Game.user.chas[0];

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class ExploreTests
+public class ExploreTests : PlayTests
 {
     static ExploreController Ex => GameManager.instance.exploreController;
     static InventoryManager Home => GameManager.instance.inventory;

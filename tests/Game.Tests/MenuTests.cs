@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The main menu (new game, continue, settings), quitting to it, play time, the tutorial and the scene's taps.</summary>
-public class MenuTests
+public class MenuTests : PlayTests
 {
     static GameManager Game { get { return GameManager.instance; } }
 

@@ -6,7 +6,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>Death, the notebook and diary, going back in time, the ending, tickets, the gift and achievements.</summary>
-public class NotebookTests
+public class NotebookTests : PlayTests
 {
     const string Receipt = "{\"Store\":\"GooglePlay\",\"Payload\":\"receipt\"}";
 

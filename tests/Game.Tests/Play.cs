@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -9,6 +10,8 @@ using Xunit;
 public static class Play
 {
     public static string prefsFile;
+    // Every PlayerPrefs file the test has booted with, removed when it ends.
+    public static readonly List<string> prefsFiles = new List<string>();
 
     public static void Boot(int seed = 1, string prefs = null)
     {
@@ -18,6 +21,7 @@ public static class Play
         // The game takes its first language from the machine's (LANG); the tests read its English text.
         Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
         prefsFile = prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+        prefsFiles.Add(prefsFile);
         Program.Boot(prefsFile, seed);
     }
 
@@ -44,5 +48,17 @@ public static class Play
     {
         Boot(seed);
         Run("call MainMenuView.OnClickNewGame", "wait 60");
+    }
+}
+
+/// <summary>The test classes' base: when a test ends, its game goes and its PlayerPrefs files are removed.</summary>
+public abstract class PlayTests : IDisposable
+{
+    public void Dispose()
+    {
+        Host.Reset();
+        Host.SetPlayerPrefsFile(null);
+        Play.prefsFiles.ForEach(File.Delete);
+        Play.prefsFiles.Clear();
     }
 }
