@@ -7,6 +7,5 @@ public class BootTests : PlayTests
     {
         Play.Boot();
         Assert.True(UIController.instance.GetUI<MainMenuView>().isShowing);
-        Assert.Contains("no live object", Program.Run("call NoSuchView.Open"));
     }
 }

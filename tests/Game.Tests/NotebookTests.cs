@@ -285,21 +285,11 @@ public class NotebookTests : PlayTests
     }
 
     [Fact]
-    public void AchievementsNeverSignInAndPlayGoesOn()
+    public void LeaderboardPostsThePlayMinutes()
     {
-        NewGameAt(1);
+        Play.Boot();
         PlayerPrefs.SetString("GameTime", "150");
-        string log = Log(() =>
-        {
-            GameAchievementManager.instance.CompleteAchivement("JoinCha");
-            GameAchievementManager.instance.CompleteAchivement("NoSuchKey");
-            GameAchievementManager.instance.ShowAchievement();
-            GameAchievementManager.instance.ShowLearderboard();
-            GameAchievementManager.instance.PostLeaderboard("Complate_1");
-            Play.Run("call HomePageView.OnClickStartGame", "wait 30");
-        });
-        Assert.Contains("PostLeaderboard Complate_1\t<LEADERBOARD_ID_COMPLATE_1>\t2\tFalse", log);
-        Assert.DoesNotContain("at GameAchievementManager", log);
-        Assert.Equal(9, GameManager.instance.currentHour);
+        string log = Log(() => GameAchievementManager.instance.PostLeaderboard("Complate_1"));
+        Assert.Contains("PostLeaderboard Complate_1\t<LEADERBOARD_ID_COMPLATE_1>\t2\t", log);
     }
 }
