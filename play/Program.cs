@@ -68,9 +68,21 @@ public static class Program
 		// The loading screen's prefab opens it over the view underneath.
 		Host.CreatePrefab("Prefab/UI/View/LoadingView", typeof(LoadingView)).GetComponent<LoadingView>().keepOnScreenIfOtherUiOpen = true;
 		// The menu's prefab wires the settings page's sliders to its volume handlers.
-		GameSettingsView settings = Host.CreatePrefab("Prefab/UI/View/MainMenuView", typeof(MainMenuView)).GetComponent<MainMenuView>().gameSettingsView;
+		MainMenuView menu = Host.CreatePrefab("Prefab/UI/View/MainMenuView", typeof(MainMenuView)).GetComponent<MainMenuView>();
+		GameSettingsView settings = menu.gameSettingsView;
 		settings.UIS_soundEffectSlider.onChange.Add(new EventDelegate(settings, "OnUpdateSoundVolume"));
 		settings.UIS_musicEffectSlider.onChange.Add(new EventDelegate(settings, "OnUpdateMusicVolume"));
+		// Each of its pages keeps its parts in the container that fades the page in and out.
+		foreach (MainMenuSubView page in new MainMenuSubView[] { settings, menu.developerPageSubView })
+			foreach (Transform part in page.transform.Cast<Transform>().Where(t => t != page.UIW_container.transform).ToList())
+				part.SetParent(page.UIW_container.transform);
+		// The dialogs' button labels sit on the buttons they show only when offered.
+		PublicDialogView dialog = Host.CreatePrefab("Prefab/UI/View/PublicDialogView", typeof(PublicDialogView)).GetComponent<PublicDialogView>();
+		dialog.confirmLabel.transform.SetParent(dialog.confirmBtn.transform);
+		dialog.cancelLabel.transform.SetParent(dialog.cancelBtn.transform);
+		CharaDialogView line = Host.CreatePrefab("Prefab/UI/View/CharaDialogView", typeof(CharaDialogView)).GetComponent<CharaDialogView>();
+		line.confirmLabel.transform.SetParent(line.confirmBtn.transform);
+		line.cancelLabel.transform.SetParent(line.cancelBtn.transform);
 		// The desk panel locks the scene camera while it shows (DeskCreateView.RefreshMode) and frees it when it hides.
 		DeskCreateView deskView = Host.CreatePrefab("Prefab/UI/View/DeskCreateView", typeof(DeskCreateView)).GetComponent<DeskCreateView>();
 		deskView.isMaskView = true;
@@ -219,6 +231,28 @@ public static class Program
 				case "wait":
 					Host.RunSeconds(float.Parse(words[1]));
 					return "waited " + words[1] + " s";
+				case "hold":
+					if (Host.Find(words[1]) == null) return "no object named " + words[1];
+					Host.Hold(Host.Find(words[1]), float.Parse(words[2]));
+					return "held " + words[1] + " for " + words[2] + " s";
+				case "pause":
+				case "resume":
+					Host.Pause(words[0] == "pause");
+					return words[0] == "pause" ? "paused" : "resumed";
+				case "pan":
+					// One finger from the screen's centre, moved by DX, DY pixels.
+					Vector2 centre = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+					Host.TouchMove(centre, centre + new Vector2(float.Parse(words[1]), float.Parse(words[2])));
+					return "panned " + words[1] + " " + words[2];
+				case "pinch":
+					Host.Pinch(float.Parse(words[1]), float.Parse(words[2]));
+					return "pinched " + words[1] + " to " + words[2];
+				case "slide":
+					GameObject slider = Host.Find(words[1]);
+					if (slider == null) return "no object named " + words[1];
+					if (!slider.GetComponentsInChildren<UISlider>().Any(s => s.gameObject == slider)) return words[1] + " is not a slider";
+					Host.Slide(slider, float.Parse(words[2]));
+					return "slid " + words[1] + " to " + words[2];
 				case "screen": return Screen();
 				default: return "unknown command: " + words[0];
 			}
@@ -253,19 +287,35 @@ public static class Program
 		return "called " + target + (method.ReturnType == typeof(void) ? "" : " = " + result);
 	}
 
-	/// <summary>The views that are showing, with the text of their active labels.</summary>
+	/// <summary>The views that are showing, with the text of their labels and the value of their sliders that show;
+	/// the hint, the characters' speech bubbles and the scene camera's position and zoom.</summary>
 	static string Screen()
 	{
+		// A widget or panel faded out (alpha 0) hides all under it.
+		var faded = new HashSet<GameObject>(UnityEngine.Object.FindObjectsOfType<UIRect>().Where(r => r.alpha <= 0f).Select(r => r.gameObject));
+		Func<Component, bool> shows = c =>
+		{
+			for (Transform t = c.transform; t != null; t = t.parent)
+				if (faded.Contains(t.gameObject)) return false;
+			return c.gameObject.activeInHierarchy;
+		};
 		var lines = new List<string>();
 		foreach (UIView view in UnityEngine.Object.FindObjectsOfType<UIView>().Where(v => v.gameObject.activeInHierarchy && v.isShowing))
 		{
 			lines.Add(view.GetType().Name + ":");
-			foreach (UILabel label in view.GetComponentsInChildren<UILabel>().Where(l => l.gameObject.activeInHierarchy && !string.IsNullOrEmpty(l.text)))
+			foreach (UILabel label in view.GetComponentsInChildren<UILabel>().Where(l => shows(l) && !string.IsNullOrEmpty(l.text)))
 				lines.Add("  " + label.name + ": " + label.text);
+			foreach (UISlider slider in view.GetComponentsInChildren<UISlider>().Where(shows))
+				lines.Add("  " + slider.name + ": " + slider.value.ToString("0.##"));
 		}
 		if (HintWidget.instance != null)
-			foreach (UILabel label in HintWidget.instance.GetComponentsInChildren<UILabel>().Where(l => l.gameObject.activeInHierarchy && !string.IsNullOrEmpty(l.text)))
+			foreach (UILabel label in HintWidget.instance.GetComponentsInChildren<UILabel>().Where(l => shows(l) && !string.IsNullOrEmpty(l.text)))
 				lines.Add("hint: " + label.text);
+		foreach (BubbleWidget bubble in UnityEngine.Object.FindObjectsOfType<BubbleWidget>().Where(b => shows(b) && shows(b.lblText)))
+			lines.Add("bubble " + (string.IsNullOrEmpty(bubble.fairy.name) ? bubble.fairy.fairyActionController.name : bubble.fairy.name) + ": " + bubble.lblText.text);
+		CameraController cam = CameraController.instance;
+		if (cam != null && cam.gameObject.activeInHierarchy)
+			lines.Add(string.Format("camera: x {0:0.#}, y {1:0.#}, zoom {2:0.#}", cam.transform.localPosition.x, cam.transform.localPosition.y, cam.currentDistance));
 		return lines.Count == 0 ? "no view is showing" : string.Join("\n", lines);
 	}
 }

@@ -115,6 +115,39 @@ namespace UnityEngine
 			}
 		}
 
+		// A long press: as Tap, but the touch stays on the object (stationary) for the given simulated seconds
+		// before it comes up.
+		public static void Hold(GameObject go, float seconds)
+		{
+			Vector2 p = ScreenPoint(go);
+			try
+			{
+				Frame(() =>
+				{
+					Touch(p, p, TouchPhase.Began);
+					Aim(go, go);
+					Messages.Send(go, "OnPress", true, true, SendMessageOptions.DontRequireReceiver);
+				});
+				for (int i = 1; i < Math.Ceiling(seconds / Engine.FrameStep - 1e-4); i++)
+					Frame(() =>
+					{
+						Touch(p, p, TouchPhase.Stationary);
+						Aim(go, go);
+					});
+				Frame(() =>
+				{
+					Touch(p, p, TouchPhase.Ended);
+					Aim(go, go);
+					Messages.Send(go, "OnPress", false, true, SendMessageOptions.DontRequireReceiver);
+					Messages.Send(go, "OnClick", null, false, SendMessageOptions.DontRequireReceiver);
+				});
+			}
+			finally
+			{
+				EndInput();
+			}
+		}
+
 		// Three frames: the touch goes down on the item, moves to the target and comes up there, where the
 		// NGUI stand-in's UIDragDropItem.HostDragTo(target) drops it. Over a scene object the finger is
 		// over the UI root (as NGUI sees it) while rays hit the target.
@@ -160,6 +193,44 @@ namespace UnityEngine
 			Messages.Call(drop, drag, new object[] { target });
 		}
 
+		// Three frames: the touch goes down on a slider (NGUI's UISlider), moves along it and comes up; in the
+		// frame it moves, the NGUI stand-in's UISlider.HostSlideTo(value) takes the value where the finger is
+		// (the touch stays at the slider's screen point: there is no bar to measure here).
+		public static void Slide(GameObject slider, float value)
+		{
+			Vector2 p = ScreenPoint(slider);
+			Type type = typeof(Object).Assembly.GetType("UISlider");
+			Component bar = slider.components.Find(c => type.IsInstanceOfType(c) && !c.destroyed);
+			try
+			{
+				Frame(() =>
+				{
+					Touch(p, p, TouchPhase.Began);
+					Aim(slider, slider);
+					Messages.Send(slider, "OnPress", true, true, SendMessageOptions.DontRequireReceiver);
+				});
+				Frame(() =>
+				{
+					Touch(p, p, TouchPhase.Moved);
+					Aim(slider, slider);
+					if (bar == null)
+						Debug.LogError("Host.Slide: " + slider.name + " has no UISlider to drag");
+					else
+						Messages.Call(type.GetMethod("HostSlideTo"), bar, new object[] { value });
+				});
+				Frame(() =>
+				{
+					Touch(p, p, TouchPhase.Ended);
+					Aim(slider, slider);
+					Messages.Send(slider, "OnPress", false, true, SendMessageOptions.DontRequireReceiver);
+				});
+			}
+			finally
+			{
+				EndInput();
+			}
+		}
+
 		// A touch that goes down at from, moves to to and comes up there (four frames), as for the camera.
 		public static void TouchMove(Vector2 from, Vector2 to)
 		{
@@ -177,14 +248,19 @@ namespace UnityEngine
 			}
 		}
 
-		// Two fingers about the screen's centre whose spread goes from from to to pixels, then lift (four frames),
-		// as for a pinch: apart zooms in, together zooms out.
+		// Two fingers about the screen's centre whose spread goes from from to to pixels, a frame per 20 pixels
+		// or less (at least two), then lift, as for a pinch: apart zooms in, together zooms out.
 		public static void Pinch(float from, float to)
 		{
 			Vector2 c = new Vector2(Screen.width / 2f, Screen.height / 2f);
+			int steps = Math.Max(2, (int)Math.Ceiling(Math.Abs(to - from) / 20f));
+			var frames = new List<(float, TouchPhase)> { (from, TouchPhase.Began) };
+			for (int i = 1; i <= steps; i++)
+				frames.Add((from + (to - from) * i / steps, TouchPhase.Moved));
+			frames.Add((to, TouchPhase.Ended));
 			try
 			{
-				foreach (var (spread, phase) in new[] { (from, TouchPhase.Began), ((from + to) / 2f, TouchPhase.Moved), (to, TouchPhase.Moved), (to, TouchPhase.Ended) })
+				foreach (var (spread, phase) in frames)
 					Frame(() => Input.touchList = new[]
 					{
 						new UnityEngine.Touch { fingerId = 0, position = new Vector2(c.x - spread / 2f, c.y), phase = phase, tapCount = 1 },

@@ -184,8 +184,8 @@ public class DeskTests
         Play.Run("call NumberSetWidget.OnClickAdd", "call NumberSetWidget.OnClickReduce", "call DeskCreateView.OnClickCreate", "wait 1");
         Assert.Equal(0, Count(106));
         Assert.Equal(0, Count(105));
-        // A long press on the head, released over it: the host has no held touch, so the camera's flag is set as a hold sets it.
-        Host.Tap(Ann.stateWidget.gameObject, () => { CameraController.instance.isLongPress = true; Ann.stateWidget.OnRelease(); });
+        // A long press on Ann's head (the first).
+        Play.Run("hold StateWidget(Clone) 2");
         Assert.Equal(2, Count(106));
         Assert.Equal(2, Count(105));
         Assert.True(Desk(203).isIdleState);
