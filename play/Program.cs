@@ -232,8 +232,9 @@ public static class Program
 					Host.RunSeconds(float.Parse(words[1]));
 					return "waited " + words[1] + " s";
 				case "hold":
-					if (Host.Find(words[1]) == null) return "no object named " + words[1];
-					Host.Hold(Host.Find(words[1]), float.Parse(words[2]));
+					GameObject held = Host.Find(words[1]);
+					if (held == null || !Shows(held)) return "no object named " + words[1] + " showing";
+					Host.Hold(held, float.Parse(words[2]));
 					return "held " + words[1] + " for " + words[2] + " s";
 				case "pause":
 				case "resume":
@@ -249,7 +250,7 @@ public static class Program
 					return "pinched " + words[1] + " to " + words[2];
 				case "slide":
 					GameObject slider = Host.Find(words[1]);
-					if (slider == null) return "no object named " + words[1];
+					if (slider == null || !Shows(slider)) return "no object named " + words[1] + " showing";
 					if (!slider.GetComponentsInChildren<UISlider>().Any(s => s.gameObject == slider)) return words[1] + " is not a slider";
 					Host.Slide(slider, float.Parse(words[2]));
 					return "slid " + words[1] + " to " + words[2];
@@ -287,31 +288,31 @@ public static class Program
 		return "called " + target + (method.ReturnType == typeof(void) ? "" : " = " + result);
 	}
 
+	/// <summary>Active, and in no widget or panel faded out (alpha 0): NGUI neither draws nor touches it.</summary>
+	static bool Shows(GameObject go)
+	{
+		for (UIRect r = go.GetComponentInParent<UIRect>(); r != null; r = r.transform.parent == null ? null : r.transform.parent.GetComponentInParent<UIRect>())
+			if (r.alpha <= 0f) return false;
+		return go.activeInHierarchy;
+	}
+
 	/// <summary>The views that are showing, with the text of their labels and the value of their sliders that show;
 	/// the hint, the characters' speech bubbles and the scene camera's position and zoom.</summary>
 	static string Screen()
 	{
-		// A widget or panel faded out (alpha 0) hides all under it.
-		var faded = new HashSet<GameObject>(UnityEngine.Object.FindObjectsOfType<UIRect>().Where(r => r.alpha <= 0f).Select(r => r.gameObject));
-		Func<Component, bool> shows = c =>
-		{
-			for (Transform t = c.transform; t != null; t = t.parent)
-				if (faded.Contains(t.gameObject)) return false;
-			return c.gameObject.activeInHierarchy;
-		};
 		var lines = new List<string>();
 		foreach (UIView view in UnityEngine.Object.FindObjectsOfType<UIView>().Where(v => v.gameObject.activeInHierarchy && v.isShowing))
 		{
 			lines.Add(view.GetType().Name + ":");
-			foreach (UILabel label in view.GetComponentsInChildren<UILabel>().Where(l => shows(l) && !string.IsNullOrEmpty(l.text)))
+			foreach (UILabel label in view.GetComponentsInChildren<UILabel>().Where(l => Shows(l.gameObject) && !string.IsNullOrEmpty(l.text)))
 				lines.Add("  " + label.name + ": " + label.text);
-			foreach (UISlider slider in view.GetComponentsInChildren<UISlider>().Where(shows))
+			foreach (UISlider slider in view.GetComponentsInChildren<UISlider>().Where(s => Shows(s.gameObject)))
 				lines.Add("  " + slider.name + ": " + slider.value.ToString("0.##"));
 		}
 		if (HintWidget.instance != null)
-			foreach (UILabel label in HintWidget.instance.GetComponentsInChildren<UILabel>().Where(l => shows(l) && !string.IsNullOrEmpty(l.text)))
+			foreach (UILabel label in HintWidget.instance.GetComponentsInChildren<UILabel>().Where(l => Shows(l.gameObject) && !string.IsNullOrEmpty(l.text)))
 				lines.Add("hint: " + label.text);
-		foreach (BubbleWidget bubble in UnityEngine.Object.FindObjectsOfType<BubbleWidget>().Where(b => shows(b) && shows(b.lblText)))
+		foreach (BubbleWidget bubble in UnityEngine.Object.FindObjectsOfType<BubbleWidget>().Where(b => Shows(b.lblText.gameObject)))
 			lines.Add("bubble " + (string.IsNullOrEmpty(bubble.fairy.name) ? bubble.fairy.fairyActionController.name : bubble.fairy.name) + ": " + bubble.lblText.text);
 		CameraController cam = CameraController.instance;
 		if (cam != null && cam.gameObject.activeInHierarchy)
