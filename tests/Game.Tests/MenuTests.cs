@@ -157,8 +157,7 @@ public class MenuTests
 
         Func<float[]> volumes = () => new[] { AudioManager.ChannelID.SFX, AudioManager.ChannelID.ENV, AudioManager.ChannelID.BGM }
             .Select(id => AudioManager.instance.GetChannel(id).volume).ToArray();
-        settings.UIS_soundEffectSlider.value = 0.3f;
-        settings.UIS_musicEffectSlider.value = 0.8f;
+        Play.Run("slide UIS_soundEffectSlider 0.3", "slide UIS_musicEffectSlider 0.8");
         Assert.Equal(new[] { 0.3f, 0.3f, 0.8f }, volumes());
         // Not from a slider: ignored.
         Play.Run("call GameSettingsView.OnUpdateSoundVolume 0.1", "call GameSettingsView.OnUpdateMusicVolume");
