@@ -71,6 +71,7 @@ public class MenuTests
         Assert.Equal(saved.chas, now.chas);
         Assert.Equal(saved.deskList, now.deskList);
         Assert.Equal(saved.inventory, now.inventory);
+        Assert.Equal(saved.degree, now.degree);            // the day's weather is not applied again
         Assert.True(CollisionModeManager.instance.GetDeskById(201).isShabby);
         Hour();
         Assert.Equal(hour + 1, Game.currentHour);
