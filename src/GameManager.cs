@@ -156,9 +156,9 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds the seconds since the last TimeNode to the stored GameTime total. TimeNode is not
-    /// advanced here, so a second call without a new SaveTimeNode counts the same span again. A
-    /// non-numeric GameTime makes int.Parse throw.
+    /// Adds the seconds since the last TimeNode to the stored GameTime total and clears TimeNode,
+    /// so a span is banked once and the next span starts at the next SaveTimeNode. A non-numeric
+    /// GameTime makes int.Parse throw.
     /// </summary>
     public void SaveGameTime()
     {
@@ -178,6 +178,7 @@ public class GameManager : MonoBehaviour
             gameTime += (int)deltaData.TotalSeconds;
 
             SerializeData.instance.SaveReach("GameTime", gameTime.ToString());
+            SerializeData.instance.ClearKey("TimeNode");
             Debug.Log($"SaveGameTime  {gameTime}");
         }
     }

@@ -114,6 +114,7 @@ public class MenuTests
         // 90 s of play (real time) since the game came back.
         PlayerPrefs.SetString("TimeNode", DateTime.UtcNow.AddSeconds(-90).ToString());
         Host.Pause(true);
+        Host.Quit();                                        // a quit right after the pause banks the span no more
         Assert.InRange(int.Parse(PlayerPrefs.GetString("GameTime")), 89, 95);
     }
 
