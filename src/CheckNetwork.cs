@@ -57,13 +57,13 @@ public class CheckNetwork : MonoBehaviour {
                 nTime += 1;
             }
         }
-        // isDone is also true on a request error, so reaching the host at all counts as ready.
+        // isDone is also true on a request error, so only a ping that ends without one counts as ready.
         if (ping.isDone)
         {
             CameraController.isLock = false;
             if (callBack != null)
             {
-                callBack(true);
+                callBack(string.IsNullOrEmpty(ping.error));
             }
         }
     }

@@ -42,9 +42,12 @@ public class MenuTests
     {
         Play.Boot();
         Assert.False(GameDataManager.instance.purchaseItemDic[2].isOwned);
-        Play.Run("call MainMenuView.OnClickLead 2", "wait 3");
-        Assert.Contains("1.99 USD", View<PublicDialogView>().messageLabel.text);
-        Play.Run("call PublicDialogView.OnClickConfirm", "wait 5");
+        NotebookTests.Online(() =>
+        {
+            Play.Run("call MainMenuView.OnClickLead 2", "wait 3");
+            Assert.Contains("1.99 USD", View<PublicDialogView>().messageLabel.text);
+            Play.Run("call PublicDialogView.OnClickConfirm", "wait 5");
+        });
         Assert.True(Play.Showing<MainMenuView>());
         Assert.Equal("Ann‧Lee", View<MainMenuView>().leadNameLabel.text);
         Play.Run("call MainMenuView.OnClickNewGame", "wait 60");

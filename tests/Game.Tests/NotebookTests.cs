@@ -24,7 +24,7 @@ public class NotebookTests
         }
     }
 
-    static void Online(Action body)
+    public static void Online(Action body)
     {
         Server.LocalServer server = Server.LocalServer.Start();
         Environment.SetEnvironmentVariable("GAME_NET_HOST", server.Host);
@@ -227,13 +227,13 @@ public class NotebookTests
     {
         NewGameAt(3);
         PlayerPrefs.SetString("Shuttle", "0");
-        BuyFromTheDiary(false);
+        Online(() => BuyFromTheDiary(false));
         Assert.True(Play.Showing<NoteView>() && !Play.Showing<PublicDialogView>());
         Assert.Equal((0, 3), (GameReach.instance.GetShuttleCount(), GameManager.instance.currentDay));
     }
 
     [Fact]
-    public void APaidReceiptIsRefusedOnlineAndUncheckedOffline()
+    public void APaidReceiptIsRefusedOnlineAndNoBuyIsOfferedOffline()
     {
         NewGameAt(3);
         PlayerPrefs.SetString("Shuttle", "0");
@@ -246,10 +246,10 @@ public class NotebookTests
         });
         Assert.True(Play.Showing<NoteView>() && GameReach.instance.GetShuttleCount() == 0);
 
-        BuyFromTheDiary(true);
-        Assert.Equal("No connection.", DialogText("messageLabel"));
-        Assert.Equal("Retry", DialogText("confirmLabel"));
-        Play.Run("call PublicDialogView.OnClickCancel", "wait 1");
+        OpenDiaryAt(2);
+        Play.Run("call NoteView.EnterBtnClick", "wait 2");
+        Assert.Equal("No connection.", DialogText("messageLabel"));    // the ping fails, so no buy dialog
+        Play.Run("call PublicDialogView.OnClickConfirm", "wait 1");
         Assert.True(Play.Showing<NoteView>() && GameReach.instance.GetShuttleCount() == 0);
     }
 
