@@ -72,6 +72,7 @@ public class TaskThreatenEvent : TaskEvent
             exploreController.EnterBattle(cha, enemy, this);
         }, plotData.choice.cancelLabel, delegate ()
         {
+            exploreController.ResumeExplore();
             exploreController.isEventing = false;
             exploreController.OnExploreOver();
         }, false, 1, false);

@@ -289,5 +289,12 @@ public class ExploreTests
         Play.Run("call CharaDialogView.OnClickCancel", "wait 1");                        // Run
         Assert.False(Ex.isBattle);
         Assert.True(Ex.isBack);
+
+        Play.Run("wait 10", "call HomePageView.OnClickStartGame", "wait 10");           // home; the next trip's points open
+        ChooseRuin(1);
+        Arrive();
+        Play.Run("call CharaDialogView.OnClickConfirm", "wait 5");
+        Search(0, 101, 1);
+        Assert.Equal(1, Ex.getItemCountById(101));
     }
 }
