@@ -554,6 +554,7 @@ public class NoteBookView : UIView {
                     new Dictionary<string,object>(){
                     {"onConfirmLabel",Common.L("ExploreBagWidget_Use")},
                     {"onConfirm",new System.Action(()=>{
+                        NoteView.ShuttleTo(currentDayData.day+1);
                     })},
                     {"onCancelLabel",Common.L("UI_Back")},
                     {"onCancel",new System.Action(()=>{

@@ -279,23 +279,7 @@ public class NoteView : UIView
 			UIController.instance.Show<PublicDialogView> (new
 				object[]{new Dictionary<string, object>(){
 						{"onConfirmLabel", string.Format (Common.L ("NoteView_4"), day)},
-						{"onConfirm", new System.Action (() => {
-							// Under the mask: reset camera and game state, choose the scene by the
-							// winter start day, then load the saved day.
-							MainUI.instance.ShowStartMask (0.5f, () => {
-								UIController.instance.Hide<BlackMaskView>();
-								CameraController.instance.ResetCameraToZero ();
-								GameManager.instance.Clear ();
-								AudioManager.PlaySFX (SoundID.UI_time_travel);
-								if (day <= GameManager.instance.user.LeadCha.chaData.winterStart) {
-									SceneController.instance.SetNormalScene();
-								} else {
-									SceneController.instance.SetWinteScene ();
-								}
-								SerializeData.instance.ShuttleToDay (day);
-								MainUI.instance.HideStartMask (0.5f);
-							});})
-						},
+						{"onConfirm", new System.Action (() => ShuttleTo (day))},
 						{"onCancelLabel", Common.L("UI_Back")},
 						{"onCancel", new System.Action(()=>{
 							if (GameManager.instance.user.LeadCha.isAlive) {
@@ -315,6 +299,27 @@ public class NoteView : UIView
 			ShuttlePurchase shuttlePurchase = new ShuttlePurchase(day);
 			shuttlePurchase.PurchaseShuttle();
 		}
+	}
+
+	/// <summary>
+	/// A ticket's Use, from the diary or the death notebook. Under the mask: reset camera and game
+	/// state, choose the scene by the winter start day, then load the saved day.
+	/// </summary>
+	public static void ShuttleTo (int day)
+	{
+		MainUI.instance.ShowStartMask (0.5f, () => {
+			UIController.instance.Hide<BlackMaskView>();
+			CameraController.instance.ResetCameraToZero ();
+			GameManager.instance.Clear ();
+			AudioManager.PlaySFX (SoundID.UI_time_travel);
+			if (day <= GameManager.instance.user.LeadCha.chaData.winterStart) {
+				SceneController.instance.SetNormalScene();
+			} else {
+				SceneController.instance.SetWinteScene ();
+			}
+			SerializeData.instance.ShuttleToDay (day);
+			MainUI.instance.HideStartMask (0.5f);
+		});
 	}
 
 	/// <summary>

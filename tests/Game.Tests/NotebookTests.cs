@@ -99,6 +99,18 @@ public class NotebookTests
     }
 
     [Fact]
+    public void TheDeathNotebooksTicketGoesBackToTheDayItNames()
+    {
+        NewGameAt(3);
+        KillLead();
+        Play.Run("call NoteBookView.ChangeDieWidgetState false", "call NoteBookView.LeftClickStart", "call NoteBookView.OnClick_TimeShuttle", "wait 1");
+        Assert.Equal("Day 3", DialogText("shuttleDayLabel"));
+        Play.Run("call PublicDialogView.OnClickConfirm", "wait 15");
+        Assert.Equal((3, 8, 4), (GameManager.instance.currentDay, GameManager.instance.currentHour, GameReach.instance.GetShuttleCount()));
+        Assert.True(GameManager.instance.user.LeadCha.isAlive && Play.Showing<HomePageView>() && !Play.Showing<NoteBookView>());
+    }
+
+    [Fact]
     public void CompanionDeathShowsDieViewAndPlayGoesOn()
     {
         NewGameAt(2);
