@@ -42,9 +42,12 @@ public class MenuTests : PlayTests
     {
         Play.Boot();
         Assert.False(GameDataManager.instance.purchaseItemDic[2].isOwned);
-        Play.Run("call MainMenuView.OnClickLead 2", "wait 3");
-        Assert.Contains("1.99 USD", View<PublicDialogView>().messageLabel.text);
-        Play.Run("call PublicDialogView.OnClickConfirm", "wait 5");
+        NotebookTests.Online(() =>
+        {
+            Play.Run("call MainMenuView.OnClickLead 2", "wait 3");
+            Assert.Contains("1.99 USD", View<PublicDialogView>().messageLabel.text);
+            Play.Run("call PublicDialogView.OnClickConfirm", "wait 5");
+        });
         Assert.True(Play.Showing<MainMenuView>());
         Assert.Equal("Ann‧Lee", View<MainMenuView>().leadNameLabel.text);
         Play.Run("call MainMenuView.OnClickNewGame", "wait 60");
@@ -71,6 +74,7 @@ public class MenuTests : PlayTests
         Assert.Equal(saved.chas, now.chas);
         Assert.Equal(saved.deskList, now.deskList);
         Assert.Equal(saved.inventory, now.inventory);
+        Assert.Equal(saved.degree, now.degree);            // the day's weather is not applied again
         Assert.True(CollisionModeManager.instance.GetDeskById(201).isShabby);
         Hour();
         Assert.Equal(hour + 1, Game.currentHour);
@@ -113,6 +117,7 @@ public class MenuTests : PlayTests
         // 90 s of play (real time) since the game came back.
         PlayerPrefs.SetString("TimeNode", DateTime.UtcNow.AddSeconds(-90).ToString());
         Host.Pause(true);
+        Host.Quit();                                        // a quit right after the pause banks the span no more
         Assert.InRange(int.Parse(PlayerPrefs.GetString("GameTime")), 89, 95);
     }
 

@@ -24,7 +24,7 @@ public class NotebookTests : PlayTests
         }
     }
 
-    static void Online(Action body)
+    public static void Online(Action body)
     {
         Server.LocalServer server = Server.LocalServer.Start();
         Environment.SetEnvironmentVariable("GAME_NET_HOST", server.Host);
@@ -96,6 +96,18 @@ public class NotebookTests : PlayTests
         Play.Run("call NoteBookDieWidget.OnClickBack", "wait 1");
         Assert.True(Play.Showing<NoteView>());
         Assert.Equal("Day 2", UnityEngine.Object.FindObjectOfType<NoteDaysPan>().dayKey);
+    }
+
+    [Fact]
+    public void TheDeathNotebooksTicketGoesBackToTheDayItNames()
+    {
+        NewGameAt(3);
+        KillLead();
+        Play.Run("call NoteBookView.ChangeDieWidgetState false", "call NoteBookView.LeftClickStart", "call NoteBookView.OnClick_TimeShuttle", "wait 1");
+        Assert.Equal("Day 3", DialogText("shuttleDayLabel"));
+        Play.Run("call PublicDialogView.OnClickConfirm", "wait 15");
+        Assert.Equal((3, 8, 4), (GameManager.instance.currentDay, GameManager.instance.currentHour, GameReach.instance.GetShuttleCount()));
+        Assert.True(GameManager.instance.user.LeadCha.isAlive && Play.Showing<HomePageView>() && !Play.Showing<NoteBookView>());
     }
 
     [Fact]
@@ -227,13 +239,13 @@ public class NotebookTests : PlayTests
     {
         NewGameAt(3);
         PlayerPrefs.SetString("Shuttle", "0");
-        BuyFromTheDiary(false);
+        Online(() => BuyFromTheDiary(false));
         Assert.True(Play.Showing<NoteView>() && !Play.Showing<PublicDialogView>());
         Assert.Equal((0, 3), (GameReach.instance.GetShuttleCount(), GameManager.instance.currentDay));
     }
 
     [Fact]
-    public void APaidReceiptIsRefusedOnlineAndUncheckedOffline()
+    public void APaidReceiptIsRefusedOnlineAndNoBuyIsOfferedOffline()
     {
         NewGameAt(3);
         PlayerPrefs.SetString("Shuttle", "0");
@@ -246,10 +258,10 @@ public class NotebookTests : PlayTests
         });
         Assert.True(Play.Showing<NoteView>() && GameReach.instance.GetShuttleCount() == 0);
 
-        BuyFromTheDiary(true);
-        Assert.Equal("No connection.", DialogText("messageLabel"));
-        Assert.Equal("Retry", DialogText("confirmLabel"));
-        Play.Run("call PublicDialogView.OnClickCancel", "wait 1");
+        OpenDiaryAt(2);
+        Play.Run("call NoteView.EnterBtnClick", "wait 2");
+        Assert.Equal("No connection.", DialogText("messageLabel"));    // the ping fails, so no buy dialog
+        Play.Run("call PublicDialogView.OnClickConfirm", "wait 1");
         Assert.True(Play.Showing<NoteView>() && GameReach.instance.GetShuttleCount() == 0);
     }
 
