@@ -67,31 +67,53 @@ public static class Program
 		bug.actionController = bug.GetComponent<FairyActionController>();
 		// The loading screen's prefab opens it over the view underneath.
 		Host.CreatePrefab("Prefab/UI/View/LoadingView", typeof(LoadingView)).GetComponent<LoadingView>().keepOnScreenIfOtherUiOpen = true;
-		// The menu's prefab wires the settings page's sliders to its volume handlers.
-		GameSettingsView settings = Host.CreatePrefab("Prefab/UI/View/MainMenuView", typeof(MainMenuView)).GetComponent<MainMenuView>().gameSettingsView;
+		// The menu's prefab wires the settings page's sliders to its volume handlers, and the gift button (the
+		// object of the gift's collider, off while the gift waits) to the gift.
+		MainMenuView menu = Host.CreatePrefab("Prefab/UI/View/MainMenuView", typeof(MainMenuView)).GetComponent<MainMenuView>();
+		Wire(menu.giftView.transform.Find("myCollider").gameObject, menu.giftView, "OnGiftBtnClick");
+		GameSettingsView settings = menu.gameSettingsView;
 		settings.UIS_soundEffectSlider.onChange.Add(new EventDelegate(settings, "OnUpdateSoundVolume"));
 		settings.UIS_musicEffectSlider.onChange.Add(new EventDelegate(settings, "OnUpdateMusicVolume"));
 		// The desk panel locks the scene camera while it shows (DeskCreateView.RefreshMode) and frees it when it hides.
 		DeskCreateView deskView = Host.CreatePrefab("Prefab/UI/View/DeskCreateView", typeof(DeskCreateView)).GetComponent<DeskCreateView>();
 		deskView.isMaskView = true;
 		// Its buttons take taps through their colliders, which UIWidgetTools turns off to grey them.
-		foreach (GameObject button in new[] { deskView.btnCreate, deskView.btnRepair, deskView.btnLearm, deskView.btnPlayMusic })
-			button.AddComponent<BoxCollider>();
+		Wire(deskView.btnCreate, deskView, "OnClickCreate");
+		Wire(deskView.btnRepair, deskView, "OnClickRepair");
+		Wire(deskView.btnLearm, deskView, "OnClickLeram");
+		Wire(deskView.btnPlayMusic, deskView, "OnClickCreate");
+		// The diary is a mask view (it locks the scene camera while it shows), and its day tabs each pick
+		// their own day.
+		NoteView diary = Host.CreatePrefab("Prefab/UI/View/NoteView", typeof(NoteView)).GetComponent<NoteView>();
+		diary.isMaskView = true;
+		Transform days = diary.transform.Find("myNoteDaysPan");
+		GameObject dayTab = days.Find("myDayPre").gameObject;
+		dayTab.SetActive(false);
+		dayTab.AddComponent<UIEventTrigger>().onClick.Add(new EventDelegate(days.GetComponent<NoteDaysPan>(), "DayClick")
+			{ parameters = new[] { new EventDelegate.Parameter { obj = dayTab.AddComponent<UILabel>() } } });
 		// The map's prefab: Go takes taps through its collider (greyed off), and a button per ruin (0 marks home)
 		// sits under its buttons controller.
 		MapView map = Host.CreatePrefab("Prefab/UI/View/MapView", typeof(MapView)).GetComponent<MapView>();
-		map.Btn_Go.AddComponent<BoxCollider>();
+		Wire(map.Btn_Go, map, "OnClick_Go");
 		foreach (int id in new[] { 0, 1, 2, 3 })
 		{
 			MapBtn mapBtn = Make<MapBtn>("MapBtn_" + id, map.btnsController.transform);
 			mapBtn.ID = id;
 			mapBtn.gameObject.AddComponent<UIEventTrigger>().onClick.Add(new EventDelegate(mapBtn, "OnClick_Btn"));
 		}
+		// A shelf cell's prefab is dragged through its collider (the shelf turns its cells' colliders off while
+		// it slides or hides, the feed guide all but one).
+		Host.CreatePrefab("Prefab/UI/Widget/ItemWidget", typeof(ItemWidget), typeof(BoxCollider));
 		// An item cell's prefab hands its taps to the cell (the bags and the chest list them).
 		WarehouseItemWidget cell = Host.CreatePrefab("Prefab/UI/Widget/WarehouseItemWidget", typeof(WarehouseItemWidget)).GetComponent<WarehouseItemWidget>();
 		cell.gameObject.AddComponent<UIEventTrigger>().onClick.Add(new EventDelegate(cell, "OnWidgetClick"));
-		// The explore bag's prefab keeps its chest list hidden until a chest is opened.
-		Host.CreatePrefab("Prefab/UI/Widget/ExploreBagWidget", typeof(ExploreBagWidget)).GetComponent<ExploreBagWidget>().chestWidget.gameObject.SetActive(false);
+		// The explore bag's prefab keeps its chest list hidden until a chest is opened; its use and discard
+		// buttons sit on the panel that shows for a chosen item, use greyed for what can't be used.
+		ExploreBagWidget bag = Host.CreatePrefab("Prefab/UI/Widget/ExploreBagWidget", typeof(ExploreBagWidget)).GetComponent<ExploreBagWidget>();
+		bag.chestWidget.gameObject.SetActive(false);
+		bag.useGameObj.transform.SetParent(bag.executeGameObj.transform);
+		bag.discardGameObj.transform.SetParent(bag.executeGameObj.transform);
+		Wire(bag.useGameObj, bag, "OnClickUse");
 
 		// The desks the workbench builds (its designs in ActionDesk) load from prefabs that carry their id.
 		foreach (int id in new[] { 203, 204, 205, 206, 207, 208, 210, 211 })
@@ -171,13 +193,31 @@ public static class Program
 			Transform button = Host.CreatePlaceholder(label.name.Replace("lbl", "")).transform;
 			button.SetParent(rec.transform);
 			label.transform.SetParent(button);
+			Wire(button.gameObject, rec, label == rec.lblLeftBtn ? "OnClickLeftBtn" : "OnClickRightBtn");
 		}
 		// The guide's helper icon steps aside beside the guide panel, which hides between guides.
 		mainUI.guide.animtor = Make<StateChangeAnimatorController>("GuideAnimator", uiRoot);
-		// The wild animal's escape button is hidden until a fight arms it.
+		// The wild animal's escape button is hidden until a fight arms it, the guide's skip until the guide
+		// offers it.
 		mainUI.escapeBtn.gameObject.SetActive(false);
+		Wire(mainUI.escapeBtn.gameObject, mainUI.escapeBtn, "OnClickEscapeBtn");
+		mainUI.skip.SetActive(false);
+		Wire(mainUI.skip, mainUI, "OnClickSkip");
+		// The death mask, hidden until a character collapses, takes every touch over the UI while it shows, as
+		// the start mask's collider does.
+		mainUI.DeathMask.SetActive(false);
+		mainUI.DeathMask.AddComponent<BoxCollider>();
 
 		Make<GameManager>("GameManager");
+	}
+
+	// A button of the scene: its collider (the one it has, or one given) takes the taps, greyed off, and its
+	// click calls the handler.
+	static void Wire(GameObject button, MonoBehaviour view, string handler)
+	{
+		if (button.GetComponentsInChildren<BoxCollider>(true).Length == 0)
+			button.AddComponent<BoxCollider>();
+		button.AddComponent<UIEventTrigger>().onClick.Add(new EventDelegate(view, handler));
 	}
 
 	// Blank points named NAME_1 .. NAME_n under parent, a step apart.
@@ -205,12 +245,14 @@ public static class Program
 			{
 				case "call": return Call(words[1], words.Skip(2).ToArray());
 				case "tap":
-					if (Host.Find(words[1]) == null) return "no object named " + words[1];
-					Host.Tap(words[1]);
+					string why = Reach(words[1], out GameObject tapped);
+					if (why != null) return why;
+					Host.Tap(tapped);
 					return "tapped " + words[1];
 				case "drag":
-					GameObject item = Host.Find(words[1]), target = Host.Find(words[2]);
-					if (item == null || target == null) return "no object named " + (item == null ? words[1] : words[2]);
+					why = Reach(words[2], out GameObject target);
+					why = Reach(words[1], out GameObject item) ?? why;
+					if (why != null) return why;
 					Host.Drag(item, target);
 					return "dragged " + words[1] + " to " + words[2];
 				case "key":
@@ -244,6 +286,17 @@ public static class Program
 		object[] values = pars.Select((p, i) => i >= args.Length ? p.DefaultValue
 			: p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i], true)
 			: Convert.ChangeType(args[i], p.ParameterType)).ToArray();
+		// A handler that a button is wired to runs through that button: a tap on it, refused as that tap is.
+		GameObject button = ((Component)live).transform.root.GetComponentsInChildren<UIEventTrigger>(true)
+			.Where(t => t.onClick.Contains(new EventDelegate((MonoBehaviour)live, method.Name)))
+			.Select(t => t.gameObject).OrderBy(b => !b.activeInHierarchy).FirstOrDefault();
+		string why = button != null ? Untouchable(button) : ((Component)live).transform.root.name == "UI Root" && Masked() ? "a mask covers the screen" : null;
+		if (why != null) return "refused " + target + ": " + why;
+		if (button != null)
+		{
+			Host.Tap(button);
+			return "called " + target + " (a tap on " + button.name + ")";
+		}
 		object result = null;
 		// The button's tap is a touch on the screen too, which the scene camera sees (and lets pass); the
 		// handler runs as that touch comes up, in the frame where the camera sees it end.
@@ -251,6 +304,40 @@ public static class Program
 		if (root != null) Host.Tap(root, () => result = method.Invoke(live, values));
 		else { result = method.Invoke(live, values); Host.RunFrames(1); }
 		return "called " + target + (method.ReturnType == typeof(void) ? "" : " = " + result);
+	}
+
+	// The n-th (NAME#n) object of a name that a finger can touch, in the scene's order; else why there is none.
+	static string Reach(string spec, out GameObject go)
+	{
+		string name = spec.Split('#')[0];
+		int n = name == spec ? 1 : int.Parse(spec.Substring(name.Length + 1));
+		List<GameObject> named = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name).ToList();
+		List<GameObject> touchable = named.Where(g => Untouchable(g) == null).ToList();
+		go = touchable.ElementAtOrDefault(n - 1);
+		if (go != null) return null;
+		return named.Count == 0 ? "no showing object named " + name
+			: Untouchable(named[Math.Min(n, named.Count) - 1]) ?? "only " + touchable.Count + " " + name + " can be touched";
+	}
+
+	/// <summary>Why a finger cannot touch the object, or null. It must show (active, not faded out) and have a
+	/// collider on (one with none stands for art that had one), as Physics.Raycast and NGUI find it; on the UI,
+	/// no mask may cover it.</summary>
+	public static string Untouchable(GameObject go)
+	{
+		if (!go.activeInHierarchy) return go.name + " is not showing";
+		for (UIRect rect = go.GetComponentInParent<UIRect>(); rect != null; rect = rect.transform.parent?.GetComponentInParent<UIRect>())
+			if (rect.alpha == 0f) return go.name + " is not showing";
+		Collider[] colliders = go.GetComponentsInChildren<Collider>().Where(c => c.gameObject == go).ToArray();
+		if (colliders.Length > 0 && colliders.All(c => !c.enabled)) return go.name + " is greyed (its colliders are off)";
+		if (go.transform.root.name == "UI Root" && Masked()) return "a mask covers " + go.name;
+		return null;
+	}
+
+	// Whether a mask lies over the whole UI: the start mask's collider or the death mask, while on.
+	static bool Masked()
+	{
+		return MainUI.instance != null && new Collider[] { MainUI.instance.maskBox, MainUI.instance.DeathMask.GetComponent<BoxCollider>() }
+			.Any(c => c.enabled && c.gameObject.activeInHierarchy);
 	}
 
 	/// <summary>The views that are showing, with the text of their active labels.</summary>

@@ -215,6 +215,8 @@ public class CameraController : MonoBehaviour
         // or camera motion is handled this frame.
         if (isShowDayEffect || isopenBlur || isLock || !GameManager.isEnterGame)
         {
+            // A touch that a lock cuts off (a button that opens a dialog) is not counted on as a long press.
+            isStartTimer = false;
             return;
         }
 		// isCheck lets a long press cast only one ray; it is re-armed when the touch ends.

@@ -6,17 +6,27 @@ using UnityEngine;
 
 /// <summary>
 /// A call to make later: either a parameterless callback, or a method of a behaviour named by a
-/// string and found by reflection. Two delegates for the same call are equal. A prefab's copy keeps
-/// the named call, aimed at the copy's behaviour.
+/// string and found by reflection, with the arguments the inspector set. Two delegates for the same
+/// call are equal. A prefab's copy keeps the named call and its arguments, aimed at the copies.
 /// </summary>
 [Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
+    /// <summary>
+    /// An argument the inspector set: the object passed for one of the method's parameters.
+    /// </summary>
+    [Serializable]
+    public class Parameter
+    {
+        public UnityEngine.Object obj;
+    }
+
     readonly Callback callback;
     [SerializeField] MonoBehaviour target;
     [SerializeField] string methodName;
+    public Parameter[] parameters = new Parameter[0];
 
     public EventDelegate(Callback call)
     {
@@ -55,7 +65,8 @@ public class EventDelegate
                     ParameterInfo[] pars = method.GetParameters();
                     object[] args = new object[pars.Length];
                     for (int i = 0; i < pars.Length; i++)
-                        args[i] = pars[i].ParameterType.IsValueType ? Activator.CreateInstance(pars[i].ParameterType) : null;
+                        args[i] = i < parameters.Length && parameters[i].obj != null ? parameters[i].obj
+                            : pars[i].ParameterType.IsValueType ? Activator.CreateInstance(pars[i].ParameterType) : null;
                     method.Invoke(target, args);
                     return true;
                 }

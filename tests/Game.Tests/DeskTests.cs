@@ -52,8 +52,13 @@ public class DeskTests
     static void Build(int id, string point)
     {
         Open("SO_201");
-        Host.Tap(Panel.grid.GetComponentsInChildren<DeskCreateUISmallpartWidget>().First(w => w.item.id == id).gameObject);
-        Play.Run("wait 1", "call DeskCreateView.OnClickCreate", "wait 1", "tap " + point, "wait 1", "call DeskCreateView.OnClickConfirm", "wait 1");
+        Play.Run("tap " + Design(id), "wait 1", "call DeskCreateView.OnClickCreate", "wait 1", "tap " + point, "wait 1", "call DeskCreateView.OnClickConfirm", "wait 1");
+    }
+
+    // The design's cell in the panel's grid.
+    static string Design(int id)
+    {
+        return Play.Nth(Panel.grid.GetComponentsInChildren<DeskCreateUISmallpartWidget>().First(w => w.item.id == id).gameObject);
     }
 
     static GameObject Widget(InventoryView view, int item)
@@ -64,8 +69,7 @@ public class DeskTests
     static void Feed(string desk, int item, string target)
     {
         if (!Shelf.IsShowing || Shelf.currentDesk.name != desk) Play.Run("tap " + desk, "wait 1");
-        Host.Drag(Shelf.choose.GetGuideObj(item), Host.Find(target));
-        Play.Run("wait 1");
+        Play.Run("drag " + Play.Nth(Shelf.choose.GetGuideObj(item)) + " " + target, "wait 1");
     }
 
     [Fact]
@@ -123,13 +127,13 @@ public class DeskTests
         Assert.Equal("No more of this can be built.", Panel.notice.text);
         Assert.False(Enabled(Panel.btnCreate));
         CollisionModeManager.instance.mapManager.pointList.ForEach(p => p.SetDesk(Desk(203)));
-        Host.Tap(Panel.grid.GetComponentsInChildren<DeskCreateUISmallpartWidget>().First(w => w.item.id == 204).gameObject);
-        Play.Run("wait 1");
+        Play.Run("tap " + Design(204), "wait 1");
         Assert.Equal("There is no free space.", Panel.notice.text);
+        Assert.StartsWith("refused", Play.Run("call DeskCreateView.OnClickCreate"));
 
         // Confirming before a point is chosen builds nothing.
         CollisionModeManager.instance.mapManager.pointList.ForEach(p => p.SetDesk(null));
-        Play.Run("call DeskCreateView.OnClickCreate", "wait 1", "call DeskCreateView.OnClickConfirm", "wait 1");
+        Play.Run("tap " + Design(204), "wait 1", "call DeskCreateView.OnClickCreate", "wait 1", "call DeskCreateView.OnClickConfirm", "wait 1");
         Assert.Null(Desk(204));
         Assert.Equal(5, Count(101));
     }

@@ -44,8 +44,7 @@ public class ExploreTests
     // Walks to a reward point, searches it, picks the chest's item and takes count units of it.
     static void Search(int point, int itemId, int count)
     {
-        Host.Tap(ExploreScene.instance.rewardPointList[point].gameObject);
-        Play.Run("wait 8");
+        Play.Run("tap " + Play.Nth(ExploreScene.instance.rewardPointList[point].gameObject), "wait 8");
         GameObject cell = Rec.bagWidget.chestWidget.GetComponentsInChildren<WarehouseItemWidget>().First(w => w.item.id == itemId).gameObject;
         for (int i = 0; i <= count; i++)
             Host.Tap(cell);
@@ -103,7 +102,7 @@ public class ExploreTests
     }
 
     [Fact]
-    public void GoingOutRefusesWithoutACharacterAndGreysALockedRuin()
+    public void GoingOutRefusesWithoutACharacterAndHidesALockedRuin()
     {
         NewGame();
         Play.Run("call HomePageView.OnClick_Btn_GoOut", "wait 1");
@@ -114,9 +113,7 @@ public class ExploreTests
         MapView map = UIController.instance.GetUI<MapView>();
         MapBtn hospital = map.btnsController.MapBtnDic[3];
         Assert.False(hospital.gameObject.activeSelf);      // no points before winter: the ruin is not on the map
-        hospital.OnClick_Btn();
-        Assert.False(map.Btn_Go.GetComponent<BoxCollider>().enabled);
-        Assert.True(map.UIL_UnlockWarning.gameObject.activeSelf);
+        Assert.StartsWith("no showing object", Play.Run("tap MapBtn_3"));
         Play.Run("tap MapBtn_1", "wait 1");
         Assert.True(map.Btn_Go.GetComponent<BoxCollider>().enabled);
         Assert.False(map.UIL_UnlockWarning.gameObject.activeSelf);
@@ -258,7 +255,7 @@ public class ExploreTests
         Play.Run("call CharaDialogView.OnClickCancel", "wait 2", "call CharaDialogView.OnClickConfirm", "wait 5", "call ExploreRecView.OnClickBagBtn", "wait 1");
         int hungry = Ex.cha.hungry;
         Host.Tap(BagCell(119));
-        Rec.bagWidget.OnClickUse();                         // the soup is eaten
+        Play.Run("call ExploreBagWidget.OnClickUse");       // the soup is eaten
         Assert.True(Ex.cha.hungry > hungry);
         Host.Tap(BagCell(102));
         Rec.bagWidget.OnClickDiscard();                     // the scrap is dropped

@@ -220,7 +220,8 @@ public class MenuTests
         Says("Drag the soup to Lee.", Ok, "tap SO_506");
         Play.Run(Ok, "wait 1");
         DeskInventoryWidget shelf = View<HomePageView>().deskInventoryWidget;
-        Host.Drag(shelf.choose.GetGuideObj(119), Game.user.LeadCha.stateWidget.gameObject);
+        Assert.Contains("is greyed", Play.Run("drag ItemWidget(Clone)#2 NO_001"));     // the other cells are off
+        Play.Run("drag " + Play.Nth(shelf.choose.GetGuideObj(119)) + " " + Play.Nth(Game.user.LeadCha.stateWidget.gameObject));
         Says("Well done.", "wait 0");
         Says("Medicine is kept in this box.", Ok, "call GuideWidget.OnClickNext");
         Says("It is getting cold.", Ok);
@@ -275,7 +276,11 @@ public class MenuTests
         // The quit dialog locks the camera until it is answered.
         Play.Run("call HomePageView.OnClickSet", "wait 1", "tap NO_001", "wait 1");
         Assert.Null(Game.chooseCha);
-        Play.Run("call PublicDialogView.OnClickCancel", "wait 1");
+        // Answered, it frees the camera for the very next tap, as the diary does when it closes.
+        Play.Run("call PublicDialogView.OnClickCancel", "wait 1", "tap NO_001", "wait 1");
+        Assert.NotNull(Game.chooseCha);
+        Play.Run("call HomePageView.OnClick_NotebookButton", "wait 1", "call NoteView.CloseBtnClick", "wait 1", "tap NO_001", "wait 1");
+        Assert.Null(Game.chooseCha);
         GameManager.isLockHomePage = true;
         Play.Run("tap NO_001", "wait 1");
         Assert.Null(Game.chooseCha);

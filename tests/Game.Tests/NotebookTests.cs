@@ -57,7 +57,7 @@ public class NotebookTests
     {
         Play.Run("call HomePageView.OnClick_NotebookButton", "wait 1");
         NoteDaysPan pan = UnityEngine.Object.FindObjectOfType<NoteDaysPan>();
-        pan.DayClick(pan.GetComponentsInChildren<UILabel>().First(l => l.text == "Day " + day));
+        Play.Run("tap " + Play.Nth(pan.GetComponentsInChildren<UILabel>().First(l => l.text == "Day " + day).gameObject));
     }
 
     [Fact]
@@ -206,7 +206,7 @@ public class NotebookTests
         PlayerPrefs.SetString("CompleteCharacter", "1");
         PlayerPrefs.SetString("CompleteMissionNum_1", "4");
         Finish();
-        Play.Run("call ComicView.OnClickSkip", "wait 3");
+        Play.Run("wait 1", "call ComicView.OnClickSkip", "wait 3");
         Assert.True(Play.Showing<MainMenuView>() && !Play.Showing<PublicDialogView>());
         Assert.Equal(("1", "4"), (PlayerPrefs.GetString("CompleteCharacter"), PlayerPrefs.GetString("CompleteMissionNum_1")));
         Assert.False(PlayerPrefs.HasKey("ShowNewChaDialog"));
@@ -269,6 +269,7 @@ public class NotebookTests
             Assert.InRange(gift.GiftLeftTime, GiftView.GiftTimeDis - 5, GiftView.GiftTimeDis);
             Assert.Contains(gift.GetComponentsInChildren<UILabel>(), l => l.text.StartsWith("07:59:"));
             Assert.False(button.enabled);
+            Assert.StartsWith("refused", Play.Run("call GiftView.OnGiftBtnClick"));
 
             PlayerPrefs.SetString(GiftView.GiftTimeKey, (saved - GiftView.GiftTimeDis + 3).ToString());
             gift.NewTimeStateCheck();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +36,13 @@ public static class Play
             Assert.DoesNotContain("cannot run", answer);
         }
         return answer;
+    }
+
+    /// <summary>The start's name for one of several objects of a name: NAME#n, the n-th a finger can touch.</summary>
+    public static string Nth(GameObject go)
+    {
+        var touchable = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == go.name && Program.Untouchable(g) == null);
+        return go.name + "#" + (touchable.ToList().FindIndex(g => ReferenceEquals(g, go)) + 1);
     }
 
     /// <summary>A new game with the default lead, through the menu, past the day-0 guide to day 1.</summary>
