@@ -290,7 +290,8 @@ public static class Program
 		GameObject button = ((Component)live).transform.root.GetComponentsInChildren<UIEventTrigger>(true)
 			.Where(t => t.onClick.Contains(new EventDelegate((MonoBehaviour)live, method.Name)))
 			.Select(t => t.gameObject).OrderBy(b => !b.activeInHierarchy).FirstOrDefault();
-		string why = button != null ? Untouchable(button) : ((Component)live).transform.root.name == "UI Root" && Masked() ? "a mask covers the screen" : null;
+		bool onUI = ((Component)live).transform.root.name == "UI Root";
+		string why = button != null ? Untouchable(button) : onUI && Masked() ? "a mask covers the screen" : null;
 		if (why != null) return "refused " + target + ": " + why;
 		if (button != null)
 		{
