@@ -22,7 +22,11 @@ public class Ruins : MonoBehaviour
                 item.enabled = false;
             }
         }
-        RuinsObj.SetActive(true);
+        // A reset's Clear may have removed the model already.
+        if (RuinsObj != null)
+        {
+            RuinsObj.SetActive(true);
+        }
     }
 
     //关闭遗迹

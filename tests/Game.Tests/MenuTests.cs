@@ -99,6 +99,9 @@ public class MenuTests
         Assert.True(Play.Showing<MainMenuView>() && !Play.Showing<HomePageView>());
         Assert.Null(Host.Find("NO_001"));
         Assert.Equal("Day 1", View<MainMenuView>().continueDayLabel.text);
+        // A second new game in the same run starts as the first did.
+        Play.Run("call MainMenuView.OnClickNewGame", "wait 60");
+        Assert.True(Play.Showing<HomePageView>());
     }
 
     [Fact]
