@@ -117,9 +117,14 @@ public class ItemWidget : MonoBehaviour, IEventHandler
         HomePageView.isFeedState = true;
     }
 
+    /// <summary>
+    /// The drop ends the hold too: the drop hides a used-up item's slot, and a hidden object gets
+    /// no press release.
+    /// </summary>
     public void OnDragEnd()
     {
         isDraging = false;
+        OnItemRelease();
     }
 
     /// <summary>

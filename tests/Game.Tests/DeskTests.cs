@@ -265,6 +265,17 @@ public class DeskTests
     }
 
     [Fact]
+    public void DraggingAStorageDesksLastItemAwayLeavesTheSceneTakingTaps()
+    {
+        NewGame();
+        foreach (int item in new[] { 105, 105, 106, 106, 119, 119 }) Feed("SO_506", item, "NO_001");
+        Assert.Empty(Game.inventory.GetConsumeByDeskId(506));
+        GameManager.nextEventId = 10002;
+        Play.Run("call HomePageView.OnClickStartGame", "wait 6", "tap SO_AirBorn", "wait 1");
+        Assert.Equal(13, Count(101));
+    }
+
+    [Fact]
     public void TheAxeGoesOnAndOffButNotWhileItsJobRuns()
     {
         NewGame();
