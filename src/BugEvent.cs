@@ -37,10 +37,10 @@ public class BugEvent : DayLogicEvent
         bug.transform.position = position;
         bug.Init(bugLife);
         // After 1 to 3 seconds the bug walks to the nearest character, plays its death, fades,
-        // then reports success; with no character nearby it just stays.
+        // then reports success; a bug already killed by taps, or with no character nearby, stays.
         Timer.RunTimer(() =>
         {
-            var nearCha = GetNearCha(bug.gameObject);
+            var nearCha = bug.isActive() ? GetNearCha(bug.gameObject) : null;
             if (nearCha == null)
             {
                 return;

@@ -147,9 +147,7 @@ public class DayTests
     [Fact]
     public void BugsKilledInTimeHurtNobodyButABugLeftAloneBites()
     {
-        // Taps during the die animation: a bite timer that fires before it ends (BugEvent's 1-3 s roll)
-        // restarts the walk and the bug still bites. Seed 2 rolls it late.
-        NewGame(2);
+        NewGame();
         StartEvent(10003, "SO_Bug");
         Play.Run("tap SO_Bug", "tap SO_Bug", "tap SO_Bug", "wait 8");
         Assert.Equal(100, Ann.hp);
