@@ -73,51 +73,18 @@ namespace UnityEngine
 			pendingKeyUps.Add(key);
 		}
 
-		public static void Tap(string name)
-		{
-			GameObject go = Find(name);
-			if (go == null)
-			{
-				Debug.LogError("Host.Tap: no active object named " + name);
-				return;
-			}
-			Tap(go);
-		}
-
 		// Two frames: the touch goes down on the object's screen point, then comes up
 		// there. In both, rays hit the object and TappedObject points at it; NGUI's OnPress(true), then
 		// OnPress(false) and OnClick, are sent to it as NGUI would, and then released (a button's handler)
 		// is called, before the scripts see the touch come up.
 		public static void Tap(GameObject go, Action released = null)
 		{
-			Vector2 p = ScreenPoint(go);
-			try
-			{
-				Frame(() =>
-				{
-					Touch(p, p, TouchPhase.Began);
-					Aim(go, go);
-					Messages.Send(go, "OnPress", true, true, SendMessageOptions.DontRequireReceiver);
-				});
-				Frame(() =>
-				{
-					Touch(p, p, TouchPhase.Ended);
-					Aim(go, go);
-					Messages.Send(go, "OnPress", false, true, SendMessageOptions.DontRequireReceiver);
-					Messages.Send(go, "OnClick", null, false, SendMessageOptions.DontRequireReceiver);
-					if (released != null)
-						released();
-				});
-			}
-			finally
-			{
-				EndInput();
-			}
+			Hold(go, 0f, released);
 		}
 
 		// A long press: as Tap, but the touch stays on the object (stationary) for the given simulated seconds
 		// before it comes up.
-		public static void Hold(GameObject go, float seconds)
+		public static void Hold(GameObject go, float seconds, Action released = null)
 		{
 			Vector2 p = ScreenPoint(go);
 			try
@@ -140,6 +107,8 @@ namespace UnityEngine
 					Aim(go, go);
 					Messages.Send(go, "OnPress", false, true, SendMessageOptions.DontRequireReceiver);
 					Messages.Send(go, "OnClick", null, false, SendMessageOptions.DontRequireReceiver);
+					if (released != null)
+						released();
 				});
 			}
 			finally
