@@ -12,9 +12,9 @@ public class DayTests : PlayTests
     static Character Ann => GM.user.LeadCha;
 
     /// <summary>A new game on day 1 for a player who did the guide in an earlier game.</summary>
-    static void NewGame(int seed = 1)
+    static void NewGame()
     {
-        Play.Boot(seed);
+        Play.Boot();
         GameReach.instance.CompleteGameGuide();
         Play.Run("call MainMenuView.OnClickNewGame", "wait 60");
         Dismiss();
