@@ -42,7 +42,7 @@ public class MenuTests : PlayTests
     {
         Play.Boot();
         Assert.False(GameDataManager.instance.purchaseItemDic[2].isOwned);
-        NotebookTests.Online(() =>
+        Play.Online(() =>
         {
             Play.Run("call MainMenuView.OnClickLead 2", "wait 3");
             Assert.Contains("1.99 USD", View<PublicDialogView>().messageLabel.text);

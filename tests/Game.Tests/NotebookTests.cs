@@ -24,14 +24,6 @@ public class NotebookTests : PlayTests
         }
     }
 
-    public static void Online(Action body)
-    {
-        Server.LocalServer server = Server.LocalServer.Start();
-        Environment.SetEnvironmentVariable("GAME_NET_HOST", server.Host);
-        try { body(); }
-        finally { Environment.SetEnvironmentVariable("GAME_NET_HOST", null); server.Stop(); }
-    }
-
     static string Log(Action body)
     {
         TextWriter was = Console.Out;
@@ -82,7 +74,7 @@ public class NotebookTests : PlayTests
         NewGameAt(3);
         PlayerPrefs.SetString("Shuttle", "0");
         string log = null;
-        Online(() => log = Log(KillLead));
+        Play.Online(() => log = Log(KillLead));
         Assert.Matches("server\t/api/gameFail\t.*deathDay=3", log);
         Assert.True(PlayerPrefs.HasKey("Day_3") && PlayerPrefs.HasKey("LastHour"));
         NoteBookView notebook = UIController.instance.GetUI<NoteBookView>();
@@ -239,7 +231,7 @@ public class NotebookTests : PlayTests
     {
         NewGameAt(3);
         PlayerPrefs.SetString("Shuttle", "0");
-        Online(() => BuyFromTheDiary(false));
+        Play.Online(() => BuyFromTheDiary(false));
         Assert.True(Play.Showing<NoteView>() && !Play.Showing<PublicDialogView>());
         Assert.Equal((0, 3), (GameReach.instance.GetShuttleCount(), GameManager.instance.currentDay));
     }
@@ -249,7 +241,7 @@ public class NotebookTests : PlayTests
     {
         NewGameAt(3);
         PlayerPrefs.SetString("Shuttle", "0");
-        Online(() =>
+        Play.Online(() =>
         {
             BuyFromTheDiary(true);
             Assert.Equal("Check failed.", DialogText("messageLabel"));
@@ -270,7 +262,7 @@ public class NotebookTests : PlayTests
     {
         GiftView gift = null;
         BoxCollider button = null;
-        Online(() =>
+        Play.Online(() =>
         {
             Play.Boot();
             gift = UnityEngine.Object.FindObjectOfType<GiftView>();

@@ -51,6 +51,15 @@ public static class Play
         return go.name + "#" + (touchable.ToList().FindIndex(g => ReferenceEquals(g, go)) + 1);
     }
 
+    /// <summary>Runs body with the game's requests pointed at the stand-in server on this machine.</summary>
+    public static void Online(Action body)
+    {
+        Server.LocalServer server = Server.LocalServer.Start();
+        Environment.SetEnvironmentVariable("GAME_NET_HOST", server.Host);
+        try { body(); }
+        finally { Environment.SetEnvironmentVariable("GAME_NET_HOST", null); server.Stop(); }
+    }
+
     /// <summary>A new game with the default lead, through the menu, past the day-0 guide to day 1.</summary>
     public static void NewGame(int seed = 1)
     {
