@@ -71,6 +71,8 @@ public static class Program
 		// object of the gift's collider, off while the gift waits) to the gift.
 		MainMenuView menu = Host.CreatePrefab("Prefab/UI/View/MainMenuView", typeof(MainMenuView)).GetComponent<MainMenuView>();
 		Wire(menu.giftView.transform.Find("myCollider").gameObject, menu.giftView, "OnGiftBtnClick");
+		// Continue shows only when there is a save.
+		Wire(menu.mainMenuButtons.UIW_continueButton.gameObject, menu, "OnClickContinue");
 		GameSettingsView settings = menu.gameSettingsView;
 		settings.UIS_soundEffectSlider.onChange.Add(new EventDelegate(settings, "OnUpdateSoundVolume"));
 		settings.UIS_musicEffectSlider.onChange.Add(new EventDelegate(settings, "OnUpdateMusicVolume"));
@@ -82,9 +84,20 @@ public static class Program
 		PublicDialogView dialog = Host.CreatePrefab("Prefab/UI/View/PublicDialogView", typeof(PublicDialogView)).GetComponent<PublicDialogView>();
 		dialog.confirmLabel.transform.SetParent(dialog.confirmBtn.transform);
 		dialog.cancelLabel.transform.SetParent(dialog.cancelBtn.transform);
+		Wire(dialog.confirmBtn, dialog, "OnClickConfirm");
+		Wire(dialog.cancelBtn, dialog, "OnClickCancel");
 		CharaDialogView line = Host.CreatePrefab("Prefab/UI/View/CharaDialogView", typeof(CharaDialogView)).GetComponent<CharaDialogView>();
 		line.confirmLabel.transform.SetParent(line.confirmBtn.transform);
 		line.cancelLabel.transform.SetParent(line.cancelBtn.transform);
+		Wire(line.confirmBtn, line, "OnClickConfirm");
+		// With no choice offered, a tap on the line goes on.
+		Wire(line.gameObject, line, "OnClickConfirm");
+		Wire(line.cancelBtn, line, "OnClickCancel");
+		Wire(line.clueBtn, line, "OnClickClue");
+		// A character's speech bubble offers its choices on buttons it shows when asked.
+		BubbleWidget bubble = Host.CreatePrefab("Prefab/UI/Widget/BubbleWidget", typeof(BubbleWidget)).GetComponent<BubbleWidget>();
+		Wire(bubble.btnConfirm, bubble, "OnClickConfirm");
+		Wire(bubble.btnCancel, bubble, "OnClickCancel");
 		// The desk panel locks the scene camera while it shows (DeskCreateView.RefreshMode) and frees it when it hides.
 		DeskCreateView deskView = Host.CreatePrefab("Prefab/UI/View/DeskCreateView", typeof(DeskCreateView)).GetComponent<DeskCreateView>();
 		deskView.isMaskView = true;
@@ -93,6 +106,12 @@ public static class Program
 		Wire(deskView.btnRepair, deskView, "OnClickRepair");
 		Wire(deskView.btnLearm, deskView, "OnClickLeram");
 		Wire(deskView.btnPlayMusic, deskView, "OnClickCreate");
+		// The black backdrop closes the panel (the guide greys it).
+		Wire(deskView.blackBtn, deskView, "OnClickReturen");
+		// Its desk's panel shows one of three layers; each holds the parts it shows.
+		DeskInfo info = deskView.deskInfo;
+		info.extraDesc.transform.SetParent(info.descLayer.transform);
+		info.learnContainerParent.transform.SetParent(info.learnLayer.transform);
 		// The diary is a mask view (it locks the scene camera while it shows), and its day tabs each pick
 		// their own day.
 		NoteView diary = Host.CreatePrefab("Prefab/UI/View/NoteView", typeof(NoteView)).GetComponent<NoteView>();
@@ -102,6 +121,16 @@ public static class Program
 		dayTab.SetActive(false);
 		dayTab.AddComponent<UIEventTrigger>().onClick.Add(new EventDelegate(days.GetComponent<NoteDaysPan>(), "DayClick")
 			{ parameters = new[] { new EventDelegate.Parameter { obj = dayTab.AddComponent<UILabel>() } } });
+		// The notebook's buttons, each shown only in the modes and on the days that offer it, and the death
+		// page's Back (after day 1).
+		NoteBookView notebook = Host.CreatePrefab("Prefab/UI/View/NoteBookView", typeof(NoteBookView)).GetComponent<NoteBookView>();
+		Wire(notebook.btnLeft, notebook, "LeftClickStart");
+		Wire(notebook.btnRight, notebook, "RightClickStart");
+		Wire(notebook.btnTimeShuttle, notebook, "OnClick_TimeShuttle");
+		Wire(notebook.btnContinue, notebook, "OnClick_ContinueOrGameOver");
+		Wire(notebook.btnBackToDie, notebook, "OnClickBackToDiePage");
+		Wire(notebook.btnBack, notebook, "OnClick_Back");
+		Wire(notebook.dieWidget.transform.Find("btn_Back").gameObject, notebook.dieWidget, "OnClickBack");
 		// The map's prefab: Go takes taps through its collider (greyed off), and a button per ruin (0 marks home)
 		// sits under its buttons controller.
 		MapView map = Host.CreatePrefab("Prefab/UI/View/MapView", typeof(MapView)).GetComponent<MapView>();
@@ -125,6 +154,7 @@ public static class Program
 		bag.useGameObj.transform.SetParent(bag.executeGameObj.transform);
 		bag.discardGameObj.transform.SetParent(bag.executeGameObj.transform);
 		Wire(bag.useGameObj, bag, "OnClickUse");
+		Wire(bag.discardGameObj, bag, "OnClickDiscard");
 
 		// The desks the workbench builds (its designs in ActionDesk) load from prefabs that carry their id.
 		foreach (int id in new[] { 203, 204, 205, 206, 207, 208, 210, 211 })
@@ -193,7 +223,12 @@ public static class Program
 		uiCamera.gameObject.AddComponent<UICamera>();
 		Make<HintWidget>("HintWidget", uiRoot);
 		MainUI mainUI = Make<MainUI>("MainUI", uiRoot);
-		mainUI.homePageView = Make<HomePageView>("HomePageView", uiRoot);
+		HomePageView home = Make<HomePageView>("HomePageView", uiRoot);
+		mainUI.homePageView = home;
+		// Start hides while it can't be used; it, the settings and the inventory button are greyed by the guide.
+		Wire(home.startBtn, home, "OnClickStartGame");
+		Wire(home.transform.Find("Left Buttons/GameSet").gameObject, home, "OnClickSet");
+		Wire(home.transform.Find("Left Buttons/Inventory").gameObject, home, "OnClickInventor");
 		ExploreRecView rec = Make<ExploreRecView>("ExploreRecView", uiRoot);
 		mainUI.exploreRecView = rec;
 		// The bag's slide tells the view when it is done.
@@ -206,6 +241,18 @@ public static class Program
 			label.transform.SetParent(button);
 			Wire(button.gameObject, rec, label == rec.lblLeftBtn ? "OnClickLeftBtn" : "OnClickRightBtn");
 		}
+		// The escape shows while a fight offers it, the bag's close buttons while it is open (the chest has its
+		// own; both off while it is closed), and the bag button is greyed while the bag slides.
+		Wire(rec.excapeBtn, rec, "OnClickEscapeBtn");
+		foreach (GameObject close in new[] { rec.closeBagButton, rec.exploreBagCloseBagButton })
+		{
+			close.SetActive(false);
+			Wire(close, rec, "CloseBag");
+		}
+		Transform bagButton = Host.CreatePlaceholder("BagBtn").transform;
+		bagButton.SetParent(rec.transform);
+		rec.bagBtn.transform.SetParent(bagButton);
+		Wire(bagButton.gameObject, rec, "OnClickBagBtn");
 		// The guide's helper icon steps aside beside the guide panel, which hides between guides.
 		mainUI.guide.animtor = Make<StateChangeAnimatorController>("GuideAnimator", uiRoot);
 		// The wild animal's escape button is hidden until a fight arms it, the guide's skip until the guide

@@ -31,6 +31,9 @@ public class EventDelegate
     public EventDelegate(Callback call)
     {
         callback = call;
+        // A behaviour's method keeps its name too, so it equals the same call named.
+        target = call.Target as MonoBehaviour;
+        methodName = target != null ? call.Method.Name : null;
     }
 
     public EventDelegate(MonoBehaviour target, string methodName)
@@ -102,7 +105,7 @@ public class EventDelegate
         {
             return false;
         }
-        if (callback != null || other.callback != null)
+        if (target == null && other.target == null)
         {
             return Equals(callback, other.callback);
         }
@@ -111,7 +114,7 @@ public class EventDelegate
 
     public override int GetHashCode()
     {
-        if (callback != null)
+        if (target == null && callback != null)
         {
             return callback.GetHashCode();
         }

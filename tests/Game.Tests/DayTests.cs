@@ -112,6 +112,10 @@ public class DayTests : PlayTests
         Assert.Equal(degree - 2, GM.temperature.degree);
         Assert.Contains(GM.user.meetingEventId, new[] { 20001, 20002 });
         Assert.True(GM.isWait);
+        // The diary tells the rain's warning, then the rain.
+        Play.Run("wait 5");
+        Dismiss();
+        Assert.Contains("myTxt: Rain is coming.\n  myNameTxt: Ann‧Lee\n  myTxt: Rain falls all day.", Play.Run("call HomePageView.OnClick_NotebookButton", "wait 3", "screen"));
     }
 
     [Fact]
@@ -258,6 +262,7 @@ public class DayTests : PlayTests
         ItemWidget wood = UnityEngine.Object.FindObjectsOfType<ItemWidget>().First(w => w.item != null && w.item.id == 101);
         Host.Drag(wood.gameObject, Host.Find("SO_501"));
         Assert.Equal(degree + 2, GM.temperature.degree);
+        Play.Run("tap SO_508", "wait 1");
 
         GM.user.degreeChange = -1;
         GM.user.degreeChangeTime = 2;

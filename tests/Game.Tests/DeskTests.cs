@@ -89,6 +89,15 @@ public class DeskTests : PlayTests
     }
 
     [Fact]
+    public void ADesksPanelShowsTheExtraDescriptionOfItsOwnDeskOnly()
+    {
+        NewGame();
+        Open("SO_214");
+        Assert.Contains("extraDesc: Chop wood here.", Play.Run("screen"));
+        Assert.DoesNotContain("extraDesc", Play.Run("key Escape", "wait 1", "tap SO_201", "wait 1", "screen"));
+    }
+
+    [Fact]
     public void WorkMakesTheBatchAndTheRipeDeskIsCollected()
     {
         NewGame();

@@ -224,11 +224,11 @@ public class ExploreTests : PlayTests
         Assert.Equal(scrap + 2, Home.getItemCountById(102));
     }
 
-    [Fact]
-    public void AWildDogOnTheWayIsFledAndTheTripEnds()
+    // On the way to the gas station (the dog roams it from day 2), up to the wild dog's fight.
+    static void MeetTheDog()
     {
         NewGame();
-        ToDay2();                                           // the dog roams the gas station from day 2
+        ToDay2();
         ChooseRuin(2);
         Arrive();
         Play.Run("call CharaDialogView.OnClickCancel", "wait 2", "call CharaDialogView.OnClickConfirm");   // the trader, turned down
@@ -236,12 +236,28 @@ public class ExploreTests : PlayTests
             Play.Run("wait 2");
         Play.Run("call CharaDialogView.OnClickConfirm", "wait 1");
         Assert.True(Ex.isBattle);
+    }
+
+    [Fact]
+    public void AWildDogOnTheWayIsFledAndTheTripEnds()
+    {
+        MeetTheDog();
         int mood = Ex.cha.mood;
         Play.Run("call ExploreRecView.OnClickEscapeBtn");
         for (int s = 0; s < 20 && Ex.isBattle; s++)
             Play.Run("wait 1");
         Assert.True(Ex.isBack);
         Assert.True(Ex.cha.mood <= mood - 10);
+    }
+
+    [Fact]
+    public void AFightWithTheWildDogOverOffersNoEscape()
+    {
+        MeetTheDog();
+        for (int s = 0; s < 60 && Ex.isBattle; s++)
+            Play.Run("wait 1");
+        Assert.False(Ex.isBack);
+        Assert.StartsWith("refused", Play.Run("call ExploreRecView.OnClickEscapeBtn"));
     }
 
     [Fact]

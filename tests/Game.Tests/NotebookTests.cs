@@ -60,7 +60,7 @@ public class NotebookTests : PlayTests
 
         NoteBookView notebook = UIController.instance.GetUI<NoteBookView>();
         Assert.True(notebook.isShowing && notebook.mode == NoteBookView.NoteBookMode.LeadingDeath);
-        Assert.False(notebook.dieWidget.transform.Find("btn_Back").gameObject.activeSelf);
+        Assert.StartsWith("refused", Play.Run("call NoteBookDieWidget.OnClickBack"));
         Assert.Contains("gameFail\tno network", log);
         Assert.False(PlayerPrefs.HasKey("LastHour") || PlayerPrefs.HasKey("Day_1"));
 
@@ -78,14 +78,14 @@ public class NotebookTests : PlayTests
         Assert.Matches("server\t/api/gameFail\t.*deathDay=3", log);
         Assert.True(PlayerPrefs.HasKey("Day_3") && PlayerPrefs.HasKey("LastHour"));
         NoteBookView notebook = UIController.instance.GetUI<NoteBookView>();
-        Assert.True(notebook.dieWidget.transform.Find("btn_Back").gameObject.activeSelf);
+        Assert.StartsWith("refused", Play.Run("call NoteBookView.OnClick_ContinueOrGameOver"));
 
-        Play.Run("call NoteBookView.ChangeDieWidgetState false", "call NoteBookView.LeftClickStart", "call NoteBookView.OnClick_TimeShuttle", "wait 1");
+        Play.Run("call NoteBookView.LeftClickStart", "call NoteBookView.OnClick_TimeShuttle", "wait 1");
         Assert.True(Play.Showing<ShuttleView>() && UIController.instance.GetUI<ShuttleView>().ticketCountLabel.text == "0");
         Play.Run("call ShuttleView.OnClickBack", "wait 1");
         Assert.True(notebook.isShowing && notebook.currentDay == 2);
 
-        Play.Run("call NoteBookDieWidget.OnClickBack", "wait 1");
+        Play.Run("tap btn_Back", "wait 1");
         Assert.True(Play.Showing<NoteView>());
         Assert.Equal("Day 2", UnityEngine.Object.FindObjectOfType<NoteDaysPan>().dayKey);
     }
@@ -95,7 +95,7 @@ public class NotebookTests : PlayTests
     {
         NewGameAt(3);
         KillLead();
-        Play.Run("call NoteBookView.ChangeDieWidgetState false", "call NoteBookView.LeftClickStart", "call NoteBookView.OnClick_TimeShuttle", "wait 1");
+        Play.Run("call NoteBookView.LeftClickStart", "call NoteBookView.OnClick_TimeShuttle", "wait 1");
         Assert.Equal("Day 3", DialogText("shuttleDayLabel"));
         Play.Run("call PublicDialogView.OnClickConfirm", "wait 15");
         Assert.Equal((3, 8, 4), (GameManager.instance.currentDay, GameManager.instance.currentHour, GameReach.instance.GetShuttleCount()));
