@@ -92,6 +92,7 @@ public static class Program
 		Wire(line.confirmBtn, line, "OnClickConfirm");
 		// With no choice offered, a tap on the line goes on.
 		Wire(line.gameObject, line, "OnClickConfirm");
+		line.gameObject.AddComponent<LineTap>().line = line;
 		Wire(line.cancelBtn, line, "OnClickCancel");
 		Wire(line.clueBtn, line, "OnClickClue");
 		// A character's speech bubble offers its choices on buttons it shows when asked.
@@ -108,6 +109,9 @@ public static class Program
 		Wire(deskView.btnPlayMusic, deskView, "OnClickCreate");
 		// The black backdrop closes the panel (the guide greys it).
 		Wire(deskView.blackBtn, deskView, "OnClickReturen");
+		// The placing mode's confirm and cancel sit in the group it shows only while a desk is placed.
+		foreach (var (name, handler) in new[] { ("btnConfirm", "OnClickConfirm"), ("btnCancel", "OnClickCancel") })
+			Wire(Make<BoxCollider>(name, deskView.createBtnGroup.transform).gameObject, deskView, handler);
 		// Its desk's panel shows one of three layers; each holds the parts it shows.
 		DeskInfo info = deskView.deskInfo;
 		info.extraDesc.transform.SetParent(info.descLayer.transform);
@@ -121,6 +125,12 @@ public static class Program
 		dayTab.SetActive(false);
 		dayTab.AddComponent<UIEventTrigger>().onClick.Add(new EventDelegate(days.GetComponent<NoteDaysPan>(), "DayClick")
 			{ parameters = new[] { new EventDelegate.Parameter { obj = dayTab.AddComponent<UILabel>() } } });
+		// A diary line that keeps a picture offers a button that opens it. The lines come from the role prefab of the
+		// day's timeline prefab; the start gives it a line prefab of its own, with the button wired.
+		NoteRole role = diary.transform.Find("myTimeLinePre").GetComponent<NoteTimeLine>().transform.Find("myRolePre").GetComponent<NoteRole>();
+		NoteTalking talking = Host.CreatePrefab("Prefab/UI/Widget/NoteTalking", typeof(NoteTalking)).GetComponent<NoteTalking>();
+		typeof(NoteRole).GetField("myTalkingPre", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(role, talking.gameObject);
+		Wire(talking.transform.Find("myOpenImageBtn").gameObject, talking, "OpenImageBtnClick");
 		// The notebook's buttons, each shown only in the modes and on the days that offer it, and the death
 		// page's Back (after day 1).
 		NoteBookView notebook = Host.CreatePrefab("Prefab/UI/View/NoteBookView", typeof(NoteBookView)).GetComponent<NoteBookView>();
@@ -269,6 +279,17 @@ public static class Program
 		Make<GameManager>("GameManager");
 	}
 
+	// The line's own collider is on only while it offers no choice, so a tap on it goes on only then.
+	class LineTap : MonoBehaviour
+	{
+		public CharaDialogView line;
+
+		void LateUpdate()
+		{
+			GetComponent<BoxCollider>().enabled = !line.confirmBtn.activeSelf && !line.cancelBtn.activeSelf;
+		}
+	}
+
 	// A button of the scene: its collider (the one it has, or one given) takes the taps, greyed off, and its
 	// click calls the handler.
 	static void Wire(GameObject button, MonoBehaviour view, string handler)
@@ -367,10 +388,11 @@ public static class Program
 		object[] values = pars.Select((p, i) => i >= args.Length ? p.DefaultValue
 			: p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i], true)
 			: Convert.ChangeType(args[i], p.ParameterType)).ToArray();
-		// A handler that a button is wired to runs through that button: a tap on it, refused as that tap is.
+		// A handler that a button is wired to runs through that button (one a finger can touch first): a tap on it,
+		// refused as that tap is.
 		GameObject button = ((Component)live).transform.root.GetComponentsInChildren<UIEventTrigger>(true)
 			.Where(t => t.onClick.Contains(new EventDelegate((MonoBehaviour)live, method.Name)))
-			.Select(t => t.gameObject).OrderBy(b => !b.activeInHierarchy).FirstOrDefault();
+			.Select(t => t.gameObject).OrderBy(b => Untouchable(b) != null).ThenBy(b => !b.activeInHierarchy).FirstOrDefault();
 		bool onUI = ((Component)live).transform.root.name == "UI Root";
 		string why = button != null ? Untouchable(button) : onUI && Masked() ? "a mask covers the screen" : null;
 		if (why != null) return "refused " + target + ": " + why;
@@ -436,7 +458,9 @@ public static class Program
 		foreach (UIView view in UnityEngine.Object.FindObjectsOfType<UIView>().Where(v => v.gameObject.activeInHierarchy && v.isShowing))
 		{
 			lines.Add(view.GetType().Name + ":");
-			foreach (UILabel label in view.GetComponentsInChildren<UILabel>().Where(l => Shows(l.gameObject) && !string.IsNullOrEmpty(l.text)))
+			// In the order they show: top to bottom, then left to right (the views place reused rows anywhere in the tree).
+			foreach (UILabel label in view.GetComponentsInChildren<UILabel>().Where(l => Shows(l.gameObject) && !string.IsNullOrEmpty(l.text))
+				.OrderByDescending(l => l.transform.position.y).ThenBy(l => l.transform.position.x))
 				lines.Add("  " + label.name + ": " + label.text);
 			foreach (UISlider slider in view.GetComponentsInChildren<UISlider>().Where(s => Shows(s.gameObject)))
 				lines.Add("  " + slider.name + ": " + slider.value.ToString("0.##"));

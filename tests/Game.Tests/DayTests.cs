@@ -115,7 +115,10 @@ public class DayTests : PlayTests
         // The diary tells the rain's warning, then the rain.
         Play.Run("wait 5");
         Dismiss();
-        Assert.Contains("myTxt: Rain is coming.\n  myNameTxt: Ann‧Lee\n  myTxt: Rain falls all day.", Play.Run("call HomePageView.OnClick_NotebookButton", "wait 3", "screen"));
+        string diary = "myTxt: Rain is coming.\n  myNameTxt: Ann‧Lee\n  myTxt: Rain falls all day.";
+        Assert.Contains(diary, Play.Run("call HomePageView.OnClick_NotebookButton", "wait 3", "screen"));
+        // Shown again from its reused rows, it reads in the same order.
+        Assert.Contains(diary, Play.Run("call NoteView.CloseBtnClick", "wait 2", "call HomePageView.OnClick_NotebookButton", "wait 3", "screen"));
     }
 
     [Fact]

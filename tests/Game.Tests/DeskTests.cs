@@ -140,9 +140,11 @@ public class DeskTests : PlayTests
         Assert.Equal("There is no free space.", Panel.notice.text);
         Assert.StartsWith("refused", Play.Run("call DeskCreateView.OnClickCreate"));
 
-        // Confirming before a point is chosen builds nothing.
+        // The placing buttons show only while placing; confirming before a point is chosen builds nothing.
         CollisionModeManager.instance.mapManager.pointList.ForEach(p => p.SetDesk(null));
-        Play.Run("tap " + Design(204), "wait 1", "call DeskCreateView.OnClickCreate", "wait 1", "call DeskCreateView.OnClickConfirm", "wait 1");
+        Play.Run("tap " + Design(204), "wait 1");
+        Assert.Equal("refused DeskCreateView.OnClickConfirm: btnConfirm is not showing", Play.Run("call DeskCreateView.OnClickConfirm"));
+        Play.Run("call DeskCreateView.OnClickCreate", "wait 1", "call DeskCreateView.OnClickConfirm", "wait 1");
         Assert.Null(Desk(204));
         Assert.Equal(5, Count(101));
     }

@@ -187,10 +187,15 @@ public class ExploreTests : PlayTests
         NewGame();
         ChooseRuin(1);
         Arrive();
-        Play.Run("call CharaDialogView.OnClickConfirm", "wait 2", "call CharaDialogView.OnClickConfirm", "wait 5");   // Help
+        Play.Run("call CharaDialogView.OnClickConfirm", "wait 2", "call CharaDialogView.OnClickClue", "wait 1");   // Help; the thanks show a picture
+        Assert.True(Play.Showing<ShowClueView>());
+        Play.Run("call ShowClueView.OnClickClose", "wait 1", "call CharaDialogView.OnClickConfirm", "wait 5");
         Assert.True(GameManager.instance.user.task.isProgressTask(2));
         Leave();
         Play.Run("call LootItemView.OnClickBackButton", "wait 6");             // the hour of the walk home ends
+        Play.Run("call HomePageView.OnClick_NotebookButton", "wait 1", "tap myOpenImageBtn", "wait 1");   // the diary keeps it
+        Assert.True(Play.Showing<ShowClueView>());
+        Play.Run("call ShowClueView.OnClickClose", "wait 1", "call NoteView.CloseBtnClick", "wait 2");
 
         ChooseRuin(1);
         Pack(105);
@@ -299,6 +304,7 @@ public class ExploreTests : PlayTests
         Play.Run("call CharaDialogView.OnClickConfirm");
         for (int s = 0; s < 40 && !Program.Run("screen").Contains("Hand over your bag!"); s += 2)
             Play.Run("wait 2");
+        Assert.Equal("CharaDialogView is greyed (its colliders are off)", Play.Run("tap CharaDialogView"));   // a choice is offered
         Play.Run("call CharaDialogView.OnClickCancel", "wait 1");                        // Run
         Assert.False(Ex.isBattle);
         Assert.True(Ex.isBack);
