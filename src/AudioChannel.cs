@@ -233,7 +233,7 @@ public class AudioChannel : MonoBehaviour
             source = sources.First();
         } else
         {      
-            var query = sources.Where(source1 => source1.clip.name.StartsWith("BGM"));
+            var query = sources.Where(source1 => !source1.isPlaying);
             if (query.Count() == 0)
             {
                 source = gameObject.AddComponent<AudioSource>();
@@ -262,7 +262,7 @@ public class AudioChannel : MonoBehaviour
     {
         foreach (AudioSource source in sources)
         {
-            source.Play();
+            source.UnPause();
         }
     }
 
@@ -355,7 +355,9 @@ public class AudioChannel : MonoBehaviour
 
         if (isFadePaused)
         {
+            iTween.StopByName(gameObject, "fadePause");
             volume = _volumeBeforeFade;
+            isFadePaused = false;
         }
     }
 

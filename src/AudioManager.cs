@@ -190,14 +190,15 @@ public class AudioManager : MonoBehaviour
         if (gameObject != null)
         {
             animatingAudio = instance.GetChannel(ChannelID.SFX).PlayAudio(0, name, loop);
+            AudioSource fadingAudio = animatingAudio;
             if (animatingAudio != null)
             {
                 TweenTool.ITweenValueTo(gameObject, "FadeInVolume" + gameObject.GetInstanceID(), 0, 1.0f, 1.0f, 0, iTween.LoopType.none, iTween.EaseType.linear,
                     delegate (object volume)
                     {
-                        if (animatingAudio != null)
+                        if (fadingAudio != null)
                         {
-                            animatingAudio.volume = (float)volume;
+                            fadingAudio.volume = (float)volume;
                         }
                         else
                         {

@@ -11,6 +11,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		bool playing;
+		bool paused;
 
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
@@ -23,16 +24,26 @@ namespace UnityEngine
 		public void Play()
 		{
 			playing = true;
+			paused = false;
 		}
 
 		public void Pause()
 		{
+			paused |= playing;
 			playing = false;
+		}
+
+		// Plays on only a source that Pause stopped.
+		public void UnPause()
+		{
+			playing |= paused;
+			paused = false;
 		}
 
 		public void Stop()
 		{
 			playing = false;
+			paused = false;
 		}
 
 		// A one-shot does not occupy the source's own clip.

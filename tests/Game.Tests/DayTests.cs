@@ -138,6 +138,26 @@ public class DayTests : PlayTests
     }
 
     [Fact]
+    public void OverlappingFadeInsBothReachFullVolumeAndResumePlaysOnlyPausedLoops()
+    {
+        Play.Boot();
+        // As a comic's sounds fade in, one starting before the last has finished.
+        GameObject comic = new GameObject("Comic");
+        AudioSource first = AudioManager.FadeIn("SFX_1", comic, () => { });
+        Play.Run("wait 0.5");
+        AudioSource second = AudioManager.FadeIn("SFX_2", comic, () => { });
+        Play.Run("wait 2");
+        Assert.Equal(new[] { 1f, 1f }, new[] { first.volume, second.volume });
+
+        AudioChannel bsfx = AudioManager.instance.GetChannel(AudioManager.ChannelID.BSFX);
+        AudioSource stopped = bsfx.PlayLoop("SFX_1"), playing = bsfx.PlayLoop("SFX_2");
+        stopped.Stop();
+        bsfx.Pause();
+        bsfx.Resume();
+        Assert.Equal(new[] { false, true }, new[] { stopped.isPlaying, playing.isPlaying });
+    }
+
+    [Fact]
     public void AnAirdropOpensWhenTappedAndGivesWood()
     {
         NewGame();
