@@ -248,7 +248,7 @@ public class CameraController : MonoBehaviour
                     GameInputScreenClick = true;
                 }
             }
-            else if (Input.GetTouch(0).phase == TouchPhase.Moved)//当触摸移动  
+            else if (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(0).phase == TouchPhase.Stationary)//当触摸移动  
             {
                 posScreen = Input.GetTouch(0).position;
             }
@@ -432,15 +432,16 @@ public class CameraController : MonoBehaviour
         // Maps a world point to pan units: x 17.5 becomes 1000 and z 15.5 becomes 300.
         float x = v3.x / 17.5f * 1000;
         float y = v3.z / 15.5f * 300;
+        bool isAtLookDistance = currentDistance == 45;
         SetOwnSistance(45);
         var resultPos = CheckCameraPosition(new Vector3(x, y, 0));
         // Skips a new glide when the camera is already at this zoom and aimed at the same spot,
         // whether it is mid-glide or at rest.
-        if (currentDistance == 45)
+        if (isAtLookDistance)
         {
             if (isLookingPos)
             {
-                if (resultPos == movePosOver) {
+                if (resultPos == movePos) {
                     return;
                 }
             }

@@ -76,7 +76,7 @@ public class CameraMove : MonoBehaviour
                 isDown = true;
                 movePosFrist.z = 0;
             }
-            else if (Input.GetTouch(0).phase == TouchPhase.Ended)
+            else if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
             {
                 isDown = false;
                 movePos += movePosOver;
