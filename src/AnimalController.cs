@@ -116,9 +116,7 @@ public class AnimalController : BaseActionController, IEventHandler
         {
             if (isClicking)
                 return;
-            if (audio == null)
-                this.audio = AudioManager.instance.GetChannel(AudioManager.ChannelID.ANIMAL).PlayOnce("animal_" + animalType.ToString(),0);
-            this.audio.Play();
+            this.audio = AudioManager.instance.GetChannel(AudioManager.ChannelID.ANIMAL).PlayOnce("animal_" + animalType.ToString(),0);
             iTween.Stop(gameObject);
             Timer.Stop(gameObject);
             Timer.Stop(animation.gameObject);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 
@@ -14,7 +15,7 @@ public class ExportPosition : MonoBehaviour
         string tempPrice = "public static List<Vector3> randomPos = new List<Vector3>(){";
         foreach (var t in temp)
         {
-            tempPrice += string.Format("new Vector3({0}f,{1}f,{2}f),", t.position.x.ToString("N1"), t.position.y.ToString("N1"), t.position.z.ToString("N1"));
+            tempPrice += string.Format(CultureInfo.InvariantCulture, "new Vector3({0:F1}f,{1:F1}f,{2:F1}f),", t.position.x, t.position.y, t.position.z);
         }
         // The trailing comma before the brace is valid in a C# collection initializer.
         tempPrice += "}";

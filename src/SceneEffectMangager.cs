@@ -148,10 +148,11 @@ public class SceneEffectMangager : MonoBehaviour,IEventHandler
 				sceneEffect.gameObject.SetActive(true);
 				sceneEffect.Stop();
 				// A weather effect that was playing carries over to the new season's instance; the
-				// old instance is destroyed either way only in this branch.
-				if(weatherDic[key]!=null && weatherDic[key].isPlaying)
+				// old instance is destroyed either way.
+				if(weatherDic[key]!=null)
 				{
-					sceneEffect.Play();
+					if(weatherDic[key].isPlaying)
+						sceneEffect.Play();
 					weatherDic[key].Stop();
 					Destroy(weatherDic[key].gameObject);
 				}
