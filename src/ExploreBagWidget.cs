@@ -69,16 +69,19 @@ public class ExploreBagWidget : MonoBehaviour
 		return EquipmentWidgetDic[equ.equType] != null && EquipmentWidgetDic[equ.equType].hasEqu();
 	}
 
-	public void WearEquipment(Equipment.EquipmentType type, Equipment equ)
+	public bool WearEquipment(Equipment.EquipmentType type, Equipment equ)
 	{
 		// Works on a copy so later changes to the source item do not affect the worn one.
 		equ = (Equipment)equ.GetCopy();
 		// Whatever is already in the slot is taken off first; if it cannot be taken off because
-		// the bag is full, it is overwritten and lost.
+		// the bag is full, it stays worn and nothing is put on.
 		TakeOffEquipment(GameManager.instance.exploreController.WearEquipmentDic[type]);
+		if (GameManager.instance.exploreController.WearEquipmentDic[type] != null)
+			return false;
 		Debug.Log(equ.amount);
 		GameManager.instance.exploreController.WearEquipmentDic[type] = equ;
 		RefreshEquipmentIcon(type, equ);
+		return true;
 	}
 
 	void RefreshEquipmentIcon(Equipment.EquipmentType type, Equipment equ)

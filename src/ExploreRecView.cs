@@ -149,8 +149,9 @@ public class ExploreRecView : UIView
         else if (currentWidget.item is Equipment)
         {
             // The equipment is put on through the bag widget first, and one unit is removed from
-            // the bag afterwards.
-            bagWidget.WearEquipment(((Equipment) currentWidget.item).equType, (Equipment)currentWidget.item);
+            // the bag afterwards; when the worn one cannot come off, nothing changes.
+            if (!bagWidget.WearEquipment(((Equipment) currentWidget.item).equType, (Equipment)currentWidget.item))
+                return;
             GameManager.instance.exploreController.RemoveItem(currentWidget.item.id, 1);
             RefreshCurrentWidget();
         }

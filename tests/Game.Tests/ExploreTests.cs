@@ -150,6 +150,24 @@ public class ExploreTests : PlayTests
     }
 
     [Fact]
+    public void AnAxePutOnFromAFullBagLeavesTheWornOneWhenItCannotComeOff()
+    {
+        NewGame();
+        Character lee = GameManager.instance.user.LeadCha;
+        lee.WearEquipmentDic[Equipment.EquipmentType.Weapon] = (Equipment)GameDataManager.instance.equipmentDic[406].GetCopy();
+        ChooseRuin(1);
+        foreach (int id in new[] { 101, 106, 119, 102, 103 })
+            Pack(id);
+        Ex.CreateItem(406, 1);                              // a second axe takes the bag's last slot
+        Arrive();
+        Play.Run("call CharaDialogView.OnClickCancel", "wait 2", "call CharaDialogView.OnClickConfirm", "wait 5", "call ExploreRecView.OnClickBagBtn", "wait 1");
+        Host.Tap(BagCell(406));
+        Play.Run("call ExploreBagWidget.OnClickUse");       // the worn axe finds no room in the bag
+        Assert.NotNull(lee.Weapon);
+        Assert.Equal(1, Ex.getItemCountById(406));
+    }
+
+    [Fact]
     public void ATradeWithoutTheItemIsRefusedAndWithItGoesThrough()
     {
         NewGame();
