@@ -155,9 +155,10 @@ public class WildAnimalEvent : DayLogicEvent
         int i = 1;
         foreach (var cha in GameManager.instance.user.chas)
         {
-            // Every character is flagged in battle, including explorers and the guard, before the
-            // skip below.
-            cha.battleController.isInBattle = true;
+            // Every character at home is flagged in battle, the guard too, before the skip below;
+            // explorers are left out, as only the guard and helpers are reset in _ResumeJob.
+            if (!cha.isExplore)
+                cha.battleController.isInBattle = true;
             if (cha.isExplore || cha == target)
             {
                 continue;

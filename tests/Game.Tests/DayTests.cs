@@ -203,6 +203,23 @@ public class DayTests : PlayTests
     }
 
     [Fact]
+    public void AWildAnimalFoughtWhileAnotherIsOutExploringLeavesTheExplorerOutOfTheFight()
+    {
+        NewGame();
+        var ben = new Character(2, Vector3.zero);
+        GM.JoinCha(ben);
+        ChopWood();
+        Play.Run("tap NO_002", "wait 1", "call HomePageView.OnClick_Btn_GoOut", "wait 1", "tap MapBtn_1", "wait 1", "call MapView.OnClick_Go", "wait 1",
+            "call ExploreInventorySelectView.OnClick_Btn_Start", "wait 1");
+        StartEvent(10005, null);
+        WaitFor(Play.Showing<LootItemView>);                // Ann kills the animal
+        Play.Run("call LootItemView.OnClickBlackMask", "wait 3");
+        Assert.True(ben.isExplore);
+        Assert.False(Ann.battleController.isInBattle);
+        Assert.False(ben.battleController.isInBattle);
+    }
+
+    [Fact]
     public void AStrangerJoinsButNotAFullTeam()
     {
         NewGame();
