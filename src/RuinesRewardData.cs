@@ -120,11 +120,13 @@ public class RuinesRewardData : GameBaseData
             while (enumerator.MoveNext())
             {
                 var ruinesPointData = enumerator.Current;
-                // Candidates exclude points sharing this point's X; Range's exclusive upper bound
-                // of Count - 1 fits a filtered list one shorter, e.g. 4 points give indices 0..2.
-                var randomData = (from pt in lootPointList.Values
+                // Candidates exclude points sharing this point's X; a point with none keeps its place.
+                var candidates = (from pt in lootPointList.Values
                     where pt.pointX != ruinesPointData.pointX
-                    select pt).ToArray()[UnityEngine.Random.Range(0, lootPointList.Count - 1)];
+                    select pt).ToArray();
+                if (candidates.Length == 0)
+                    continue;
+                var randomData = candidates[UnityEngine.Random.Range(0, candidates.Length)];
                 var pointX = randomData.pointX;
                 var pointY = randomData.pointY;
                 randomData.pointX = ruinesPointData.pointX;
