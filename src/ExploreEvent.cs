@@ -779,9 +779,8 @@ public class TaskBattleBuryEvent : TaskBattleEvent
 	public override void OnCompleteEventGitReward()
 	{
 		bool flag = false;
-		// The bag count must strictly exceed the demanded count; with exactly the demanded amount
-		// in the bag this branch is skipped and the equipment check decides instead.
-		if (exploreController.getItemCountById(taskData.demandTaskItemId) > taskData.demandTaskItemCount)
+		// The bag must hold at least the demanded count; otherwise the equipment check decides.
+		if (exploreController.getItemCountById(taskData.demandTaskItemId) >= taskData.demandTaskItemCount)
 		{
 			exploreController.RemoveItem(taskData.demandTaskItemId, taskData.demandTaskItemCount);
 			flag = true;
