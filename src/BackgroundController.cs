@@ -79,7 +79,14 @@ public class BackgroundController : MonoBehaviour {
 	}
 	void AwakeBackground(){
 		string season = SceneStyleController.GetSeasonTrail ();
-		// Textures are instanced copies so each controller owns its own.
+		// Textures are instanced copies so each controller owns its own; earlier copies are
+		// destroyed first, as Init does for the ruins textures.
+		if (groundAgo != null) {
+			GameObject.Destroy (groundAgo);
+		}
+		if (groundBack != null) {
+			GameObject.Destroy (groundBack);
+		}
 		groundAgo = GameObject.Instantiate(Resources.Load<Texture> ("Explore/ago/day30_outscene_foreground_a" + season));
 		groundBack = GameObject.Instantiate(Resources.Load<Texture> ("Explore/back/day30_outscene_background_a" + season));
 

@@ -183,12 +183,14 @@ public class ExploreTests : PlayTests
         Assert.Equal(0, Ex.getItemCountById(120));
         Leave();
         Assert.Equal(2, Home.getItemCountById(106));
+        Texture ground = ExploreScene.instance.exploreBackGround.TextureFront.material.mainTexture;
         Play.Run("call LootItemView.OnClickBackButton", "wait 6");             // the hour of the walk home ends
 
         ChooseRuin(2);
         Pack(106);
         Pack(106);
         Arrive();
+        Assert.True(ground == null);                        // the first trip's ground texture is let go
         Play.Run("call CharaDialogView.OnClickConfirm", "wait 2");
         Assert.Contains("A fair trade", Program.Run("screen"));
         Play.Run("call CharaDialogView.OnClickConfirm", "wait 5");
