@@ -22,9 +22,10 @@ public class ExploreChatWidget : MonoBehaviour {
 	public void ShowChat(Fairy fairy , string str, System.Action action = null){
 
 		if (fairy is Character) {
-			// Characters flip the box horizontally; the scale is never reset, so later
-			// non-Character speakers keep the flip.
+			// Characters flip the box horizontally; other speakers get it unflipped.
 			box.localScale = new Vector3 (-1 , 1 , 1);
+		} else {
+			box.localScale = new Vector3 (1 , 1 , 1);
 		}
 
 		int line = BubbleWidget.Line (str, 34);
@@ -59,6 +60,8 @@ public class ExploreChatWidget : MonoBehaviour {
 	public void Hide(){
 		this.gameObject.SetActive (false);
 		this.gameObject.transform.localPosition = basePosition;
+		// Forgets the speaker's place, so the next line is placed above the speaker again.
+		lastPos = Vector3.zero;
 	}
 
 	Vector3 lastPos = Vector3.zero;
