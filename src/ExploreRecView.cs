@@ -822,10 +822,6 @@ public class AdvanceUIButton : MonoBehaviour
 
     public void SetEnable(bool enable)
     {
-        // The parameter is overwritten here, so the enabled branch always runs and the button
-        // always ends up enabled.
-        enable = true;
-
         if (enable)
         {
             foreach (UISprite sp in sprites)
