@@ -29,7 +29,7 @@ public class BugEvent : DayLogicEvent
         else
         {
             direction = "l";
-            position = DotManager.Instance.ThiefBothPosA[0];
+            position = DotManager.Instance.ThiefBothPosB[0];
         }
 
         var bug = LoadPrefab(string.Empty).GetComponent<BugEventObject>();
