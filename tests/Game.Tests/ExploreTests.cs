@@ -150,6 +150,24 @@ public class ExploreTests : PlayTests
     }
 
     [Fact]
+    public void AnAxePutOnFromAFullBagLeavesTheWornOneWhenItCannotComeOff()
+    {
+        NewGame();
+        Character lee = GameManager.instance.user.LeadCha;
+        lee.WearEquipmentDic[Equipment.EquipmentType.Weapon] = (Equipment)GameDataManager.instance.equipmentDic[406].GetCopy();
+        ChooseRuin(1);
+        foreach (int id in new[] { 101, 106, 119, 102, 103 })
+            Pack(id);
+        Ex.CreateItem(406, 1);                              // a second axe takes the bag's last slot
+        Arrive();
+        Play.Run("call CharaDialogView.OnClickCancel", "wait 2", "call CharaDialogView.OnClickConfirm", "wait 5", "call ExploreRecView.OnClickBagBtn", "wait 1");
+        Host.Tap(BagCell(406));
+        Play.Run("call ExploreBagWidget.OnClickUse");       // the worn axe finds no room in the bag
+        Assert.NotNull(lee.Weapon);
+        Assert.Equal(1, Ex.getItemCountById(406));
+    }
+
+    [Fact]
     public void ATradeWithoutTheItemIsRefusedAndWithItGoesThrough()
     {
         NewGame();
@@ -165,12 +183,14 @@ public class ExploreTests : PlayTests
         Assert.Equal(0, Ex.getItemCountById(120));
         Leave();
         Assert.Equal(2, Home.getItemCountById(106));
+        Texture ground = ExploreScene.instance.exploreBackGround.TextureFront.material.mainTexture;
         Play.Run("call LootItemView.OnClickBackButton", "wait 6");             // the hour of the walk home ends
 
         ChooseRuin(2);
         Pack(106);
         Pack(106);
         Arrive();
+        Assert.True(ground == null);                        // the first trip's ground texture is let go
         Play.Run("call CharaDialogView.OnClickConfirm", "wait 2");
         Assert.Contains("A fair trade", Program.Run("screen"));
         Play.Run("call CharaDialogView.OnClickConfirm", "wait 5");
