@@ -393,9 +393,9 @@ public class ComplainManager : ISerializeData
 		currentType = l[UnityEngine.Random.Range(0, l.Count)];
 		ExetuceComplain(cha, currentType, currentMaxGrade);
 		cha.lastComplainType = currentType;
-		// Add throws if the character complained already today; the dictionary is cleared only at
-		// day end.
-		AVPComplainChaDic.Add(cha,currentType+","+currentMaxGrade);
+		// A later complaint the same day replaces the earlier one; the dictionary is cleared only
+		// at day end.
+		AVPComplainChaDic[cha] = currentType+","+currentMaxGrade;
 	}
 
 	public void AttempShowAVPFeedback(Character cha)

@@ -313,5 +313,11 @@ public class DayTests : PlayTests
         complaints.AttempChaComplain(Ann);
         Assert.NotEqual(ComplainType.Hungry, Ann.lastComplainType);
         Assert.NotEqual(ComplainType.None, Ann.lastComplainType);
+
+        // A second complaint on the same day, at a later hour, takes the first one's place.
+        GM.user.currentHour = 14;
+        complaints.AttempChaComplain(Ann);
+        Assert.Equal(ComplainType.Hungry, Ann.lastComplainType);
+        Assert.StartsWith("Hungry,", complaints.AVPComplainChaDic[Ann]);
     }
 }
