@@ -146,6 +146,7 @@ public class DeathManager
 	{
 		if (deathList.Count > 0)
 		{
+			GameManager.instance.user.chas.Remove(currentDeath);
 			currentDeath = deathList[0];
 			deathList.Remove(currentDeath);
 

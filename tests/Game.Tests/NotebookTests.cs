@@ -118,6 +118,21 @@ public class NotebookTests : PlayTests
     }
 
     [Fact]
+    public void CompanionsDyingTogetherAllLeaveTheParty()
+    {
+        NewGameAt(2);
+        foreach (int id in new[] { 2, 3, 5 })
+        {
+            Character companion = new Character(id, new Vector3(-5, -1.2f, -1));
+            GameManager.instance.JoinCha(companion);
+            companion.changeLivePar(Fairy.LivePara.hp, -100000);
+        }
+        Play.Run("wait 5");
+        for (int i = 0; i < 3; i++) Play.Run("call DieView.OnClickConfirm", "wait 1");
+        Assert.True(GameManager.instance.user.chas.Single().isLeading);
+    }
+
+    [Fact]
     public void NotebookTurnsPagesAndKeepsTheNightNote()
     {
         NewGameAt(3);
