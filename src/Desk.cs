@@ -762,7 +762,10 @@ public class Desk : BaseDesk, ISerializeData
             }
             else if (schedule == deskData.demandTime / 4)
             {
-                ruins.PlayEffect();
+                if (ruins != null)
+                {
+                    ruins.PlayEffect();
+                }
                 Timer.RunTimer(() =>
                 {
                     if (ruins != null)
@@ -1087,7 +1090,7 @@ public class Desk : BaseDesk, ISerializeData
     }
 
     void ShowCompleteEffect() {
-        if (deskId == 209)
+        if (deskId == 209 || ruins == null)
         {
             return;
         }

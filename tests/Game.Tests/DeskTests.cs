@@ -89,6 +89,16 @@ public class DeskTests : PlayTests
     }
 
     [Fact]
+    public void ADeskWithNoRuinsIsRepairedAfterAnEventWrecksIt()
+    {
+        NewGame();
+        CollisionModeManager.instance.ShabbyDeskById(214);
+        Repair("SO_214");
+        Assert.True(Desk(214).isIdleState && !Desk(214).isShabby);
+        Assert.Null(Ann.chooseDesk);
+    }
+
+    [Fact]
     public void ADesksPanelShowsTheExtraDescriptionOfItsOwnDeskOnly()
     {
         NewGame();
