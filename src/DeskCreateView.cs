@@ -157,11 +157,11 @@ public class DeskCreateView : UIView
       }
       itemContainer.ExcuteContainer();
       // A requested item takes priority over keeping the previous selection. The widget is matched
-      // by item id among the built slots.
+      // by item id among the built slots; an item no longer listed falls back to the first.
       if (initItemId != 0)
       {
         deskInfo.InitDeskScroll();
-        DeskCreateUISmallpartWidget ss = null;
+        DeskCreateUISmallpartWidget ss = itemContainer.GetFrist().GetComponent<DeskCreateUISmallpartWidget>();
         foreach (DeskCreateUISmallpartWidget sw in itemContainer.listObj.Select(obj=>obj.GetComponent<DeskCreateUISmallpartWidget>()).ToList())
         {
           if (sw != null && sw.item.id == initItemId)
