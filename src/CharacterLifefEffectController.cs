@@ -38,8 +38,9 @@ public class CharacterLifefEffectController {
   }
 
   public void PlayEffect(List<Fairy.LivePara> types, float size = 1){
-    // The list of types is ignored; this overload always plays the mood effect.
-    PlayEffect(Fairy.LivePara.mood, size);
+    foreach(Fairy.LivePara type in types){
+      PlayEffect(type, size);
+    }
   }
 
   public void PlayEffect(Fairy.LivePara type, float size = 1){

@@ -242,6 +242,7 @@ public class DeskTests : PlayTests
         Feed("SO_506", 105, "NO_001");
         Assert.Equal(90, Ann.hungry);
         Assert.Equal(1, Count(105));
+        Assert.True(Ann.actionController.transform.Find("hungryEffect").GetComponent<EffectsController>().isPlaying);
         Feed("SO_506", 119, "NO_001");
         Assert.Equal(Ann.liveParasMax[Fairy.LivePara.hungry], Ann.hungry);
         Assert.Equal(85, Ann.mood);
