@@ -338,7 +338,9 @@ public class Fairy
     {
         get
         {
-            float ratio = 0;
+            // Plain hit is hitRatio/100 and a long-range weapon takes 50 off hitRatio first; both
+            // are capped at 1, so for example 150 gives 1.0.
+            float ratio = GetLivePara(LivePara.hitRatio) / 100f;
             if (this is Character)
             {
                 var cha = this as Character;
@@ -347,9 +349,6 @@ public class Fairy
                     ratio = Math.Max(GetLivePara(LivePara.hitRatio) - 50, 0) / 100f;
                 }
             }
-            // This line overwrites the ranged-weapon value, so hit is always hitRatio/100 capped
-            // at 1; for example 150 gives 1.0.
-            ratio = GetLivePara(LivePara.hitRatio) / 100f;
             return Math.Min(1, ratio);
         }
     }
