@@ -177,8 +177,10 @@ public class FairyActionController : BaseActionController
 		
 		nav.enabled = true;
 		
-		// Clears any earlier path so a stale destination cannot finish this move.
+		// Clears any earlier path so a stale destination cannot finish this move, and lifts the stop
+		// left by an earlier arrival or StopNav.
 		nav.ResetPath ();
+		nav.isStopped = false;
 
 		if (speed != 0) {
 			nav.speed = speed;
@@ -418,7 +420,8 @@ public class FairyActionController : BaseActionController
 	}
 
 	/// <summary>
-	/// Only the alpha channel of this field changes; the white RGB is never used.
+	/// Only the alpha channel of this field changes; the whole color, white with that alpha, goes
+	/// to the materials' _Color.
 	/// </summary>
 	Color chaAlpha = Color.white;
 	public void SetChaAlpha(float f){
@@ -430,8 +433,7 @@ public class FairyActionController : BaseActionController
 					matt.SetFloat ("_Alpha", f);
 				}
 				if (matt.HasProperty ("_Color")) {
-					// Sets a float onto a color property with the same fade value.
-					matt.SetFloat ("_Color", f);
+					matt.SetColor ("_Color", chaAlpha);
 				}
 			}
 		}

@@ -102,6 +102,16 @@ public class ExploreTests : PlayTests
     }
 
     [Fact]
+    public void TheWalkerFadesOutOfTheWalkSceneOnReachingTheRuin()
+    {
+        NewGame();
+        ChooseRuin(1);
+        Play.Run("call ExploreInventorySelectView.OnClick_Btn_Start", "wait 1", "call HomePageView.OnClickStartGame", "wait 5.5");
+        Assert.False(Ex.isExplore);
+        Assert.Equal(0, Ex.cha.fairyActionController.outlineController.outlineRenderer[0].materials[0].color.a);
+    }
+
+    [Fact]
     public void GoingOutRefusesWithoutACharacterAndHidesALockedRuin()
     {
         NewGame();
