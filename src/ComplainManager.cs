@@ -251,6 +251,10 @@ public class ComplainManager : ISerializeData
 
 			});
 		}
+		else if (complate != null)
+		{
+			complate();
+		}
 	}
 
 
