@@ -102,14 +102,13 @@ public class TweenCenter : MonoBehaviour
 		// anything else (zero included) tweens -1 to 1.
 		var scalez = obj.transform.localScale.z > 0 ? 1f : -1f;
 		var scalez2 = obj.transform.localScale.z > 0 ? -1f : 1f;
-		// The complete argument is not passed on; the tween ends with an empty callback.
 		iTween.ValueTo(obj, new Hashtable{
 			{"from", scalez},
 			{"to", scalez2},
 			{"time", time},
 			{"ignoretimescale", true},
 			{"onupdate",onupdate},
-			{"oncomplete", new Action<object>(com => {})},
+			{"oncomplete", complete},
 		});
 	}
 
@@ -128,7 +127,10 @@ public class TweenCenter : MonoBehaviour
 		
 		actionControll.animation.transform.localPosition = new Vector3(0.535f, 0.733f, -1.317f);
 		actionControll.animation.transform.localEulerAngles = new Vector3(-5.37f, 53.5f, 30);
-		
+		if(complete != null)
+		{
+			complete(null);
+		}
 	}
 
 	public static void Xiachuang(CharacterActionController actionControll, float time, Action<object> complete)
