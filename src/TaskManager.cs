@@ -182,9 +182,8 @@ public class TaskManager:ISerializeData
 	{
 		foreach(var dt in dts.Values.ToList()  )
 		{
-			// Returns the first completed task with taskPoint 0; FilterTask rejects completed
-			// tasks, so with the check order shown this gives 0.
-			if(dt.taskPoint == 0 && isCompleteTask(dt.id) && FilterTask (dt))
+			// Returns the first task with taskPoint 0 that is not done yet and may be offered now.
+			if(dt.taskPoint == 0 && !isCompleteTask(dt.id) && FilterTask (dt))
 			{
 				return dt.id;
 			}
