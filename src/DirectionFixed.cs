@@ -10,11 +10,11 @@ public class DirectionFixed : MonoBehaviour
     public void SetActionController(FairyActionController actionController)
     {
         this.actionController = actionController;
-        // Angles above 180 become 180 minus the angle, so 270 becomes -90.
+        // Angles above 180 become the angle minus 360, so 270 becomes -90 and 200 becomes -160.
         moveY = actionController.animation.gameObject.transform.localRotation.eulerAngles.y;
         if (moveY > 180)
         {
-            moveY = 180 - moveY;
+            moveY = moveY - 360;
         }
     }
 
