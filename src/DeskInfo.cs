@@ -104,7 +104,7 @@ public class DeskInfo : MonoBehaviour
     {
       springPanel = scrollPanel.GetComponent<SpringPanel>();
     }
-    springPanel.target = new Vector2(5, 20);
+    springPanel.target = new Vector2(0, 20);
   }
 
   //初始化窗口
