@@ -149,8 +149,8 @@ public class DeskSetPosition : MonoBehaviour
                 continue;
             }
             // Other characters closer than 2 units are sent wandering so they do not overlap the
-            // new desk; this compares against the point's local position.
-            if (Vector3.Distance(c.fairyActionController.transform.position, point.transform.localPosition) < 2)
+            // new desk.
+            if (Vector3.Distance(c.fairyActionController.transform.position, point.transform.position) < 2)
             {
                 c.actionController.RandomWlak();
             }
