@@ -236,6 +236,8 @@ public class DeskRipeItemController : MonoBehaviour ,IAlphaChange
 
         AudioManager.PlaySFX(SoundID.UI_collect_consumables_2);
 
+        // Update stops here, so SetPosition no longer resets the scale that this animation grows.
+        this.enabled = false;
         iTween.Stop(widget.gameObject);
 
         iTween.ValueTo(widget.gameObject, new Hashtable
@@ -266,6 +268,8 @@ public class DeskRipeItemController : MonoBehaviour ,IAlphaChange
         HomePageView home = UIController.instance.GetUI<HomePageView>();
         if (home != null && home.isShowing)
         {
+            // Update stops here, so SetPosition no longer pulls the widget back over the desk.
+            this.enabled = false;
             iTween.Stop(widget.gameObject);
 
             iTween.ValueTo(widget.gameObject, new Hashtable
