@@ -82,5 +82,6 @@ public class Furnace : Desk
         woodCount = 0;
         bigFire.Stop();
         smallFire.Stop();
+        mucai_M.SetActive(false);
     }
 }
