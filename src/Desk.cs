@@ -825,7 +825,7 @@ public class Desk : BaseDesk, ISerializeData
         else if (!isIdleState && !isRipeState && !isWaitGain)
         {
             // Tells the worker one hour early so its animation can end as the job finishes.
-            if (schedule+1 >= deskData.demandTime || isRecess)
+            if (isWillComplete() || isRecess)
             {
                 currentCha.actionController.OnWillEndChaJob();
             }
@@ -1147,6 +1147,15 @@ public class Desk : BaseDesk, ISerializeData
 
     void StartJob()
     {
+        if (isCollectDesk)
+        {
+            // The worker's bonus for this collect desk is stored now, because currentCha is
+            // cleared below and the reward may be made at once below.
+            if (currentCha.chaData.CollectDeskReward.ContainsKey(deskId))
+            {
+                nearAddCount = currentCha.chaData.CollectDeskReward[deskId];
+            }
+        }
         if (isRecess)
         {
             CreateDeskReward();
@@ -1162,15 +1171,6 @@ public class Desk : BaseDesk, ISerializeData
         else if (isBuildState)
         {
             state = DeskState.Ripe;
-        }
-        if (isCollectDesk)
-        {
-            // The worker's bonus for this collect desk is stored now, because currentCha is
-            // cleared below before the reward is made.
-            if (currentCha.chaData.CollectDeskReward.ContainsKey(deskId))
-            {
-                nearAddCount = currentCha.chaData.CollectDeskReward[deskId];
-            }
         }
         // Reset again because OnJobComplete or CreateDeskReward may have changed state in this
         // call.
