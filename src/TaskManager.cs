@@ -316,7 +316,7 @@ public class TaskManager:ISerializeData
 		// Without both labels there is no choice to record, so the callbacks are passed through
 		// unchanged.
 		if (string.IsNullOrEmpty (confirmLabel) || string.IsNullOrEmpty (cancelLabel)) {
-			ShowTaskChat(message , modelId , confirmLabel , confirm , cancelLabel , cancel , isLeft , iconScale , showMask , callBack);
+			ShowTaskChat(message , modelId , confirmLabel , confirm , cancelLabel , cancel , isLeft , iconScale , showMask , callBack , noticeImageId);
 		} else {
 			ShowTaskChat (message , modelId , confirmLabel , () => {
 			if(confirm!=null)
@@ -331,7 +331,7 @@ public class TaskManager:ISerializeData
 				GameManager.instance.user.noteManager.AddHomeTaskRequestResult(cancelLabel , true);
 				cancel ();
 			}
-		} , isLeft , iconScale , showMask , callBack);
+		} , isLeft , iconScale , showMask , callBack , noticeImageId);
 		}
 
 		// Add Note
