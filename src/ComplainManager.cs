@@ -529,7 +529,8 @@ public class ComplainManager : ISerializeData
 		if (type == ComplainType.Leave || type == ComplainType.Suicide)
 		{
 			//还要把它投入到历史日记里面
-			GameManager.instance.user.noteManager.AddHomeHistory(s, cha.id, string.Empty);
+			if (!string.IsNullOrEmpty(s))
+				GameManager.instance.user.noteManager.AddHomeHistory(s, cha.id, string.Empty);
 		}
 		else
 		{
