@@ -16,8 +16,8 @@ public static class Play
 
     public static void Boot(int seed = 1, string prefs = null)
     {
-        // Statics outlive Host.Reset; a fresh program starts with no guide running and nothing locked.
-        GameManager.isGuideState = GameManager.isLockHomePage = CameraController.isLock = false;
+        // Statics outlive Host.Reset; a fresh program starts with no guide running, nothing locked and no winter comic.
+        GameManager.isGuideState = GameManager.isLockHomePage = CameraController.isLock = ComicViewController.WinterMode = false;
         Host.Reset();
         // The game takes its first language from the machine's (LANG); the tests read its English text.
         Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
