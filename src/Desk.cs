@@ -1150,7 +1150,7 @@ public class Desk : BaseDesk, ISerializeData
         if (isCollectDesk)
         {
             // The worker's bonus for this collect desk is stored now, because currentCha is
-            // cleared below and the reward may be made at once below.
+            // cleared below before the reward is made.
             if (currentCha.chaData.CollectDeskReward.ContainsKey(deskId))
             {
                 nearAddCount = currentCha.chaData.CollectDeskReward[deskId];
