@@ -251,6 +251,10 @@ public class ComplainManager : ISerializeData
 
 			});
 		}
+		else if (complate != null)
+		{
+			complate();
+		}
 	}
 
 
@@ -393,9 +397,9 @@ public class ComplainManager : ISerializeData
 		currentType = l[UnityEngine.Random.Range(0, l.Count)];
 		ExetuceComplain(cha, currentType, currentMaxGrade);
 		cha.lastComplainType = currentType;
-		// Add throws if the character complained already today; the dictionary is cleared only at
-		// day end.
-		AVPComplainChaDic.Add(cha,currentType+","+currentMaxGrade);
+		// A later complaint the same day replaces the earlier one; the dictionary is cleared only
+		// at day end.
+		AVPComplainChaDic[cha] = currentType+","+currentMaxGrade;
 	}
 
 	public void AttempShowAVPFeedback(Character cha)
@@ -525,7 +529,8 @@ public class ComplainManager : ISerializeData
 		if (type == ComplainType.Leave || type == ComplainType.Suicide)
 		{
 			//还要把它投入到历史日记里面
-			GameManager.instance.user.noteManager.AddHomeHistory(s, cha.id, string.Empty);
+			if (!string.IsNullOrEmpty(s))
+				GameManager.instance.user.noteManager.AddHomeHistory(s, cha.id, string.Empty);
 		}
 		else
 		{

@@ -182,9 +182,8 @@ public class TaskManager:ISerializeData
 	{
 		foreach(var dt in dts.Values.ToList()  )
 		{
-			// Returns the first completed task with taskPoint 0; FilterTask rejects completed
-			// tasks, so with the check order shown this gives 0.
-			if(dt.taskPoint == 0 && isCompleteTask(dt.id) && FilterTask (dt))
+			// Returns the first task with taskPoint 0 that is not done yet and may be offered now.
+			if(dt.taskPoint == 0 && !isCompleteTask(dt.id) && FilterTask (dt))
 			{
 				return dt.id;
 			}
@@ -317,7 +316,7 @@ public class TaskManager:ISerializeData
 		// Without both labels there is no choice to record, so the callbacks are passed through
 		// unchanged.
 		if (string.IsNullOrEmpty (confirmLabel) || string.IsNullOrEmpty (cancelLabel)) {
-			ShowTaskChat(message , modelId , confirmLabel , confirm , cancelLabel , cancel , isLeft , iconScale , showMask , callBack);
+			ShowTaskChat(message , modelId , confirmLabel , confirm , cancelLabel , cancel , isLeft , iconScale , showMask , callBack , noticeImageId);
 		} else {
 			ShowTaskChat (message , modelId , confirmLabel , () => {
 			if(confirm!=null)
@@ -332,7 +331,7 @@ public class TaskManager:ISerializeData
 				GameManager.instance.user.noteManager.AddHomeTaskRequestResult(cancelLabel , true);
 				cancel ();
 			}
-		} , isLeft , iconScale , showMask , callBack);
+		} , isLeft , iconScale , showMask , callBack , noticeImageId);
 		}
 
 		// Add Note

@@ -89,6 +89,16 @@ public class DeskTests : PlayTests
     }
 
     [Fact]
+    public void ADeskWithNoRuinsIsRepairedAfterAnEventWrecksIt()
+    {
+        NewGame();
+        CollisionModeManager.instance.ShabbyDeskById(214);
+        Repair("SO_214");
+        Assert.True(Desk(214).isIdleState && !Desk(214).isShabby);
+        Assert.Null(Ann.chooseDesk);
+    }
+
+    [Fact]
     public void ADesksPanelShowsTheExtraDescriptionOfItsOwnDeskOnly()
     {
         NewGame();
@@ -232,6 +242,7 @@ public class DeskTests : PlayTests
         Feed("SO_506", 105, "NO_001");
         Assert.Equal(90, Ann.hungry);
         Assert.Equal(1, Count(105));
+        Assert.True(Ann.actionController.transform.Find("hungryEffect").GetComponent<EffectsController>().isPlaying);
         Feed("SO_506", 119, "NO_001");
         Assert.Equal(Ann.liveParasMax[Fairy.LivePara.hungry], Ann.hungry);
         Assert.Equal(85, Ann.mood);
