@@ -169,11 +169,13 @@ public class NoteBookView : UIView {
 
         CameraController.instance.isPass = true;
         UIController.instance.Show<HomePageView>();
+        // A page turned to another day shows that day's note; today's text stays in the input.
+        string note = currentDayData != null && currentDayData.day != GameManager.instance.currentDay ? noteInput.value : noteLabel.text;
         // Full-width ideographic spaces are trimmed before the note is stored.
-        GameManager.instance.user.nightNote = noteLabel.text.Trim('\u3000');
+        GameManager.instance.user.nightNote = note.Trim('\u3000');
         AudioManager.PlaySFX(SoundID.UI_close);
         // The untrimmed text is kept as a draft so it survives reopening in view-only mode.
-        SerializeData.instance.SaveReach("TempNote", noteLabel.text);
+        SerializeData.instance.SaveReach("TempNote", note);
     }
 
 

@@ -43,9 +43,10 @@ public class NoteView : UIView
 	/// </summary>
 	public override void OnShowSetup (params object[] obj)
 	{
-		// Cleared first so a day key picked on an earlier opening is not reused.
+		// Cleared first so a day key or a scroll-to-top picked on an earlier opening is not reused.
 		initDayKey = string.Empty;
 		initDay = 0;
+		isNeedTop = false;
 		if (obj.Length == 0) {
 			noteViewType = NoteViewType.Normal;
 			Init ();
@@ -143,8 +144,8 @@ public class NoteView : UIView
 		for (int i = GameManager.instance.currentDay; i >= 1; i--) {
 			string key = "Day_" + i;
 			string dayKey = Common.GetDayStr("NoteView_1", i);
-			// GetLastHour returns null when no snapshot is stored, and this line then throws.
-			if (i == lastHour.day) {
+			// GetLastHour returns null when no snapshot is stored; every day then reads its end state.
+			if (lastHour != null && i == lastHour.day) {
 				data.Add (dayKey, lastHour);
 			} else if (SerializeData.instance.hasKey (key)) {
 				NoteData tmpData = GetContinueDayInfo (i);
@@ -152,7 +153,8 @@ public class NoteView : UIView
 					data.Add (dayKey, tmpData);
 				}
 			}
-			if (initDay == i) {
+			// A day with no entry leaves the panel to pick the latest day it has.
+			if (initDay == i && data.ContainsKey (dayKey)) {
 				initDayKey = dayKey;
 			}
 		}

@@ -88,6 +88,12 @@ public class NotebookTests : PlayTests
         Play.Run("tap btn_Back", "wait 1");
         Assert.True(Play.Showing<NoteView>());
         Assert.Equal("Day 2", UnityEngine.Object.FindObjectOfType<NoteDaysPan>().dayKey);
+
+        // Without a snapshot of the last hour the diary still opens, on the days' end states.
+        PlayerPrefs.DeleteKey("LastHour");
+        Play.Run("call NoteView.CloseBtnClick", "wait 1", "tap btn_Back", "wait 1");
+        Assert.True(Play.Showing<NoteView>());
+        Assert.Equal("Day 2", UnityEngine.Object.FindObjectOfType<NoteDaysPan>().dayKey);
     }
 
     [Fact]
@@ -144,6 +150,16 @@ public class NotebookTests : PlayTests
         notebook.noteLabel.text = "Snow.";
         Play.Run("call NoteBookView.OnClick_Back", "wait 1");
         Assert.True(Play.Showing<HomePageView>());
+        Assert.Equal(("Snow.", "Snow."), (GameManager.instance.user.nightNote, PlayerPrefs.GetString("TempNote")));
+    }
+
+    [Fact]
+    public void BackFromAnEarlierPageKeepsTodaysNote()
+    {
+        NewGameAt(3);
+        PlayerPrefs.SetString("TempNote", "Snow.");
+        UIController.instance.Show<NoteBookView>(0);
+        Play.Run("wait 1", "call NoteBookView.LeftClickStart", "call NoteBookView.OnClick_Back", "wait 1");
         Assert.Equal(("Snow.", "Snow."), (GameManager.instance.user.nightNote, PlayerPrefs.GetString("TempNote")));
     }
 
