@@ -21,7 +21,7 @@ public class ComicView : UIView
 
     public override void OnHideSetup(params object[] viewData)
     {
-        onShowFinish = ParseParams(viewData, 0, (Action)null);
+        onHideFinish = ParseParams(viewData, 0, (Action)null);
     }
 
     protected override void OnShowDone()
@@ -40,14 +40,18 @@ public class ComicView : UIView
         comicViewController.StopAllMusic();
         CameraController.instance.ResetCameraToZero();
 
-        if (onShowFinish != null)
-            onShowFinish();
+        if (onHideFinish != null)
+            onHideFinish();
     }
 
     public override void OnBackPressed() { }
 
     public void OnClickSkip()
     {
+        // Once the comic has run out its own finish is on the way; a skip stops the steps still due.
+        if (!comicViewController.canAnimate)
+            return;
+        comicViewController.canAnimate = false;
         iTween.Stop(comicViewController.UIW_blackCover.gameObject);
         iTween.Stop(comicViewController.UIT_switchImage.gameObject);
         iTween.Stop(comicViewController.UIW_textureChatBox.gameObject);

@@ -232,6 +232,15 @@ public class NotebookTests : PlayTests
         Assert.False(PlayerPrefs.HasKey("ShowNewChaDialog"));
     }
 
+    [Fact]
+    public void ASkipInTheComicsLastSecondsFinishesItOnce()
+    {
+        NewGameAt(1);
+        Finish();
+        string log = Log(() => Play.Run("wait 16.5", "call ComicView.OnClickSkip", "wait 5"));
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "Show<MainMenuView>"));
+    }
+
     static void BuyFromTheDiary(bool paid)
     {
         OpenDiaryAt(2);
