@@ -23,7 +23,7 @@ public class MainMenuSubViewController : MonoBehaviour
         if (currentView != null)
         {
             AudioManager.PlaySFX("UI_close");
-            TweenTool.ITweenValueTo(gameObject,
+            TweenTool.ITweenValueTo(currentView.UIW_container.gameObject,
                 "OnClickFadeOutCurrentSubView" + gameObject.GetInstanceID(),
                 1f, 0f, 0.3f, 0, iTween.LoopType.none, iTween.EaseType.linear,
                 (alpha) => { currentView.UIW_container.alpha = (float)alpha; },
@@ -98,6 +98,8 @@ public class MainMenuSubViewController : MonoBehaviour
         MainMenuSubView targetView = GetSubView(Enum_targetSubView);
         if (targetView)
         {
+            // A fade-out of the same page still running would otherwise end at 0 after this fade-in.
+            iTween.Stop(targetView.UIW_container.gameObject);
             TweenTool.ITweenValueTo(targetView.UIW_container.gameObject,
                 "ShowButton" + targetView.UIW_container.gameObject.GetInstanceID(),
                 0f, 1f, fadeInOutTime, 0, iTween.LoopType.none, iTween.EaseType.linear,

@@ -170,6 +170,10 @@ public class MenuTests : PlayTests
         // Not from a slider: ignored.
         Play.Run("call GameSettingsView.OnUpdateSoundVolume 0.1", "call GameSettingsView.OnUpdateMusicVolume");
         Assert.Equal(new[] { 0.3f, 0.3f, 0.8f }, volumes());
+
+        // Closed with back and opened again before its fade-out ends, the page shows.
+        Play.Run("key Escape", "wait 0.02", "call MainMenuView.OnClickGameSettings", "wait 1");
+        Assert.Equal(1f, settings.UIW_container.alpha);
     }
 
     const string Ok = "call CharaDialogView.OnClickConfirm";
