@@ -34,6 +34,8 @@ public class UIView : MonoBehaviour
 
 	public void Show()
 	{
+		// A hide still waiting to finish would turn the view off again.
+		StopCoroutine("DelayHide");
 		isShowing = true;
 		gameObject.SetActive(true);
 		float maxTime = 0;
@@ -63,7 +65,7 @@ public class UIView : MonoBehaviour
 				maxTime = Mathf.Max(maxTime, tween.duration + tween.delay);
 			}
 		}
-		StartCoroutine(DelayHide(maxTime));
+		StartCoroutine("DelayHide", maxTime);
 	}
 
 	public virtual void OnShowSetup(params object[] obj)

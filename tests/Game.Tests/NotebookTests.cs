@@ -197,6 +197,17 @@ public class NotebookTests : PlayTests
         Assert.Equal((3, 5), (GameManager.instance.currentDay, GameReach.instance.GetShuttleCount()));
     }
 
+    [Fact]
+    public void TheDiaryShownAgainWhileItHidesStaysShown()
+    {
+        NewGameAt(2);
+        Play.Run("call HomePageView.OnClick_NotebookButton", "wait 1");
+        UIController.instance.Hide<NoteView>();
+        UIController.instance.Show<NoteView>();
+        Play.Run("wait 1");
+        Assert.True(Play.Showing<NoteView>() && UIController.instance.GetUI<NoteView>().gameObject.activeSelf);
+    }
+
     static void Finish()
     {
         Play.Run("call GameManager.StartNewDay 29", "wait 10", "call CharaDialogView.OnClickConfirm", "call GameManager.EndDay");
