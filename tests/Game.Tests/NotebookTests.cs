@@ -326,6 +326,31 @@ public class NotebookTests : PlayTests
     }
 
     [Fact]
+    public void AnErrorFromTheTimeServiceLeavesTheGiftOffline()
+    {
+        // A time service that refuses the app key: its answer carries no result.
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        using var server = new System.Net.HttpListener();
+        server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        server.Start();
+        server.BeginGetContext(r =>
+        {
+            var answer = server.EndGetContext(r).Response;
+            answer.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes("{\"success\":0,\"msg\":\"appkey error\"}"));
+            answer.Close();
+        }, null);
+        Environment.SetEnvironmentVariable("GAME_NET_HOST", "127.0.0.1:" + port);
+        string log;
+        try { log = Log(() => { Play.Boot(); Play.Run("wait 2"); }); }
+        finally { Environment.SetEnvironmentVariable("GAME_NET_HOST", null); }
+        Assert.DoesNotContain("Exception", log);
+        Assert.Contains("nowifi", UnityEngine.Object.FindObjectOfType<GiftView>().GetComponentsInChildren<UISprite>().Select(s => s.spriteName));
+    }
+
+    [Fact]
     public void LeaderboardPostsThePlayMinutes()
     {
         Play.Boot();
