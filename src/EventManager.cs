@@ -24,11 +24,11 @@ public class EventManager : MonoBehaviour {
         initEventDic();
     }
     /// <summary>
-    /// After Clear the dictionary has no keys at all, so any later add, remove or dispatch throws
-    /// KeyNotFoundException until init runs again.
+    /// Drops every listener and keeps an empty list for each EventEnum value.
     /// </summary>
     public void Clear() {
         eventDic.Clear();
+        initEventDic();
     }
     void initEventDic() {
         var arr = Enum.GetValues(typeof(EventEnum));

@@ -19,9 +19,10 @@ public class LootItemView : UIView
 	public override void OnShowSetup(params object[] obj)
 	{
 		// obj[0] (item list) and obj[1] (message) are required; obj[2], the confirm callback, is
-		// optional.
+		// optional, and a show without one keeps none from an earlier show.
 		itemList = (List<Item>)obj[0];
 		UIL_exploreMessage.text = (string)obj[1];
+		onClickSure = null;
 		if (obj.Length > 2)
 		{
 			onClickSure = (Action)obj[2];

@@ -45,7 +45,8 @@ public class NoteData:ISerializeData
     {
         NoteData_s s = JsonUtility.FromJson<NoteData_s>(value);
         this.day = s.day;
-        // Appends to the existing timeLines without clearing them or fusing duplicates.
+        // The saved timelines replace any already held.
+        timeLines.Clear();
         foreach (var x in s.timeLines)
         {
             NoteTimeLineData dt = new NoteTimeLineData();
