@@ -36,7 +36,7 @@ public class CheckNetwork : MonoBehaviour {
     IEnumerator PingConnect()
     {
         string ResServerIP = "www.resserver.example";
-        WWW ping = new WWW(ResServerIP);
+        using WWW ping = new WWW(ResServerIP);
         int nTime = 0;
         // Polled every 0.1 s; after 51 polls (about 5 seconds) it reports failure.
         while (!ping.isDone)

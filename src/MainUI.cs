@@ -255,13 +255,13 @@ public class MainUI : MonoBehaviour
 			bloodAudio.Play();
 		}
         
-		// Below 10 hp the BGM fades out. isPauseBgm is never reset here, so resume is called on
-		// every later call.
+		// Below 10 hp the BGM fades out; it is resumed once when hp is back at 10 or more.
 		if (GameManager.instance.user.LeadCha.hp < 10) {
 		    AudioManager.instance.GetChannel(AudioManager.ChannelID.BGM).FadePause(false);
 		    isPauseBgm = true;
 		} else if (isPauseBgm) {
             AudioManager.instance.GetChannel(AudioManager.ChannelID.BGM).FadeResume();
+            isPauseBgm = false;
 		}
     }
 
