@@ -88,6 +88,12 @@ public class NotebookTests : PlayTests
         Play.Run("tap btn_Back", "wait 1");
         Assert.True(Play.Showing<NoteView>());
         Assert.Equal("Day 2", UnityEngine.Object.FindObjectOfType<NoteDaysPan>().dayKey);
+
+        // Without a snapshot of the last hour the diary still opens, on the days' end states.
+        PlayerPrefs.DeleteKey("LastHour");
+        Play.Run("call NoteView.CloseBtnClick", "wait 1", "tap btn_Back", "wait 1");
+        Assert.True(Play.Showing<NoteView>());
+        Assert.Equal("Day 2", UnityEngine.Object.FindObjectOfType<NoteDaysPan>().dayKey);
     }
 
     [Fact]
@@ -163,6 +169,16 @@ public class NotebookTests : PlayTests
     }
 
     [Fact]
+    public void BackFromAnEarlierPageKeepsTodaysNote()
+    {
+        NewGameAt(3);
+        PlayerPrefs.SetString("TempNote", "Snow.");
+        UIController.instance.Show<NoteBookView>(0);
+        Play.Run("wait 1", "call NoteBookView.LeftClickStart", "call NoteBookView.OnClick_Back", "wait 1");
+        Assert.Equal(("Snow.", "Snow."), (GameManager.instance.user.nightNote, PlayerPrefs.GetString("TempNote")));
+    }
+
+    [Fact]
     public void DiaryGoesBackToAnEarlierDayWithATicket()
     {
         NewGameAt(3);
@@ -194,6 +210,17 @@ public class NotebookTests : PlayTests
         Play.Run("call HomePageView.OnClick_NotebookButton", "wait 1", "call NoteView.EnterBtnClick", "wait 1");
         Assert.Equal("Day 3 has no record.", DialogText("messageLabel"));
         Assert.Equal((3, 5), (GameManager.instance.currentDay, GameReach.instance.GetShuttleCount()));
+    }
+
+    [Fact]
+    public void TheDiaryShownAgainWhileItHidesStaysShown()
+    {
+        NewGameAt(2);
+        Play.Run("call HomePageView.OnClick_NotebookButton", "wait 1");
+        UIController.instance.Hide<NoteView>();
+        UIController.instance.Show<NoteView>();
+        Play.Run("wait 1");
+        Assert.True(Play.Showing<NoteView>() && UIController.instance.GetUI<NoteView>().gameObject.activeSelf);
     }
 
     static void Finish()
@@ -229,6 +256,15 @@ public class NotebookTests : PlayTests
         Assert.True(Play.Showing<MainMenuView>() && !Play.Showing<PublicDialogView>());
         Assert.Equal(("1", "4"), (PlayerPrefs.GetString("CompleteCharacter"), PlayerPrefs.GetString("CompleteMissionNum_1")));
         Assert.False(PlayerPrefs.HasKey("ShowNewChaDialog"));
+    }
+
+    [Fact]
+    public void ASkipInTheComicsLastSecondsFinishesItOnce()
+    {
+        NewGameAt(1);
+        Finish();
+        string log = Log(() => Play.Run("wait 16.5", "call ComicView.OnClickSkip", "wait 5"));
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "Show<MainMenuView>"));
     }
 
     static void BuyFromTheDiary(bool paid)
@@ -302,6 +338,31 @@ public class NotebookTests : PlayTests
 
         Play.Run("call PublicDialogView.OnClickConfirm", "wait 1");
         Assert.Contains("nowifi", gift.GetComponentsInChildren<UISprite>().Select(s => s.spriteName));
+    }
+
+    [Fact]
+    public void AnErrorFromTheTimeServiceLeavesTheGiftOffline()
+    {
+        // A time service that refuses the app key: its answer carries no result.
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        using var server = new System.Net.HttpListener();
+        server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        server.Start();
+        server.BeginGetContext(r =>
+        {
+            var answer = server.EndGetContext(r).Response;
+            answer.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes("{\"success\":0,\"msg\":\"appkey error\"}"));
+            answer.Close();
+        }, null);
+        Environment.SetEnvironmentVariable("GAME_NET_HOST", "127.0.0.1:" + port);
+        string log;
+        try { log = Log(() => { Play.Boot(); Play.Run("wait 2"); }); }
+        finally { Environment.SetEnvironmentVariable("GAME_NET_HOST", null); }
+        Assert.DoesNotContain("Exception", log);
+        Assert.Contains("nowifi", UnityEngine.Object.FindObjectOfType<GiftView>().GetComponentsInChildren<UISprite>().Select(s => s.spriteName));
     }
 
     [Fact]
