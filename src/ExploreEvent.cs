@@ -727,7 +727,7 @@ public class LogicEvent
 				List<Item> items = new List<Item>();
 				Item item = Item.GetItem(baseData.eventSuccessReward.itemId, baseData.eventSuccessReward.influenceCount);
 				items.Add(item);
-				UIController.instance.Show<LootItemView>(items, Common.L("WildAnimalEvent_4"), hideLootView, (System.Action)delegate
+				UIController.instance.Show<LootItemView>(items, Common.L("WildAnimalEvent_4"), (System.Action)delegate
 				{
 					OnClickGitReward();
 				});

@@ -166,9 +166,13 @@ public class DayTests : PlayTests
         WaitFor(() => crate.GetComponent<BoxCollider>().enabled);
         Play.Run("tap SO_AirBorn", "wait 1");
         Assert.Equal(wood + 3, GM.inventory.GetItems()[101].amount);
+        // From 10:00 on, a tap on the loot's mask brings the robot's word on the gift.
+        GM.user.currentHour = 10;
+        Play.Run("call LootItemView.OnClickBlackMask", "wait 1");
+        Assert.Equal("Nice, a gift from the sky.", UIController.instance.GetUI<CharaDialogView>().messageLabel.text);
         Dismiss();
         Play.Run("wait 6");
-        Assert.Equal(9, GM.currentHour);
+        Assert.Equal(11, GM.currentHour);
     }
 
     [Fact]
