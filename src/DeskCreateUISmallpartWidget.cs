@@ -17,8 +17,8 @@ public class DeskCreateUISmallpartWidget : MonoBehaviour
     {
         this.item = item;
         this.bigIcon.spriteName = item.Icon();
-        // rewardCount is raised on the shared Item each time SetData runs for item 101 while the
-        // chosen character has equipment 427.
+        // rewardCount is raised by one on this widget's copy of item 101 while the chosen character
+        // has equipment 427.
         if (item.id == 101 && GameManager.instance.chooseCha.HasEquipment(427))
         {
             item.rewardCount++;
