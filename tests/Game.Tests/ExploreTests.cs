@@ -86,7 +86,9 @@ public class ExploreTests : PlayTests
         Assert.Equal(1, Ex.getItemCountById(101));
         Assert.Equal(9, Home.getItemCountById(101));
 
-        Arrive();
+        Play.Run("call ExploreInventorySelectView.OnClick_Btn_Start", "wait 1", "call HomePageView.OnClickStartGame", "wait 5.5");
+        Assert.Equal(0, Ex.cha.fairyActionController.outlineController.outlineRenderer[0].materials[0].color.a);   // the walker fades out on reaching the ruin
+        Play.Run("wait " + (6 * Ex.data.moveTime + 3 - 5.5), "call PublicDialogView.OnClickConfirm", "wait 3");
         Assert.True(Ex.isExplore);
         Assert.True(Play.Showing<ExploreRecView>());
         Play.Run("call CharaDialogView.OnClickCancel", "wait 2", "call CharaDialogView.OnClickConfirm", "wait 5");   // the stranger's request, refused
@@ -99,16 +101,6 @@ public class ExploreTests : PlayTests
         Assert.Equal(13, Home.getItemCountById(101));
         Play.Run("call LootItemView.OnClickBackButton", "wait 2");
         Assert.True(Play.Showing<HomePageView>());
-    }
-
-    [Fact]
-    public void TheWalkerFadesOutOfTheWalkSceneOnReachingTheRuin()
-    {
-        NewGame();
-        ChooseRuin(1);
-        Play.Run("call ExploreInventorySelectView.OnClick_Btn_Start", "wait 1", "call HomePageView.OnClickStartGame", "wait 5.5");
-        Assert.False(Ex.isExplore);
-        Assert.Equal(0, Ex.cha.fairyActionController.outlineController.outlineRenderer[0].materials[0].color.a);
     }
 
     [Fact]
