@@ -28,9 +28,9 @@ public class ChangeScal:MonoBehaviour{
         float currentScreenheight = Screen.height;
         // This is the uniform scale relative to the 1136x640 design. Example: at 1920x1080 it is
         // min(1.69, 1.6875) = 1.6875.
-        float yRatio = currentScreenWidth / baseWidth;
-        float xRatio = currentScreenheight / baseHeight;
-        return Math.Min(yRatio,xRatio);
+        float widthRatio = currentScreenWidth / baseWidth;
+        float heightRatio = currentScreenheight / baseHeight;
+        return Math.Min(widthRatio,heightRatio);
     }
 
     /// <summary>
