@@ -29,7 +29,7 @@ public class LightEffectManager : MonoBehaviour
         if (dayHour < 6)
         {
             sceneLight.color = new Color(56f / 255f, 120f / 255f, 154f / 255f, 1.0f);
-            startValue = maxValue * (1 - (float)dayHour / 6f);
+            startValue = maxValue * (1 - dayHour / 6f);
         }
         else if (dayHour == 12)
         {
@@ -44,7 +44,7 @@ public class LightEffectManager : MonoBehaviour
         else
         {
             sceneLight.color = new Color(190f / 255f, 130f / 255f, 65f / 255f, 1.0f);
-            startValue = maxValue * ((float)(dayHour - 6f) / 6f);
+            startValue = maxValue * ((dayHour - 6f) / 6f);
         }
         SetLightEffect(startValue);
     }
