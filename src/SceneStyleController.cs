@@ -48,8 +48,7 @@ public class SceneStyleController : MonoBehaviour
 	[ContextMenu ("ChangeScenes")]
 	public void ChangeScenes()
 	{
-		int s=m_TargetStyle == SceneStyle.normal ? (int)SceneStyle.winter:(int)SceneStyle.normal;
-		ChangeSceneStyle ((SceneStyle)s);
+		ChangeSceneStyle (m_TargetStyle == SceneStyle.normal ? SceneStyle.winter : SceneStyle.normal);
 	}
 
 
@@ -62,7 +61,7 @@ public class SceneStyleController : MonoBehaviour
 	/// Season suffix for effect names: empty for normal, "-winter" for winter.
 	/// </summary>
 	public static string GetSeasonTrail(){
-		return  (int)m_TargetStyle == 0 ? string.Empty : "-" + m_TargetStyle.ToString();
+		return  m_TargetStyle == SceneStyle.normal ? string.Empty : "-" + m_TargetStyle.ToString();
 	}
 
 	IEnumerator Start()
@@ -104,30 +103,30 @@ public class SceneStyleController : MonoBehaviour
 			}
 		}
         GameObject[] currentObjs = null;
-        bool b = false;
+        bool wasActive = false;
         switch (m_TargetStyle) 
         {
 		case SceneStyle.normal:
 			currentObjs = normalObjs;
             // The new fog objects take over the active state of the ones they replace, so the fog
             // shown stays the same across a season change.
-            b = effectMangager.frontFog.activeSelf;
+            wasActive = effectMangager.frontFog.activeSelf;
             effectMangager.frontFog = frontFog;
-            effectMangager.frontFog.SetActive(b);
-            b = effectMangager.frontFogForMainMenu.activeSelf;
+            effectMangager.frontFog.SetActive(wasActive);
+            wasActive = effectMangager.frontFogForMainMenu.activeSelf;
             effectMangager.frontFogForMainMenu = frontFogForMainMenu;
-            effectMangager.frontFogForMainMenu.SetActive(b);
+            effectMangager.frontFogForMainMenu.SetActive(wasActive);
             frontFog_Winter.SetActive(false);
             frontFogForMainMenu_Winter.SetActive(false);
             break;
 		case SceneStyle.winter:
 			currentObjs = winterObjs;
-            b = effectMangager.frontFog.activeSelf;
+            wasActive = effectMangager.frontFog.activeSelf;
             effectMangager.frontFog = frontFog_Winter;
-            effectMangager.frontFog.SetActive(b);
-            b = effectMangager.frontFogForMainMenu.activeSelf;
+            effectMangager.frontFog.SetActive(wasActive);
+            wasActive = effectMangager.frontFogForMainMenu.activeSelf;
             effectMangager.frontFogForMainMenu = frontFogForMainMenu_Winter;
-            effectMangager.frontFogForMainMenu.SetActive(b);
+            effectMangager.frontFogForMainMenu.SetActive(wasActive);
             frontFog.SetActive(false);
             frontFogForMainMenu.SetActive(false);
 			break;
@@ -183,11 +182,11 @@ public class SceneStyleController : MonoBehaviour
 		string texName = tex.name;
 		// The style is read from the texture name suffix, e.g. "Tree-winter" gives winter. An
 		// unparsable suffix leaves it as normal.
-		string[] strArray = texName.Split(new char[]{'-'});
+		string[] nameParts = texName.Split(new char[]{'-'});
 		SceneStyle currSceneStyle = SceneStyle.normal;
-		if (strArray !=null && strArray.Length > 1) {
+		if (nameParts !=null && nameParts.Length > 1) {
 			try{
-				currSceneStyle=(SceneStyle)System.Enum.Parse(typeof(SceneStyle),strArray[1]);
+				currSceneStyle=(SceneStyle)System.Enum.Parse(typeof(SceneStyle),nameParts[1]);
 			}catch{
 				
 			}
@@ -197,7 +196,7 @@ public class SceneStyleController : MonoBehaviour
 			return;
 		// Lowercased suffix, e.g. "Tree" becomes "Tree-winter" and "Tree-winter" back to normal
 		// becomes "Tree".
-		string targetSceneTail = (int)m_TargetStyle == 0 ? string.Empty : "-" + m_TargetStyle.ToString ().ToLower ();
+		string targetSceneTail = m_TargetStyle == SceneStyle.normal ? string.Empty : "-" + m_TargetStyle.ToString ().ToLower ();
 		if (currSceneStyle == SceneStyle.normal) {
 			texName+=targetSceneTail;
 		} else {
@@ -206,10 +205,10 @@ public class SceneStyleController : MonoBehaviour
 
 		// Loads from a per-season folder, e.g. "Texture/ScenesTexture/Texture_winter/Tree-winter".
 		// A missing file leaves the material as it was.
-		Texture texTemp=Resources.Load<Texture>(Path+m_TargetStyle+"/"+texName);
-		if (texTemp != null) {
+		Texture seasonTexture=Resources.Load<Texture>(Path+m_TargetStyle+"/"+texName);
+		if (seasonTexture != null) {
 			// Shared materials are edited, so every renderer using this material changes.
-			m.mainTexture = texTemp;
+			m.mainTexture = seasonTexture;
 			AddMaterialByAuto.Add (m);
 		}
 
