@@ -64,12 +64,12 @@ public class SceneEffectMangager : MonoBehaviour,IEventHandler
 
 	public void ShowMagicEffect(Transform tf)
 	{
-		var effect1 = ResourcesManager.LoadGameEffect(tf, "MagicbeanHPEffect");
-		effect1.Play ();
+		var magicEffect = ResourcesManager.LoadGameEffect(tf, "MagicbeanHPEffect");
+		magicEffect.Play ();
 		// The null check covers the effect being destroyed before the 3-second timer fires.
 		Timer.RunTimer (() => {
-			if(effect1!=null)
-				effect1.Clear();
+			if(magicEffect!=null)
+				magicEffect.Clear();
 		}, 3);
 	}
 
@@ -238,8 +238,8 @@ public class SceneEffectMangager : MonoBehaviour,IEventHandler
         CameraController.instance.isShowDayEffect = true;
         // isLockHomePage is set here but never cleared in this method.
         GameManager.isLockHomePage = true;
-        var anim = GetEffect("29daysEffect");
-        anim.Play();
+        var dayEffect = GetEffect("29daysEffect");
+        dayEffect.Play();
         Timer.RunTimer(()=>{
             if(action!=null)
                 action();
@@ -322,30 +322,30 @@ public class SceneEffectMangager : MonoBehaviour,IEventHandler
 		case EventEnum.ClickSceneFun:
 			if(obj is GameObject)
 			{
-				GameObject tree=(GameObject)obj;
+				GameObject clicked=(GameObject)obj;
 
-				if(tree.name.StartsWith("SF_Tree"))
+				if(clicked.name.StartsWith("SF_Tree"))
 				{
-					ClickTree(tree);
+					ClickTree(clicked);
 				}
-				else if(tree==vane.gameObject)
+				else if(clicked==vane.gameObject)
 				{
 					// A tap plays the vane once without scheduling the loop.
 					StartVane(false);
 				}
-				else if(tree.name.StartsWith("SF_Grave_"))
+				else if(clicked.name.StartsWith("SF_Grave_"))
 				{
 					// Grave objects are named "SF_Grave_N" with N counting from 1; a non-numeric
 					// suffix makes int.Parse throw.
-					ShowGraveChat(int.Parse(tree.name.Replace("SF_Grave_",string.Empty)));
+					ShowGraveChat(int.Parse(clicked.name.Replace("SF_Grave_",string.Empty)));
 				}
-				else if(tree.name.StartsWith("SF_RoadLamp"))
+				else if(clicked.name.StartsWith("SF_RoadLamp"))
 				{
 
                
-					ClickRoadLamp(tree.name);
+					ClickRoadLamp(clicked.name);
 				}
-			else if(tree.name.StartsWith("SF_AvpHelp"))
+			else if(clicked.name.StartsWith("SF_AvpHelp"))
 					{
                       UIController.instance.Show<AvpHelpView>();
                     }
@@ -393,13 +393,13 @@ public class SceneEffectMangager : MonoBehaviour,IEventHandler
 
 	public void PlayCompleteGameEffect()
 	{
-		var com = GetEffect ("CompleteGameEffect");
-		if (com == null) {
-			com = ResourcesManager.LoadGameEffect (transform, "CompleteGameEffect");
-			effects.Add(com);
+		var completeEffect = GetEffect ("CompleteGameEffect");
+		if (completeEffect == null) {
+			completeEffect = ResourcesManager.LoadGameEffect (transform, "CompleteGameEffect");
+			effects.Add(completeEffect);
 		}
-		com.gameObject.SetActive (true);
-		com.Play ();
+		completeEffect.gameObject.SetActive (true);
+		completeEffect.Play ();
 		// Dictionary.Add throws if this runs twice without StopCompleteGameEffect removing the key
 		// in between.
 		effectAudioDic.Add ("CompleteGameEffect", AudioManager.PlaySFX ("Effect_CompleteGame", true, false));
