@@ -21,10 +21,10 @@ public class SceneController : MonoBehaviour
     public void RefreshScene()
     {
         // Restyles only when the target style changes, so calling this again costs nothing.
-        SceneStyle temp = GameManager.instance.user.isWinterAfter ? SceneStyle.winter : SceneStyle.normal;
-        if (temp != sceneStyleController.targetStype)
+        SceneStyle style = GameManager.instance.user.isWinterAfter ? SceneStyle.winter : SceneStyle.normal;
+        if (style != sceneStyleController.targetStype)
         {
-            sceneStyleController.ChangeSceneStyle(temp);
+            sceneStyleController.ChangeSceneStyle(style);
         }
     }
 
