@@ -167,9 +167,9 @@ public class CameraController : MonoBehaviour
     {
         ChangeRoofAlpha(distance);
         //相机初始位置
-		float a = (int)(((Common.isMIMix() ? 2f : 1.77f) - ChangeScal.ScreenRatio()) *100  )/100f/0.43f;
-        minDistanceMovePos = new Vector3(400 * a, 0, 0);
-        maxDistanceMovePos = new Vector3(1000 + 200 * a,  550, 0);
+		float narrowScreenFactor = (int)(((Common.isMIMix() ? 2f : 1.77f) - ChangeScal.ScreenRatio()) *100  )/100f/0.43f;
+        minDistanceMovePos = new Vector3(400 * narrowScreenFactor, 0, 0);
+        maxDistanceMovePos = new Vector3(1000 + 200 * narrowScreenFactor,  550, 0);
 	if (Common.isMIMix()) {
             base.transform.parent.localPosition = new Vector3(2f, 32f, -60f);
         } else {
@@ -350,10 +350,10 @@ public class CameraController : MonoBehaviour
         if (isDown && !isLockCameraMove && !GameManager.isLockHomePage)
         {
             movePosOver = GameInput.touchPosition - movePosFrist;
-            var temp = Vector3.Distance(GameInput.touchPosition, movePosFrist);
+            var dragDistance = Vector3.Distance(GameInput.touchPosition, movePosFrist);
             // A drag shorter than MinMoveDistance pixels is ignored so that taps do not nudge the
             // camera.
-            if (Mathf.Abs(temp) < MinMoveDistance)
+            if (Mathf.Abs(dragDistance) < MinMoveDistance)
             {
                 movePosOver = Vector3.zero;
             }
@@ -728,14 +728,14 @@ public class CameraController : MonoBehaviour
         }
         else if(obj.name.StartsWith("days30_grid") && GameManager.instance.chooseCha != null && UIController.instance.currentView is  HomePageView && !GameManager.isGuideState)
 		{
-			Character characters = GameManager.instance.chooseCha;
-			if (!characters.hasJob)
+			Character character = GameManager.instance.chooseCha;
+			if (!character.hasJob)
             {
                 SceneEffectMangager.instance.PlayMoveAimEffect(hit.point);
-                characters.actionController.MoveToTarget(hitPoint, () =>
+                character.actionController.MoveToTarget(hitPoint, () =>
                 {
                     //没有实际意义，只是为了恢复待机动画
-                    characters.fairyActionController.StartIdle();
+                    character.fairyActionController.StartIdle();
                 } 
                 ,
                 true, BaseActionController.ActionType.moving
