@@ -18,13 +18,11 @@ public class DayAudioData : GameBaseData
 		// Fields are read in a fixed order through i and s, so the assignment order must match the
 		// column order of the parameter.
 		id = i;
-		var text = s;
 		// Empty entries are dropped, so a blank field gives an empty list and ",," or a trailing
 		// comma adds no empty names.
-		bgmList.AddRange(text.Split(',').Where(str => str != String.Empty));
+		bgmList.AddRange(s.Split(',').Where(str => str != String.Empty));
 		bgmHour = i;
-		var list = s;
-		sfxList.AddRange(list.Split(',').Where(str => str != String.Empty));
+		sfxList.AddRange(s.Split(',').Where(str => str != String.Empty));
 		sfxHour = i;
 		waitPlaySfx = i;
 	}
