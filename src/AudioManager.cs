@@ -381,7 +381,7 @@ public class AudioManager : MonoBehaviour
 
         if (GameManager.instance.user.dayBgm != string.Empty)
         {
-            AudioSource a = AudioManager.PlayBGM(GameManager.instance.user.dayBgm);
+            AudioManager.PlayBGM(GameManager.instance.user.dayBgm);
             DayAudioData data = GameDataManager.instance.dayAudioDic[GameManager.instance.currentDay];
             if (!GameManager.instance.exploreController.isExplore)
                 instance.GetChannel(ChannelID.BSFX).PlayLoop(GameManager.instance.user.daySfx, true);
