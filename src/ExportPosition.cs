@@ -11,14 +11,14 @@ public class ExportPosition : MonoBehaviour
     {
         // The result includes this object's own transform, so its world position is always the
         // first entry.
-        var temp = gameObject.transform.GetComponentsInChildren<Transform>();
-        string tempPrice = "public static List<Vector3> randomPos = new List<Vector3>(){";
-        foreach (var t in temp)
+        var transforms = gameObject.transform.GetComponentsInChildren<Transform>();
+        string code = "public static List<Vector3> randomPos = new List<Vector3>(){";
+        foreach (var t in transforms)
         {
-            tempPrice += string.Format(CultureInfo.InvariantCulture, "new Vector3({0:F1}f,{1:F1}f,{2:F1}f),", t.position.x, t.position.y, t.position.z);
+            code += string.Format(CultureInfo.InvariantCulture, "new Vector3({0:F1}f,{1:F1}f,{2:F1}f),", t.position.x, t.position.y, t.position.z);
         }
         // The trailing comma before the brace is valid in a C# collection initializer.
-        tempPrice += "}";
-        Debug.Log(tempPrice);       
+        code += "}";
+        Debug.Log(code);       
     }
 }
