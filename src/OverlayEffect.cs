@@ -80,9 +80,9 @@ public class OverlayEffect : MonoBehaviour
             extraHash.Add("from", f);
             extraHash.Add("to", f * 0.2f);
             extraHash.Add("time", 2f);
-            extraHash.Add("onupdate", (System.Action<object>)((obj2) =>
+            extraHash.Add("onupdate", (System.Action<object>)((pulseAlpha) =>
             {
-                tex.alpha = (float)obj2;
+                tex.alpha = (float)pulseAlpha;
             }));
             iTween.ValueTo(tex.gameObject, extraHash);
         }));
