@@ -19,17 +19,17 @@ public class TextureEffectController : EffectsController
 
     string texturePath()
     {
-        string str = string.Empty;
+        string path = string.Empty;
         try
         {
             // Any exception leaves the path empty, and Resources.Load on it is not expected to
             // find the day texture.
-            str = "Texture/days/" + "day" + GameManager.instance.currentDay;
+            path = "Texture/days/" + "day" + GameManager.instance.currentDay;
         }
         catch
         {
             
         }
-        return str;
+        return path;
     }
 }
