@@ -69,12 +69,12 @@ public class AnimalManager : MonoBehaviour
 
         list.Add(DotManager.Instance.animalPosDic["S"][UnityEngine.Random.Range(0, DotManager.Instance.animalPosDic["S"].Count)]);
 
-        int ran = UnityEngine.Random.Range(0, 4);
-        if (ran == 0)
+        int line = UnityEngine.Random.Range(0, 4);
+        if (line == 0)
             list.AddRange(DotManager.Instance.animalPosDic["LA"]);
-        else if (ran == 1)
+        else if (line == 1)
             list.AddRange(DotManager.Instance.animalPosDic["LB"]);
-        else if (ran == 2)
+        else if (line == 2)
             list.AddRange(DotManager.Instance.animalPosDic["LC"]);
         else
             list.AddRange(DotManager.Instance.animalPosDic["LD"]);
