@@ -1,234 +1,655 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class NoteBookData
-{
-	public int day;
-	public List<Character> allCha;
-	public string history = string.Empty;
-	public string desc = string.Empty;
-	public NoteBookData (User user)
-	{
-		day = user.currentDay;
-		history = user.history;
-		desc = user.nightNote;
-		allCha = user.chas;
-	}
-}
-
 /// <summary>
-/// Death notice for one character, showing the current day and time. Back is offered only after day
-/// 1, since there is no earlier day to return to.
+/// Notebook screen with three modes: lead-character death page, nightly notebook, and read-only
+/// view opened from the home page.
 /// </summary>
-public class NoteBookDieWidget : MonoBehaviour
-{
-	public UILabel name;
-	public UILabel time;
-	public UILabel desc;
-	public UISprite chaPhoto;
-	NoteBookView view;
-	Character cha;
-	public void SetView (NoteBookView view)
-	{
-		this.view = view;
+public class NoteBookView : UIView {
+    public GameObject container;
+    public UILabel Btn_ContinueOrgameOver;
+    public UILabel TipLabel;
+    public UILabel Contextlabel;
+    public UIInput noteInput;
+    public GameObject noteBookItem;
+    public UILabel noteLabel;
+
+    public UILabel MaskLabel;
+    public TweenAlpha maskAlpha;
+
+    public UIWidget maskWidget;
+    public UIPanel viewPanel;
+
+    public NoteBookDieWidget dieWidget;
+    public GameObject noteBookWidget;
+
+    private ItemContainer itemContainer;
+    private ItemContainer itemTurnContainer;
+    private NoteBookData currentDayData;
+    /// <summary>
+    /// Set only by the page-turn handlers; it holds the day the turn animation starts from.
+    /// </summary>
+    private NoteBookData turnDayData; //要翻页的那一天的数据，翻页结束后刷新界面的赋值
+    
+    public NoteBookTurnPageWiget turnWidget;
+    public GameObject btnLeft;
+    public GameObject btnRight;
+    
+    public enum NoteBookMode
+    {
+        LeadingDeath,
+        NootBook,
+        ViewOnly
+    }
+
+    public NoteBookMode mode = NoteBookMode.NootBook;
+
+    private Character dieCha;
+
+    public GameObject btnContinue;
+    public GameObject btnTimeShuttle;
+    public GameObject btnBackToDie;
+    public GameObject btnBack;
+
+    private NoteBookData itemContainerData;
+
+    public UISprite[] pointSprite;
+
+    public UISprite writingIcon;
+
+    /// <summary>
+    /// Throws if called before currentDayData is loaded.
+    /// </summary>
+    public int currentDay
+    {
+        get
+        {
+            return currentDayData.day;
+        }
+    }
+
+    [HideInInspector]
+    public int chooseDay
+    {
+        get
+        {
+            return currentDayData.day;
+        }
+    }
+
+
+    private bool isNoteBookMode
+    {
+        get
+        {
+            return mode == NoteBookMode.NootBook;
+        }
+    }
+
+	// Use this for initialization
+	void Start () {
+        turnWidget.view = this;
 	}
 
-	public void SetData (Character cha)
-	{
-		this.cha = cha;
-		name.text = cha.chaData.baseFullName;
-		// Full-width spaces separate the date from a two-digit "hour:second" time.
-		time.text = Common.GetDayStr ("NoteBookDieWidget_1", GameManager.instance.currentDay) + "　　" + string.Format ("{0:00}", GameManager.instance.currentHour) + ":" + string.Format ("{0:00}", GameManager.instance.currentSecond);
-		desc.text = cha.dieDesc;
-		// Photo sprites are named by the id padded to three digits, e.g. id 7 becomes "007".
-		chaPhoto.spriteName = string.Format ("{0:000}", cha.id);
-		transform.Find ("btn_Back").gameObject.SetActive(GameManager.instance.currentDay > 1);
-	}
 
-	public void OnClickBack ()
-	{
-		Debug.Log ("OnClickBack");
-		UIController.instance.Hide<NoteBookView> ();
-		// A living character returns to the normal diary; otherwise the diary opens in Continue
-		// mode at the view's current day.
-		if (cha.isAlive) {
-			UIController.instance.Show<NoteView> ();
-		} else {
-			UIController.instance.Show<NoteView> (NoteView.NoteViewType.Continue, view.currentDay);
-		}
-	}
+    /// <summary>
+    /// A Character first argument selects death mode, any other argument selects view-only, and no
+    /// arguments selects notebook mode.
+    /// </summary>
+    public override void OnShowSetup(params object[] obj)
+    {
 
-	public void OnClickMainMenu ()
-	{
-		Debug.Log ("OnClickMainMenu");
-		MainUI.instance.ShowStartMask (0.2f, () => {
-			UIController.instance.Hide<NoteBookView> ();
-			UIController.instance.Show<MainMenuView>();
-			AudioManager.PlaySFX (SoundID.UI_close);
-		});
-	}
-}
+        currentDayData = null;
 
-/// <summary>
-/// Status widget for one survivor: head, name, hp and hunger gauges, and colour-graded sick, injury
-/// and mood icons.
-/// </summary>
-public class NoteBookItem : MonoBehaviour
-{
-	public UISprite head;
-	public UISprite hp;
-	public UISprite sick;
-	public UISprite injury;
-	public UISprite hungry;
-	public UISprite hpEffect;
-	public UISprite mood;
-	public UISprite stateIcon;
-	public UILabel nameLabel;
-	public GameObject PopupWidget;
-	public Character cha;
-	public bool isIconCanClick = true;
+        if (obj != null && obj.Length > 0)
+        {
+            if (obj[0] is Character)
+            {
+                mode = NoteBookMode.LeadingDeath;
+                dieCha = ParseParams<Character>(obj, 0);
+                GameDataManager.instance.LoadChaNameData(dieCha.id);
 
-	static UnityEngine.Color colorWhite = UnityEngine.Color.white;
-	static UnityEngine.Color colorYellow = new UnityEngine.Color(0.93f, 0.89f, 0.13f);
-	static UnityEngine.Color colorOrange = new UnityEngine.Color(0.8f, 0.38f, 0.05f);
-	static UnityEngine.Color colorRed = new UnityEngine.Color(0.85f, 0.07f, 0.07f);
+                if (GameManager.instance.user.isWintering)
+                {
+                    // While wintering, death mode shows the day before winterStart instead of the
+                    // day passed in obj[1].
+                    currentDayData   = SerializeData.instance.GetNoteBookDataByDay(dieCha.chaData.winterStart  -1);
+                }
+                else
+                {
+                    currentDayData = SerializeData.instance.GetNoteBookDataByDay(ParseParams<int>(obj, 1));
+                }
+            }
+            else
+            {
+                mode = NoteBookMode.ViewOnly;
 
-	public void SetPopupWidget (GameObject gmObj)
-	{
-		PopupWidget = gmObj;
-	}
+                if (currentDayData == null)
+                {
+                    currentDayData = SerializeData.instance.GetNoteBookDataByDay(GameManager.instance.currentDay);
+                    // The unsaved draft stored under "TempNote" replaces the saved note so the
+                    // player sees what they were typing.
+                    currentDayData.desc = SerializeData.instance.GetValue("TempNote");
 
-	public void Refresh (Character cha)
-	{
-		this.cha = cha;
-		if (cha != null) {
-			head.spriteName = "NO_" + string.Format ("{0:000}", cha.id);
-			nameLabel.text = cha.chaData.lastName;
-			// Gauges are drawn slightly short of the true ratio; a ratio at or below the offset
-			// gives an empty bar.
-			hp.fillAmount = cha.liveRatio (Fairy.LivePara.hp) - 0.05f;
-			// The hp effect turns with lost hp: full hp gives 140 degrees and half hp gives 320.
-			float rad = 140 + (1 - cha.liveRatio (Fairy.LivePara.hp)) * 360;
-			hpEffect.transform.localRotation = UnityEngine.Quaternion.Euler (0, 0, rad);
-			hungry.fillAmount = cha.liveRatio (Fairy.LivePara.hungry) - 0.1f;
-			RefreshColor (sick, cha.sick);
-			RefreshColor (injury, cha.injury);
-			RefreshMood ();
-			RefreshPosition ();
-		}
-	}
+                }
 
-	public List<Vector3> statusPosition = new List<Vector3>()
-		{
-			Vector3.zero,
-			new Vector3(55,0,0),
-			new Vector3 (110,0,0)
-		};
-	/// <summary>
-	/// Packs the visible status icons left to right at 0, 55 and 110 so hidden ones leave no gap.
-	/// The order is sick, injury, then mood.
-	/// </summary>
-	private void RefreshPosition()
-	{
-		List<UISprite> allStatus = new List<UISprite>();
-		if (cha.sick > 0)
-		{
-			allStatus.Add(sick);
-		}
-		if (cha.injury > 0)
-		{
-			allStatus.Add(injury);
-		}
-		if (GetCurrentMoodGrade() > 0)
-		{
-			allStatus.Add(mood);
-		}
-		
-		int i = 0;
-		foreach (var sprite in allStatus)
-		{
-			sprite.gameObject.transform.localPosition = statusPosition[i];
-			i++;
-		}
-		allStatus.Clear();
-	}
+                // Clearing first keeps repeated openings from stacking OnClick_Back handlers.
+                btnBack.GetComponent<UIEventTrigger>().onClick.Clear();
+                btnBack.GetComponent<UIEventTrigger>().onClick.Add(new EventDelegate(OnClick_Back));
+            }
 
-	/// <summary>
-	/// Grade 0 hides the icon. Grades 1 to 4 run from white to red; any other value keeps the
-	/// previous colour.
-	/// </summary>
-	void RefreshColor (UISprite sprite, int grade)
-	{
-		if (grade == 0) {
-			sprite.gameObject.SetActive (false);
-			return;
-		}
-		sprite.gameObject.SetActive (true);
-		if (grade == 4) {
-			sprite.color = colorRed;
-		} else if (grade == 3) {
-			sprite.color = colorOrange;
-		} else if (grade == 2) {
-			sprite.color = colorYellow;
-		} else if (grade == 1) {
-			sprite.color = colorWhite;
-		}
-	}
+        }
+        else
+        {
+            //笔记本
+            mode = NoteBookMode.NootBook;
+        }
 
-	/// <summary>
-	/// Integer division of the mood shortfall: mood 100 to 76 gives 0, 75 to 51 gives 1, and 25 to
-	/// 1 gives 3. Mood 0 gives 4, which gets no colour in RefreshMood.
-	/// </summary>
-	int GetCurrentMoodGrade ()
-	{
-		return (100 - cha.mood) / 25;
-	}
+        turnWidget.Hide();
+    }
 
-	void RefreshMood ()
-	{
-		int grade = GetCurrentMoodGrade ();
+    protected override void OnHideDone() {
+        CameraController.isLock = false;
+        CameraController.instance.isPass = false;
 
-		if (grade == 0) {
-			mood.gameObject.SetActive (false);
-			return;
-		}
-		mood.gameObject.SetActive (true);
+        if (this.mode == NoteBookMode.ViewOnly)
+        {
+            // View-only mode drops the cached entry for today when it closes, so the next read
+            // reloads it.
+            SerializeData.instance.ClearKey(string.Format("Day_{0}", GameManager.instance.currentDay));
+        }
+    }
 
-		if (grade == 3) {
-			mood.color = colorRed;
-		} else if (grade == 2) {
-			mood.color = colorOrange;
-		} else if (grade == 1) {
-			mood.color = colorYellow;
-		}
+    public override void OnBackPressed() {
+        OnClick_Back();
+    }
 
-	}
+    public void OnClick_Back() {
+        if (!this.CanClick) return;
 
-	public void OnClick_Press ()
-	{
-		if (isIconCanClick) {
-			Debug.Log ("OnPress");
-			// The popup is shared between items; it is placed 50 units below this item and shows
-			// this object's name.
-			if (!PopupWidget.activeInHierarchy) {
-				PopupWidget.SetActive (true);
-			}
+        CameraController.instance.isPass = true;
+        UIController.instance.Show<HomePageView>();
+        // A page turned to another day shows that day's note; today's text stays in the input.
+        string note = currentDayData != null && currentDayData.day != GameManager.instance.currentDay ? noteInput.value : noteLabel.text;
+        // Full-width ideographic spaces are trimmed before the note is stored.
+        GameManager.instance.user.nightNote = note.Trim('\u3000');
+        AudioManager.PlaySFX(SoundID.UI_close);
+        // The untrimmed text is kept as a draft so it survives reopening in view-only mode.
+        SerializeData.instance.SaveReach("TempNote", note);
+    }
 
-			PopupWidget.transform.localPosition = new Vector3 (PopupWidget.transform.localPosition.x,
-				gameObject.transform.localPosition.y - 50,
-				PopupWidget.transform.localPosition.z);
 
-			PopupWidget.transform.Find ("label").GetComponent<UILabel> ().text = gameObject.name;
-		}
-	}
 
-	public void OnClick_Release ()
-	{
-		if (isIconCanClick) {
-			Debug.Log ("OnRelease");
-			if (PopupWidget.activeInHierarchy) {
-				PopupWidget.SetActive (false);
-			}
-		}
-	}
+    protected override void OnWillShow()
+    {
+        base.OnWillShow();
+        CameraController.isLock = true;
+
+        if (this.currentDayData != null) {
+            this.noteLabel.text = this.currentDayData.desc;
+            this.noteInput.value = this.currentDayData.desc;
+        }
+        else {
+            this.noteLabel.text = string.Empty;
+            this.noteInput.value = string.Empty;
+        }
+
+        if (this.mode == NoteBookMode.LeadingDeath) {
+
+
+            this.noteBookWidget.gameObject.SetActive(false);
+            this.dieWidget.gameObject.SetActive(true);
+            CameraController.isLock = true;
+
+            InitDieMode();
+            RefreshPanel();
+            RefreshBtn();
+        }
+        else if (this.mode == NoteBookMode.ViewOnly) {
+            this.noteBookWidget.gameObject.SetActive(true);
+            this.dieWidget.gameObject.SetActive(false);
+
+            // InitData replaces any day loaded in OnShowSetup with data built from the current
+            // user.
+            InitData();
+            InitNoteBookMode();
+
+            this.viewPanel.alpha = 1f;
+            this.MaskLabel.gameObject.SetActive(false);
+            AudioManager.PlaySFX(SoundID.UI_open);
+        }
+        else {
+            this.noteBookWidget.gameObject.SetActive(true);
+            this.dieWidget.gameObject.SetActive(false);
+
+
+            InitData();                 
+            InitNoteBookMode();
+            // Notebook mode fades the mask in over 1 s, and ShowMaskComplete then fades the panel
+            // in.
+            AlphaTween(0f, 1f, new EventDelegate(this, "ShowMaskComplete"), 1f);
+        }
+    }
+
+    #region 初始化数据
+
+    public void InitData() {
+        currentDayData = new NoteBookData(GameManager.instance.user);
+        RefreshBtn();
+
+    }
+    
+    public void RefreshBtn() {
+        // The arrows appear only when an adjacent day has stored data; both hide when no day is
+        // loaded.
+        bool isExist = currentDayData != null && SerializeData.instance.hasDayData(currentDayData.day + 1);
+        this.btnRight.gameObject.SetActive(isExist);
+
+
+        bool a = this.currentDayData != null && SerializeData.instance.hasDayData(this.currentDayData.day - 1);
+        this.btnLeft.gameObject.SetActive(a);
+
+        if (this.mode == NoteBookMode.NootBook) {
+            // Time shuttle is offered only for past days, and Continue only for today.
+            this.btnTimeShuttle.gameObject.SetActive(this.currentDayData != null && !(this.currentDayData.day == GameManager.instance.currentDay));
+         
+            this.btnContinue.gameObject.SetActive(this.currentDayData != null && this.currentDayData.day == GameManager.instance.currentDay);
+            this.btnBackToDie.gameObject.SetActive(false);
+            this.btnBack.gameObject.SetActive(false);
+        }
+        else if (this.mode == NoteBookMode.ViewOnly) {
+            this.btnTimeShuttle.gameObject.SetActive(this.currentDayData != null && !(this.currentDayData.day == GameManager.instance.currentDay));
+            this.btnContinue.gameObject.SetActive(false);
+            this.btnBackToDie.gameObject.SetActive(false);
+            this.btnBack.gameObject.SetActive(true);
+        }
+        else {
+            this.btnTimeShuttle.gameObject.SetActive(this.currentDayData != null && !(this.currentDayData.day == GameManager.instance.currentDay));
+            this.btnContinue.gameObject.SetActive(false);
+
+            this.btnBack.gameObject.SetActive(false);
+        }
+    }
+
+    #endregion
+
+    #region 开启关闭动画/工具函数
+
+    /// <summary>
+    /// Clearing the listeners and resetting the tween lets it be replayed without an old callback
+    /// firing again.
+    /// </summary>
+    private void AlphaTween(float from, float to, EventDelegate finished, float duration = 3f) {
+        maskAlpha.onFinished.Clear();
+        maskAlpha.ResetToBeginning();
+        maskAlpha.from = from;
+        maskAlpha.to = to;
+        maskAlpha.duration = duration;
+        maskAlpha.style = UITweener.Style.Once;
+        if (finished != null) {
+            maskAlpha.AddOnFinished(finished);
+        }
+        maskAlpha.PlayForward();
+
+    }
+
+    private void ShowMaskLabel() {
+        MaskLabel.gameObject.SetActive(true);
+        CameraController.isLock = false;
+    }
+
+    private void HideViewPanel(System.Action complete) {
+        viewPanel.alpha = 1;
+        if (complete != null) {
+            complete();
+        }
+    }
+
+    private void ShowMask()
+    {
+        
+    }
+
+
+
+    private void ShowMaskComplete() {
+        MaskLabel.gameObject.SetActive(false);
+        AudioManager.PlaySFX(SoundID.UI_open);
+        if (mode != NoteBookMode.ViewOnly)
+        {
+            // The panel fades from 0 to 1 over 0.5 s, and the camera resets only when the fade
+            // ends.
+            TweenCenter.ValueTo(viewPanel.gameObject, 0, 1, 0.5f, 0, delegate (System.Object obj)
+            {
+                viewPanel.alpha = (float)obj;
+            }, delegate (System.Object obj)
+            {
+                if (mode != NoteBookMode.ViewOnly)
+                {
+                    CameraController.instance.ResetCameraToZero();
+                }
+            });
+        }
+    }
+
+
+    #endregion
+
+
+    #region 不同模式事件回调函数
+
+
+    /////////////////////////////死亡界面
+    public void InitDieMode() {
+
+        // Death mode shows everything at once with no mask tween.
+        viewPanel.alpha = 1;
+        maskWidget.alpha = 1;
+        maskAlpha.enabled = false;
+
+        dieWidget.SetData(dieCha);
+        dieWidget.SetView(this);
+    }
+
+    public void RefreshPanel() {
+        RefreshLeftPanel(currentDayData);
+        RefreshRightPanel(currentDayData);
+    }
+
+    /////////////////////////////笔记本页面
+    public void InitNoteBookMode() {
+
+        viewPanel.alpha = 1;
+        if (mode == NoteBookMode.ViewOnly)
+        {
+            viewPanel.alpha       = 1;
+            maskWidget.alpha      = 1;
+            maskAlpha.enabled     = false;
+        }
+        else
+        {
+            // Panel and mask start invisible so the fade-in in OnWillShow has something to reveal.
+            viewPanel.alpha       = 0;
+            maskWidget.alpha      = 0;
+        }
+        MaskLabel.gameObject.SetActive(false);
+        RefreshPanel();
+
+    }
+
+
+    #endregion
+
+
+    #region 更新界面显示
+
+
+    /// <summary>
+    /// Shows one dot per non-empty history entry. An entry containing a newline shifts the later
+    /// dots down one slot, because it takes two text lines. Example: entries "a\nb", "c" light
+    /// slots 0 and 2.
+    /// </summary>
+    private void SetPointSpriteNumber(NoteBookData data)
+    {
+        string[] noteBookData = data.history.Split('\t');
+
+        for (int i =0;i < pointSprite.Length;i ++)
+        {
+            pointSprite[i].gameObject.SetActive(false);
+        }
+
+        // Today's history is hidden in view-only mode, so no dots are shown for it.
+        if (mode == NoteBookMode.ViewOnly && data.day == GameManager.instance.currentDay )
+        {
+            return;
+        }
+        int num = 0;
+
+        for (int i = 0;i < noteBookData.Length;i ++)
+        {
+            if (noteBookData[i] == null || noteBookData[i] == string.Empty)
+            {
+                continue;
+            }
+
+
+            // Entries beyond the available sprites are ignored.
+            if (i + num < pointSprite.Length)
+            {
+                pointSprite[i + num].gameObject.SetActive(true);
+            }
+            if (noteBookData[i].Contains("\n"))
+            {
+                num += 1;
+            }
+        }
+    }
+
+
+
+    public void RefreshLeftPanel(NoteBookData data)
+    {
+        if (data == null)
+        {
+            return;
+        }
+
+        TipLabel.text = Common.GetDayStr("NoteBookDieWidget_1", data.day);
+        SetPointSpriteNumber(data);
+
+        if (mode == NoteBookMode.ViewOnly && data.day == GameManager.instance.currentDay)
+        {
+            Contextlabel.text = string.Empty;
+        }
+        else
+        {
+            Contextlabel.text = data.history.Replace("\t", "\n");
+        }
+
+        noteLabel.text = data.desc;
+
+        if (mode == NoteBookMode.NootBook || mode == NoteBookMode.ViewOnly)
+        {
+
+            // Only today's page is editable, and the input's live text takes precedence over the
+            // stored note.
+            if (currentDayData.day == GameManager.instance.user.currentDay)
+            {
+                noteInput.GetComponent<BoxCollider>().enabled = true;
+                if (noteInput.value != null)
+                {
+                    noteLabel.text = noteInput.value;
+                }
+
+                writingIcon.gameObject.SetActive(true);
+
+                writingIcon.GetComponent<Animator>().Play("NoteBookView_WriteIcon");
+            }
+            else
+            {
+                noteInput.GetComponent<BoxCollider>().enabled = false;
+                writingIcon.gameObject.SetActive(false);
+            }
+
+        }
+        else
+        {
+            noteInput.GetComponent<BoxCollider>().enabled = false;
+            writingIcon.gameObject.SetActive(false);
+        }
+
+    }
+
+    public void RefreshRightPanel(NoteBookData data)
+    {
+        if (data == null)
+        {
+            return;
+        }
+        // Kept so the item callback can index into the day currently being shown.
+        itemContainerData = data;
+        if (itemContainer == null)
+        {
+            // The container is built once and reused, and later calls only change its count.
+            itemContainer = new ItemContainer(container, "Prefab/UI/Widget/StateWidget", data.allCha.Count,new System.Action<int, GameObject>(RefreshNoteBookItem));            
+            itemContainer.SetSize(135,105);
+            itemContainer.lineCount = 1;
+
+            itemContainer.OnInit = new System.Action<GameObject>(disableCollider);
+        }
+
+        itemContainer.count = data.allCha.Count;
+        itemContainer.ExcuteContainer();
+
+    }
+
+
+    private void disableCollider(GameObject obj)
+    {
+        obj.GetComponent<BoxCollider>().enabled = false;
+    }
+
+    private void RefreshNoteBookItem(int index, GameObject obj)
+    {
+
+        StateWidget widget = obj.GetComponent<StateWidget>();
+        widget.transform.localScale = Vector3.one * 0.7f;
+        widget.SetData(itemContainerData.allCha[index],false,true, false, true);
+    }
+
+
+    #endregion
+
+    #region 外部事件
+
+    /// <summary>
+    /// isTweening guards against double taps, since starting a new day must run only once.
+    /// </summary>
+    public void OnClick_ContinueOrGameOver() {
+
+        if (isTweening) return;
+        isTweening = true;
+        GameManager.instance.user.nightNote = noteLabel.text.Trim('\u3000');
+        AudioManager.PlaySFX(SoundID.UI_close);
+        EndNoteBookShowHomePage();
+        // The draft is discarded once the note has been committed.
+        SerializeData.instance.ClearKey("TempNote");
+    }
+
+    private void EndNoteBookShowHomePage() {
+        HideViewPanel(null);
+        AlphaTween(1, 0, null, 3);
+        GameManager.instance.StartNewDay();
+    }
+
+
+
+    public void OnClick_TimeShuttle() {
+        if (isTweening) return;
+
+        // With at least one shuttle ticket, a confirm dialog targets the day after the shown one;
+        // otherwise the shuttle view opens.
+        if (GameReach.instance.GetShuttleCount() > 0)
+        {
+            UIController.instance.Show<PublicDialogView>(
+                new object[] {
+                    new Dictionary<string,object>(){
+                    {"onConfirmLabel",Common.L("ExploreBagWidget_Use")},
+                    {"onConfirm",new System.Action(()=>{
+                        NoteView.ShuttleTo(currentDayData.day+1);
+                    })},
+                    {"onCancelLabel",Common.L("UI_Back")},
+                    {"onCancel",new System.Action(()=>{
+                                    
+                    })},
+                    {"shouldShowMask",true},
+                    {"dialogType",PublicDialogView.DialogType.UseTimeTicket},
+                    {"message",string.Empty},
+                    {"shuttleToDay",currentDayData.day+1}
+                }});
+     
+        }
+        else
+        {
+            UIController.instance.Show<ShuttleView>(new object[] { dieCha });
+        }
+
+    }
+
+
+
+
+    #endregion
+
+
+    public void RefreshNoteBookItem() {
+        itemContainer = new ItemContainer(container, "Prefab/UI/Widget/StateWidget", 4, new System.Action<int, GameObject>(RefreshNoteBookItem));
+        itemContainer.SetSize(135,110);
+        
+        itemContainer.lineCount = 1;
+        itemContainer.ExcuteContainer();
+    }
+
+    #region 左右翻页
+
+    public void RightClickStart() {
+        // The day is swapped and both panels refreshed before the turn animation starts.
+        // turnWidget receives the pages in earlier-to-later order.
+        if (SerializeData.instance.hasDayData(currentDayData.day + 1))
+        {
+            AudioManager.PlaySFX(SoundID.UI_select_c);
+            turnDayData = currentDayData;
+
+            currentDayData = SerializeData.instance.GetNoteBookDataByDay(currentDayData.day + 1);
+            RefreshPanel();
+            turnWidget.SetData(turnDayData, currentDayData);
+            RefreshBtn();   
+
+        }
+    }
+
+    public void LeftClickStart() {
+        if (SerializeData.instance.hasDayData(currentDayData.day - 1))
+        {
+            AudioManager.PlaySFX(SoundID.UI_select_c);
+            turnDayData = currentDayData;
+            currentDayData = SerializeData.instance.GetNoteBookDataByDay(currentDayData.day - 1);
+
+            RefreshPanel();
+
+            // The argument order is reversed here, so the earlier day still comes first.
+            turnWidget.SetData(currentDayData, turnDayData);
+            RefreshBtn();
+
+        }
+    }
+
+    /// <summary>
+    /// Called by the turn widget when the page turn finishes.
+    /// </summary>
+    public void ClickComplete() {
+        RefreshRightPanel(currentDayData);
+
+        RefreshLeftPanel(currentDayData);
+    }
+
+    #endregion
+
+
+    #region 回到死亡界面事件
+
+    public void OnClickBackToDiePage() {
+        Debug.Log("OnClickBackToDiePage");
+        AudioManager.PlaySFX(SoundID.UI_close);
+        ChangeDieWidgetState(true);
+    }
+
+
+    public void ChangeDieWidgetState(bool b) {
+        this.dieWidget.gameObject.SetActive(b);
+        this.noteBookWidget.gameObject.SetActive(!b);
+    }
+    #endregion
+
+
 }
