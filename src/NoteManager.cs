@@ -86,8 +86,8 @@ public class NoteManager : ISerializeData{
 	/// </summary>
 	public void DeSerializValue (string value)
 	{
-		var temp = JsonUtility.FromJson<NoteManager_s> (value);
-		currentDayData.DeSerializValue (temp.currentDayData);
+		var saved = JsonUtility.FromJson<NoteManager_s> (value);
+		currentDayData.DeSerializValue (saved.currentDayData);
 	}
 
 }

@@ -37,8 +37,7 @@ public class NoteRoleData{
 		}
 	}
 	public string SerializValue(){
-		NoteRoleData_s data = new NoteRoleData_s(this);
-		return JsonUtility.ToJson(data);
+		return JsonUtility.ToJson(new NoteRoleData_s(this));
 	}
 	/// <summary>
 	/// Lines are appended to items rather than replacing them, so call this on a fresh instance or
@@ -79,8 +78,7 @@ public class NoteTalkingData{
 		}
 	}
 	public string SerializValue(){
-		NoteTalkingData_s data = new NoteTalkingData_s (this);
-		return JsonUtility.ToJson(data);
+		return JsonUtility.ToJson(new NoteTalkingData_s (this));
 	}
 	public void DeSerializValue(string value){
 		NoteTalkingData_s data = JsonUtility.FromJson<NoteTalkingData_s>(value);
@@ -108,8 +106,7 @@ public class NoteTimeLineData:ISerializeData{
 	}
 	
 	public string SerializValue(){
-		NoteTimeLineData_s data = new NoteTimeLineData_s(this);
-		return JsonUtility.ToJson(data);
+		return JsonUtility.ToJson(new NoteTimeLineData_s(this));
 	}
 	
 	/// <summary>
@@ -120,9 +117,9 @@ public class NoteTimeLineData:ISerializeData{
 		timeStr = data.timeStr;
 		pointStr = data.pointStr;
 		foreach (var m in data.items) {
-			NoteRoleData talkingData = new NoteRoleData();
-			talkingData.DeSerializValue(m);
-			items.Add(talkingData);
+			NoteRoleData roleData = new NoteRoleData();
+			roleData.DeSerializValue(m);
+			items.Add(roleData);
 		}
 	}
 }

@@ -119,9 +119,9 @@ public class NoteView : UIView
 			if (i == GameManager.instance.currentDay) {
 				data.Add (dayKey, GameManager.instance.user.noteManager.currentDayData);
 			} else if (SerializeData.instance.hasKey (key)) {
-				NoteData tmpData = GetDayInfo (i);
-				if (tmpData != null) {
-					data.Add (dayKey, tmpData);
+				NoteData dayData = GetDayInfo (i);
+				if (dayData != null) {
+					data.Add (dayKey, dayData);
 				}
 			}
 			if (initDay == i) {
@@ -148,9 +148,9 @@ public class NoteView : UIView
 			if (lastHour != null && i == lastHour.day) {
 				data.Add (dayKey, lastHour);
 			} else if (SerializeData.instance.hasKey (key)) {
-				NoteData tmpData = GetContinueDayInfo (i);
-				if (tmpData != null) {
-					data.Add (dayKey, tmpData);
+				NoteData dayData = GetContinueDayInfo (i);
+				if (dayData != null) {
+					data.Add (dayKey, dayData);
 				}
 			}
 			// A day with no entry leaves the panel to pick the latest day it has.
@@ -171,9 +171,9 @@ public class NoteView : UIView
 		if (string.IsNullOrEmpty (jsonStr)) {
 			return null;
 		}
-		User_s temp_data = JsonUtility.FromJson<User_s> (jsonStr);
+		User_s savedUser = JsonUtility.FromJson<User_s> (jsonStr);
 		NoteManager noteManager = new NoteManager ();
-		noteManager.DeSerializValue (temp_data.note);
+		noteManager.DeSerializValue (savedUser.note);
 		return noteManager.currentDayData;
 	}
 
@@ -380,13 +380,13 @@ public class NoteView : UIView
 	NoteTimeLine CreateItem ()
 	{
 		var item = Instantiate (myTimeLinePre);
-		NoteTimeLine itemSelect = item.GetComponent<NoteTimeLine> ();
+		NoteTimeLine timeLine = item.GetComponent<NoteTimeLine> ();
 		// Parented under the scroll view so it clips and scrolls with the list.
 		item.transform.parent = myTimeLineListScrollView.transform;
 		item.transform.localPosition = Vector3.zero;
 		item.transform.localScale = Vector3.one;
 		item.gameObject.SetActive (false);
-		return itemSelect;
+		return timeLine;
 	}
 
 	#endregion
