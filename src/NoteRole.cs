@@ -144,7 +144,7 @@ public class NoteRole : MonoBehaviour
 
     private NoteTalking CreateTalking()
     {
-        NoteTalking talking = ((GameObject)(Instantiate(myTalkingPre))).GetComponent<NoteTalking>();
+        NoteTalking talking = Instantiate(myTalkingPre).GetComponent<NoteTalking>();
         talking.transform.parent = myTalkingListTrans;
         talking.transform.localPosition = Vector3.zero;
         talking.transform.localScale = Vector3.one;
@@ -154,7 +154,7 @@ public class NoteRole : MonoBehaviour
 
     private NoteTalkingInfo CreateInfo()
     {
-        NoteTalkingInfo talkingInfo = ((GameObject)(Instantiate(myTalkingInfoPre))).GetComponent<NoteTalkingInfo>();
+        NoteTalkingInfo talkingInfo = Instantiate(myTalkingInfoPre).GetComponent<NoteTalkingInfo>();
         talkingInfo.transform.parent = myTalkingListTrans;
         talkingInfo.transform.localPosition = Vector3.zero;
         talkingInfo.transform.localScale = Vector3.one;

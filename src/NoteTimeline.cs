@@ -128,7 +128,7 @@ public class NoteTimeLine : MonoBehaviour
 
     private NoteRole CreateRole()
     {
-        NoteRole role = ((GameObject)(Instantiate(myRolePre))).GetComponent<NoteRole>();
+        NoteRole role = Instantiate(myRolePre).GetComponent<NoteRole>();
         role.transform.parent = myRoleListTrans;
         role.transform.localPosition = Vector3.zero;
         role.transform.localScale = Vector3.one;
@@ -138,7 +138,7 @@ public class NoteTimeLine : MonoBehaviour
 
     private NoteRoleInfo CreateRoleInfo()
     {
-        NoteRoleInfo roleInfo = ((GameObject)(Instantiate(myRoleInfoPre))).GetComponent<NoteRoleInfo>();
+        NoteRoleInfo roleInfo = Instantiate(myRoleInfoPre).GetComponent<NoteRoleInfo>();
         roleInfo.transform.parent = myRoleListTrans;
         roleInfo.transform.localPosition = Vector3.zero;
         roleInfo.transform.localScale = Vector3.one;
