@@ -246,8 +246,8 @@ public class NoteBookView : UIView {
         this.btnRight.gameObject.SetActive(isExist);
 
 
-        bool a = this.currentDayData != null && SerializeData.instance.hasDayData(this.currentDayData.day - 1);
-        this.btnLeft.gameObject.SetActive(a);
+        bool hasPreviousDay = this.currentDayData != null && SerializeData.instance.hasDayData(this.currentDayData.day - 1);
+        this.btnLeft.gameObject.SetActive(hasPreviousDay);
 
         if (this.mode == NoteBookMode.NootBook) {
             // Time shuttle is offered only for past days, and Continue only for today.
@@ -391,7 +391,7 @@ public class NoteBookView : UIView {
     /// </summary>
     private void SetPointSpriteNumber(NoteBookData data)
     {
-        string[] noteBookData = data.history.Split('\t');
+        string[] historyEntries = data.history.Split('\t');
 
         for (int i =0;i < pointSprite.Length;i ++)
         {
@@ -403,24 +403,24 @@ public class NoteBookView : UIView {
         {
             return;
         }
-        int num = 0;
+        int lineShift = 0;
 
-        for (int i = 0;i < noteBookData.Length;i ++)
+        for (int i = 0;i < historyEntries.Length;i ++)
         {
-            if (noteBookData[i] == null || noteBookData[i] == string.Empty)
+            if (historyEntries[i] == null || historyEntries[i] == string.Empty)
             {
                 continue;
             }
 
 
             // Entries beyond the available sprites are ignored.
-            if (i + num < pointSprite.Length)
+            if (i + lineShift < pointSprite.Length)
             {
-                pointSprite[i + num].gameObject.SetActive(true);
+                pointSprite[i + lineShift].gameObject.SetActive(true);
             }
-            if (noteBookData[i].Contains("\n"))
+            if (historyEntries[i].Contains("\n"))
             {
-                num += 1;
+                lineShift += 1;
             }
         }
     }
@@ -491,11 +491,11 @@ public class NoteBookView : UIView {
         if (itemContainer == null)
         {
             // The container is built once and reused, and later calls only change its count.
-            itemContainer = new ItemContainer(container, "Prefab/UI/Widget/StateWidget", data.allCha.Count,new System.Action<int, GameObject>(RefreshNoteBookItem));            
+            itemContainer = new ItemContainer(container, "Prefab/UI/Widget/StateWidget", data.allCha.Count,RefreshNoteBookItem);            
             itemContainer.SetSize(135,105);
             itemContainer.lineCount = 1;
 
-            itemContainer.OnInit = new System.Action<GameObject>(disableCollider);
+            itemContainer.OnInit = disableCollider;
         }
 
         itemContainer.count = data.allCha.Count;
@@ -583,7 +583,7 @@ public class NoteBookView : UIView {
 
 
     public void RefreshNoteBookItem() {
-        itemContainer = new ItemContainer(container, "Prefab/UI/Widget/StateWidget", 4, new System.Action<int, GameObject>(RefreshNoteBookItem));
+        itemContainer = new ItemContainer(container, "Prefab/UI/Widget/StateWidget", 4, RefreshNoteBookItem);
         itemContainer.SetSize(135,110);
         
         itemContainer.lineCount = 1;

@@ -108,8 +108,8 @@ public class NoteBookItem : MonoBehaviour
 			// gives an empty bar.
 			hp.fillAmount = cha.liveRatio (Fairy.LivePara.hp) - 0.05f;
 			// The hp effect turns with lost hp: full hp gives 140 degrees and half hp gives 320.
-			float rad = 140 + (1 - cha.liveRatio (Fairy.LivePara.hp)) * 360;
-			hpEffect.transform.localRotation = UnityEngine.Quaternion.Euler (0, 0, rad);
+			float angle = 140 + (1 - cha.liveRatio (Fairy.LivePara.hp)) * 360;
+			hpEffect.transform.localRotation = UnityEngine.Quaternion.Euler (0, 0, angle);
 			hungry.fillAmount = cha.liveRatio (Fairy.LivePara.hungry) - 0.1f;
 			RefreshColor (sick, cha.sick);
 			RefreshColor (injury, cha.injury);
