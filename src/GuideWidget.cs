@@ -308,13 +308,13 @@ public class GuideWidget : MonoBehaviour, IEventHandler
             {
                 // Desk 501 is in the game camera's world space; it goes through screen space into
                 // UI camera space, with z flattened to 0, so the pointer can move across NGUI.
-                Vector3 pos1 =
+                Vector3 screenPos =
                     CameraManager.instance.gameCamera.WorldToScreenPoint(CollisionModeManager.instance.GetDeskById(501)
                         .gameObject.transform.position);
-                var fm = UICamera.mainCamera.ScreenToWorldPoint(pos1);
-                fm.z = 0;
+                var deskPos = UICamera.mainCamera.ScreenToWorldPoint(screenPos);
+                deskPos.z = 0;
                 ShowFeedAnimation(UIController.instance.GetUI<HomePageView>().deskInventoryWidget.choose.GetFrist()
-                    .transform.position, fm);
+                    .transform.position, deskPos);
             }, 0.2f);
         }
         else if (key == "EndWood")
@@ -419,8 +419,8 @@ public class GuideWidget : MonoBehaviour, IEventHandler
 
     void TweenScaleDesk(int deskId)
     {
-        var des = CollisionModeManager.instance.GetDeskById(deskId);
-        Common.TweenScaleChange(des.gameObject);
+        var desk = CollisionModeManager.instance.GetDeskById(deskId);
+        Common.TweenScaleChange(desk.gameObject);
     }
 
     void LockHelpView(bool isLock = true)

@@ -108,7 +108,7 @@ public class HomePageView : UIView, IDayActionStateInterface {
     public UILabel exploreHourLabel;
     public TweenRotation exploreClockTween;
 
-    private int tmp = 0;
+    private int lastSecond = 0;
 
     void RefreshDateLabel()
     {
@@ -303,11 +303,11 @@ public class HomePageView : UIView, IDayActionStateInterface {
     {
         // A jump of more than one second since the previous call makes the next coroutine resync
         // the bar from the current second.
-        if (s - tmp > 1)
+        if (s - lastSecond > 1)
         {
             IsSetBar = true;
         }
-        tmp = s;
+        lastSecond = s;
 
         StartCoroutine(StartTimerBar());
 
@@ -329,7 +329,7 @@ public class HomePageView : UIView, IDayActionStateInterface {
         {
             // 0.016666668 is one sixtieth, so the bar empties over sixty seconds; for example
             // second 30 gives a fill of 0.5.
-            TimerBar.fillAmount = 1 - 0.016666668f*tmp;
+            TimerBar.fillAmount = 1 - 0.016666668f*lastSecond;
             IsSetBar = false;
         }
         // Sixty steps one sixtieth of a second apart, so each call animates for about one second.
@@ -353,8 +353,8 @@ public class HomePageView : UIView, IDayActionStateInterface {
 
     public void SetTemperature(float temperature)
     {
-        Color isWick = new Color(0.4f, 0.65098039215686274509803921568627f, 0.70588235294117647058823529411765f, 1);
-        Color notWick = new Color(0.49f, 0.49f, 0.49f, 1);
+        Color coldColor = new Color(0.4f, 0.65098039215686274509803921568627f, 0.70588235294117647058823529411765f, 1);
+        Color normalColor = new Color(0.49f, 0.49f, 0.49f, 1);
         // Values outside the manager's range leave the gauge unchanged.
         if (temperature < minTem || temperature > maxTem)
         {
@@ -363,13 +363,13 @@ public class HomePageView : UIView, IDayActionStateInterface {
 
         if (temperature <= 15f)
         {
-            temperatureSprite.color = isWick;
-            temperatureLabel.SetColor(isWick);
+            temperatureSprite.color = coldColor;
+            temperatureLabel.SetColor(coldColor);
         }
         else
         {
-            temperatureSprite.color = notWick;
-            temperatureLabel.SetColor(notWick);
+            temperatureSprite.color = normalColor;
+            temperatureLabel.SetColor(normalColor);
         }
         // The fill maps minTem..maxTem onto startFillAmount..1; for example with a start of 0.2
         // and a value midway through the range the fill is 0.6.
