@@ -65,7 +65,6 @@ public class BtnsController : MonoBehaviour {
                 continue;
             }
             bool isActive = GameManager.instance.user.isAwakeRuins(mb.ID);
-            bool chooseIsActive = isActive;
             mb.gameObject.SetActive(isActive);
             PerID = GameManager.instance.PerID;
             // With no previous site, the selector returns to its starting position and the choice
@@ -86,7 +85,7 @@ public class BtnsController : MonoBehaviour {
             }
             else
             {
-                UIController.instance.GetUI<MapView>().roadController.Refrsh(mb.ID, chooseIsActive && GameManager.instance.user.gitRuinesRoadList.Contains(mb.ID));
+                UIController.instance.GetUI<MapView>().roadController.Refrsh(mb.ID, isActive && GameManager.instance.user.gitRuinesRoadList.Contains(mb.ID));
 
             }
             UIController.instance.GetUI<MapView>().roadController.isShowing = false;

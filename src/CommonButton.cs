@@ -30,7 +30,6 @@ public class CommonButton : MonoBehaviour {
     }
 
     public string GetSprName() {
-        string sprName = "UI_Button_Green_Small";
-        return sprName;
+        return "UI_Button_Green_Small";
     }
 }
