@@ -114,15 +114,15 @@ using UnityEngine;
                 else if (s == HTTPRequest.State.COMPLETED)
                 {
                     UIController.instance.Hide<LoadingView>();
-                    GiftTime imageResult = DataHelper.DeserializeJSON<GiftTime>(r.respondText);
+                    GiftTime timeResult = DataHelper.DeserializeJSON<GiftTime>(r.respondText);
                     // An error answer (a refused app key, a spent quota) carries no result.
-                    if (imageResult.result == null)
+                    if (timeResult.result == null)
                     {
                         myCountDownLbl.gameObject.SetActive(false);
                         myGiftSp.spriteName = "nowifi";
                         return;
                     }
-                    nowTimestamp = imageResult.result.timestamp;
+                    nowTimestamp = timeResult.result.timestamp;
                     // The first run saves the server time, so a new player waits a full 8 hours.
                     if (SerializeData.instance.hasKey(GiftTimeKey))
                     {

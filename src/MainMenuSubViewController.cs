@@ -80,11 +80,11 @@ public class MainMenuSubViewController : MonoBehaviour
 
     private void HideCurrentSubView(System.Action onComplete)
     {
-        MainMenuSubView tempView = GetSubView(Enum_currentView);
+        MainMenuSubView currentView = GetSubView(Enum_currentView);
         // The old page is hidden at once with no fade; only the new page fades in.
-        if (tempView)
+        if (currentView)
         {
-            tempView.UIW_container.alpha = 0;
+            currentView.UIW_container.alpha = 0;
             onComplete();
         }
         else

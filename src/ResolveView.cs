@@ -95,14 +95,14 @@ public class ResolveView : UIView {
 	}
 
 	void RefreshItem(int index , GameObject obj){
-		NumberItemWidget view = obj.GetComponent<NumberItemWidget>();
-		view.isWarning = false;
+		NumberItemWidget widget = obj.GetComponent<NumberItemWidget>();
+		widget.isWarning = false;
 		if (index >= GameDataManager.instance.deskDataDic [desk.deskId].create.Count) {
-			view.SetData (null, 1, false);
+			widget.SetData (null, 1, false);
 			return;
 		}
 			// Dismantling returns half the build materials rounded up: 5 gives 3, 1 gives 1.
-			view.SetData (GameDataManager.instance.objsDic [item.createIds [index]], (item.createCounts[index] + 1) / 2);
+			widget.SetData (GameDataManager.instance.objsDic [item.createIds [index]], (item.createCounts[index] + 1) / 2);
 	}
 
 

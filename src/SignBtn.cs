@@ -26,8 +26,8 @@ public class SignBtn : MonoBehaviour, IEventHandler
     {
         if (obj is LogicEvent)
         {
-            LogicEvent tempEvent = (LogicEvent) obj;
-            if (tempEvent is ExploreLogicEvent || tempEvent.baseData.maxChooseCount == 999) return;
+            LogicEvent logicEvent = (LogicEvent) obj;
+            if (logicEvent is ExploreLogicEvent || logicEvent.baseData.maxChooseCount == 999) return;
         }
         if(e == EventEnum.ExcuteEvent)
             gameObject.SetActive(true);
@@ -36,9 +36,9 @@ public class SignBtn : MonoBehaviour, IEventHandler
             gameObject.SetActive(false);
             return;
         }
-        DayLogicEvent tempDayEvent = (DayLogicEvent) obj;
-        sprite.spriteName = tempDayEvent.data.icon.ToString();
-        action = tempDayEvent.OnClickSign;
+        DayLogicEvent dayEvent = (DayLogicEvent) obj;
+        sprite.spriteName = dayEvent.data.icon.ToString();
+        action = dayEvent.OnClickSign;
         tweenScale.enabled = true;
     }
 }

@@ -15,8 +15,8 @@ public class UIController : MonoBehaviour
 			// Created on first access on a new GameObject if none exists yet.
 			if (_instance == null)
 			{
-				var lo = new GameObject("[UIController]");
-				_instance = lo.AddComponent<UIController>();
+				var controllerObject = new GameObject("[UIController]");
+				_instance = controllerObject.AddComponent<UIController>();
 			}
 			return _instance;
 		}
