@@ -9,9 +9,9 @@ public class ClockWidget : MonoBehaviour
     /// Both parts are zero-padded to two digits, so the display text is always five characters for
     /// values under 100, matching the five digit slots.
     /// </summary>
-    public void SetClockLabel(int hour, int second)
+    public void SetClockLabel(int hour, int minute)
     {
-        timerHourLabel.SetNumber(hour.ToString().PadLeft(2, '0') + ":" + second.ToString().PadLeft(2, '0'));
+        timerHourLabel.SetNumber(hour.ToString().PadLeft(2, '0') + ":" + minute.ToString().PadLeft(2, '0'));
         Snap();
     }
 
