@@ -323,7 +323,7 @@ public class ComplainManager : ISerializeData
 			return;
 		}
 
-		var l = new List<ComplainType>();
+		var maxGradeTypes = new List<ComplainType>();
 
 		var currentMaxGrade = 0;
 		
@@ -379,22 +379,22 @@ public class ComplainManager : ISerializeData
 			// below.
 			if (grade > currentMaxGrade)
 			{
-				l.Clear();
-				l.Add(dt.type);
+				maxGradeTypes.Clear();
+				maxGradeTypes.Add(dt.type);
 				currentMaxGrade = grade;
 			}
 			else if (grade == currentMaxGrade)
 			{
-				l.Add(dt.type);
+				maxGradeTypes.Add(dt.type);
 			}
 		}
 
-		if (l.Count == 0 || currentMaxGrade==0)
+		if (maxGradeTypes.Count == 0 || currentMaxGrade==0)
 		{
 			return;
 		}
 
-		currentType = l[UnityEngine.Random.Range(0, l.Count)];
+		currentType = maxGradeTypes[UnityEngine.Random.Range(0, maxGradeTypes.Count)];
 		ExetuceComplain(cha, currentType, currentMaxGrade);
 		cha.lastComplainType = currentType;
 		// A later complaint the same day replaces the earlier one; the dictionary is cleared only
@@ -408,9 +408,9 @@ public class ComplainManager : ISerializeData
 
 		if (AVPComplainChaDic.ContainsKey(cha))
 		{
-			var s = AVPComplainChaDic[cha].Split(',');
-			var type = (ComplainType) Enum.Parse(typeof(ComplainType), s[0]);
-			var grade = int.Parse(s[1]);
+			var parts = AVPComplainChaDic[cha].Split(',');
+			var type = (ComplainType) Enum.Parse(typeof(ComplainType), parts[0]);
+			var grade = int.Parse(parts[1]);
 			ChaComplainAddAVPChat(type,grade);			
 		}
 	}
@@ -430,7 +430,7 @@ public class ComplainManager : ISerializeData
 				AttempAVPComplain(t);
 				break;
 			case ComplainType.Mood:
-				var mt = (ComplainType)(grade == 4 ? ComplainType.AVP_Mood4 : ComplainType.AVP_Mood3);
+				var mt = grade == 4 ? ComplainType.AVP_Mood4 : ComplainType.AVP_Mood3;
 				AttempAVPComplain(mt);
 				break;
 			default:
@@ -524,17 +524,17 @@ public class ComplainManager : ISerializeData
 	private void ExetuceComplain(Character cha, ComplainType type, int grade)
 	{
 		Watchdog.Log("ExetuceComplain", cha.id + "\t" + type + "\t" + grade);
-		var s = GetRatioData(cha, type, grade);
+		var chat = GetRatioData(cha, type, grade);
 		// Leave and Suicide lines go to the home history instead of a speech bubble.
 		if (type == ComplainType.Leave || type == ComplainType.Suicide)
 		{
 			//还要把它投入到历史日记里面
-			if (!string.IsNullOrEmpty(s))
-				GameManager.instance.user.noteManager.AddHomeHistory(s, cha.id, string.Empty);
+			if (!string.IsNullOrEmpty(chat))
+				GameManager.instance.user.noteManager.AddHomeHistory(chat, cha.id, string.Empty);
 		}
 		else
 		{
-			ShowChat(cha, s, type);
+			ShowChat(cha, chat, type);
 		}
 	}
 
@@ -550,15 +550,15 @@ public class ComplainManager : ISerializeData
 
 	private void Process_ExploreSuccess(Character cha, ComplainType type)
 	{
-		var index = GameManager.instance.exploreController.items.Count;
-		var max = cha.maxBagCount;
+		var itemCount = GameManager.instance.exploreController.items.Count;
+		var maxCount = cha.maxBagCount;
 
 		// Bag fill as a percent, rounded up to quarters with a floor of 1: 8 of 25 items is 32
 		// percent, grade 2; 0 items is grade 1; 25 of 25 is grade 4.
-		var grade = (int) (((float) index / (float) max) * 100);
+		var percent = (int) (((float) itemCount / maxCount) * 100);
 		//百分之32 grede 2
-		var current = Math.Max(1, grade / 25 + ((grade % 25) > 0 ? 1 : 0));
-		ExetuceComplain(cha, type, current);
+		var grade = Math.Max(1, percent / 25 + ((percent % 25) > 0 ? 1 : 0));
+		ExetuceComplain(cha, type, grade);
 	}
 
 	private void Process_OnceGrade(Character cha, ComplainType type)
