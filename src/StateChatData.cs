@@ -44,10 +44,10 @@ public class StateChatData : GameBaseData
         chatDic.Clear();
         // One localized string holds several lines split by '|'; they are stored under keys
         // starting at 1, so "a|b" gives {1:"a", 2:"b"}.
-        var array = value.Split(new char[] { '|' }).ToList();
-        for(int j=0;j< array.Count(); j++)
+        var lines = value.Split(new char[] { '|' }).ToList();
+        for(int j=0;j< lines.Count(); j++)
         {
-            chatDic.Add(j + 1, array[j]);
+            chatDic.Add(j + 1, lines[j]);
         }
     }
 

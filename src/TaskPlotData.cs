@@ -26,11 +26,11 @@ public class TaskPlotData : GameBaseData
         plotMessage = s;
         choice = new TaskPlotChoice();
         // Button labels come as "confirm#cancel"; any other shape leaves both labels unset.
-        var array = s.Split('#');
-        if (array.Length == 2)
+        var labels = s.Split('#');
+        if (labels.Length == 2)
         {
-            choice.confirmLabel = array[0];
-            choice.cancelLabel = array[1];
+            choice.confirmLabel = labels[0];
+            choice.cancelLabel = labels[1];
         }
 
         choice.confirmMessage = s;
@@ -39,11 +39,11 @@ public class TaskPlotData : GameBaseData
         progressMessage = s;
         completeMessage = s;
         twoChoice = new TaskPlotChoice();
-        var array2 = s.Split('#');
-        if (array2.Length == 2)
+        var twoLabels = s.Split('#');
+        if (twoLabels.Length == 2)
         {
-            twoChoice.confirmLabel = array2[0];
-            twoChoice.cancelLabel = array2[1];
+            twoChoice.confirmLabel = twoLabels[0];
+            twoChoice.cancelLabel = twoLabels[1];
         }
 
         twoChoice.confirmMessage = s;
