@@ -67,20 +67,20 @@ public class CharacterData : GameBaseData
         // Tool, food and drug must each hold at least three comma-separated integers, and
         // collectResource at least four; fewer throws on indexing, and a non-number throws in
         // int.Parse.
-        List<int> list = Enumerable.Select(this.tool.Split(new char[] { ',' }), int.Parse).ToList();
+        List<int> list = this.tool.Split(new char[] { ',' }).Select(int.Parse).ToList();
         // Positions map to fixed item ids, so "5,3,1" gives ToolAbility[103]=5, [102]=3, [101]=1.
         this.ToolAbility[103] = list[0];
         this.ToolAbility[102] = list[1];
         this.ToolAbility[101] = list[2];
-        list = Enumerable.Select(this.food.Split(new char[] { ',' }), int.Parse).ToList();
+        list = this.food.Split(new char[] { ',' }).Select(int.Parse).ToList();
         this.FoodAbility[106] = list[0];
         this.FoodAbility[105] = list[1];
         this.FoodAbility[101] = list[2];
-        list = Enumerable.Select(this.drug.Split(new char[] { ',' }), int.Parse).ToList();
+        list = this.drug.Split(new char[] { ',' }).Select(int.Parse).ToList();
         this.Drugbility[111] = list[0];
         this.Drugbility[108] = list[1];
         this.Drugbility[101] = list[2];
-        list = Enumerable.Select(this.collectResource.Split(new char[] { ',' }), int.Parse).ToList();
+        list = this.collectResource.Split(new char[] { ',' }).Select(int.Parse).ToList();
         this.CollectDeskReward[214] = list[0];
         this.CollectDeskReward[202] = list[1];
         this.CollectDeskReward[209] = list[2];
@@ -121,14 +121,14 @@ public class CharacterData : GameBaseData
     }
 
     /// <summary>
-    /// The name must contain the '‧' separator; without it array[1] throws. Only the first two
+    /// The name must contain the '‧' separator; without it nameParts[1] throws. Only the first two
     /// parts are kept.
     /// </summary>
-    public void ReSetName(string SetFullName)
+    public void ReSetName(string fullName)
     {
-        this.fullName = SetFullName;
-        string[] array = SetFullName.Split(new char[] { '‧' });
-        this.fristName = array[0];
-        this.lastName = array[1];
+        this.fullName = fullName;
+        string[] nameParts = fullName.Split(new char[] { '‧' });
+        this.fristName = nameParts[0];
+        this.lastName = nameParts[1];
     }
 }
