@@ -5,7 +5,7 @@ public class DirectionFixed : MonoBehaviour
 
     private FairyActionController actionController;
     public float moveY;
-    private Vector3 temp = Vector3.zero;
+    private Vector3 lastCorner = Vector3.zero;
 
     public void SetActionController(FairyActionController actionController)
     {
@@ -20,13 +20,13 @@ public class DirectionFixed : MonoBehaviour
 
     public void RefreshFace()
     {
-        var model = this.transform.parent.transform.localEulerAngles.y;
-        this.transform.localEulerAngles = new Vector3(0, moveY - model, 0);
+        var parentY = this.transform.parent.transform.localEulerAngles.y;
+        this.transform.localEulerAngles = new Vector3(0, moveY - parentY, 0);
         // The direction changes only when the next path corner changes, not on every frame.
-        if (actionController.nav.path.corners.Length > 1 && temp != actionController.nav.path.corners[1])
+        if (actionController.nav.path.corners.Length > 1 && lastCorner != actionController.nav.path.corners[1])
         {
-            temp = actionController.nav.path.corners[1];
-            actionController.ChangeDirection(temp);
+            lastCorner = actionController.nav.path.corners[1];
+            actionController.ChangeDirection(lastCorner);
         }
     }
 

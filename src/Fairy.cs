@@ -277,13 +277,13 @@ public class Fairy
 
     protected virtual void initPrefab()
     {
-        GameObject snipeObj = ResourcesManager.LoadGameObject(prefabPath());
-        this.fairyActionController = snipeObj.GetComponent<FairyActionController>();
+        GameObject prefabObj = ResourcesManager.LoadGameObject(prefabPath());
+        this.fairyActionController = prefabObj.GetComponent<FairyActionController>();
         // Stats keep their constructor defaults; the prefab only carries the visuals and the
         // controller.
-        snipeObj.transform.parent = CollisionModeManager.instance.SceneChaParent;
-        snipeObj.transform.localScale = Vector3.one;
-        snipeObj.SetActive(true);
+        prefabObj.transform.parent = CollisionModeManager.instance.SceneChaParent;
+        prefabObj.transform.localScale = Vector3.one;
+        prefabObj.SetActive(true);
         initOutline();
         this.fairyActionController.SetFaily(this);
         AddDirection();
