@@ -298,7 +298,7 @@ public class StateWidget : BaseChaWidget, IEventHandler
         base.gameObject.SetActive(true);
         this.head.spriteName = "NO_" + string.Format("{0:000}", this.cha.id);
         // The 0.05 offset keeps the ring just short of its value, so full health fills 0.95 of it.
-        this.hp.fillAmount = this.cha.liveRatio(Fairy.LivePara.hp) + (0 - 0.05f);
+        this.hp.fillAmount = this.cha.liveRatio(Fairy.LivePara.hp) - 0.05f;
         // Turns the effect with the ring's end: full health gives -161.6 degrees, half health
         // -161.6 + 180 = 18.4.
         float hpZ = -161.6f + (1 - this.cha.liveRatio(Fairy.LivePara.hp)) * 360;

@@ -66,7 +66,7 @@ public class TemperatureManager
 	{
 		if (sickWeatherDic.ContainsKey (GameManager.instance.user.weatherEffect)) {
 			// The table stores percentages; for example 25 gives a 0.25 chance per character.
-			var hitOdds = ((float)sickWeatherDic [GameManager.instance.user.weatherEffect]) / 100.0f;
+			var hitOdds = sickWeatherDic [GameManager.instance.user.weatherEffect] / 100.0f;
 			List<Character> chas = GameManager.instance.user.chas.Where(c=>{
 				// Only characters at a collect desk other than desk 209 can fall sick.
 				return c.chooseDesk != null && c.chooseDesk.isCollectDesk && c.chooseDesk.deskId != 209;
