@@ -100,11 +100,11 @@ public class TweenCenter : MonoBehaviour
 	{
 		// The sign of the current z scale sets the direction: a positive z tweens 1 to -1,
 		// anything else (zero included) tweens -1 to 1.
-		var scalez = obj.transform.localScale.z > 0 ? 1f : -1f;
-		var scalez2 = obj.transform.localScale.z > 0 ? -1f : 1f;
+		var fromScaleZ = obj.transform.localScale.z > 0 ? 1f : -1f;
+		var toScaleZ = obj.transform.localScale.z > 0 ? -1f : 1f;
 		iTween.ValueTo(obj, new Hashtable{
-			{"from", scalez},
-			{"to", scalez2},
+			{"from", fromScaleZ},
+			{"to", toScaleZ},
 			{"time", time},
 			{"ignoretimescale", true},
 			{"onupdate",onupdate},
