@@ -60,12 +60,12 @@ public class ThinkWidget : MonoBehaviour,IAlphaChange
         UnityEngine.Object.Destroy(gameObject);
     }
 
-    public void Hide(float f = 0)
+    public void Hide(float fadeDelay = 0)
     {
-        if (f > 0)
+        if (fadeDelay > 0)
         {
             iTween.Stop(widget.gameObject);
-            TweenCenter.ChangeAlpha(widget, f, 0.1f, 1, 0, (obj) => { gameObject.SetActive(false); });
+            TweenCenter.ChangeAlpha(widget, fadeDelay, 0.1f, 1, 0, (obj) => { gameObject.SetActive(false); });
         }
         else
         {
@@ -76,10 +76,10 @@ public class ThinkWidget : MonoBehaviour,IAlphaChange
     /// <summary>
     /// Without an explicit icon, it needs a chosen desk. It shows the desk icon only while the desk
     /// is in recess and not resolving, creating or pending; otherwise it shows "Build". The
-    /// desk-icon branch leaves the previous icon scale. A positive f starts a fade-out right after
+    /// desk-icon branch leaves the previous icon scale. A positive fadeDelay starts a fade-out right after
     /// showing.
     /// </summary>
-    public void Show(float f = 0, string icon = "")
+    public void Show(float fadeDelay = 0, string icon = "")
     {
         if (cha.chooseDesk == null && icon == string.Empty)
             return;
@@ -111,9 +111,9 @@ public class ThinkWidget : MonoBehaviour,IAlphaChange
         gameObject.SetActive(true);
         widget.alpha = 1;
 
-        if (f > 0)
+        if (fadeDelay > 0)
         {
-            Hide(f);
+            Hide(fadeDelay);
         }
     }
 }
