@@ -1090,10 +1090,10 @@ public class DurgData : ISerializeData
 
 	public void DeSerializValue(string value)
 	{
-		DurgData_s o = JsonUtility.FromJson<DurgData_s>(value);
-		chaId = o.chaId;
-		durg = GameDataManager.instance.consumeItemDic[o.durgId];
-		hours = o.hours;
+		DurgData_s durgData_s = JsonUtility.FromJson<DurgData_s>(value);
+		chaId = durgData_s.chaId;
+		durg = GameDataManager.instance.consumeItemDic[durgData_s.durgId];
+		hours = durgData_s.hours;
 	}
 }
 

@@ -169,10 +169,10 @@ public class TaskManager:ISerializeData
 	{
 		// rewardItemCounts must be at least as long as rewardItemIds, since both are read by the
 		// same index.
-		for(var ii = 0 ; ii < taskData.rewardItemIds.Count ; ii++)
+		for(var i = 0 ; i < taskData.rewardItemIds.Count ; i++)
 		{
-			var itemId = taskData.rewardItemIds [ii];
-			var itemCount = taskData.rewardItemCounts [ii];
+			var itemId = taskData.rewardItemIds [i];
+			var itemCount = taskData.rewardItemCounts [i];
 			GameManager.instance.inventory.CreateItem (itemId , itemCount);
 		}
 		AddTaskToComplete (taskData.id);
