@@ -426,12 +426,10 @@ public class ComplainManager : ISerializeData
 			case ComplainType.Hot:
 			case ComplainType.Deading:
 			case ComplainType.LastHour:
-				ComplainType t = (ComplainType) Enum.Parse(typeof(ComplainType), "AVP_" + type.ToString());
-				AttempAVPComplain(t);
+				AttempAVPComplain((ComplainType) Enum.Parse(typeof(ComplainType), "AVP_" + type.ToString()));
 				break;
 			case ComplainType.Mood:
-				var mt = grade == 4 ? ComplainType.AVP_Mood4 : ComplainType.AVP_Mood3;
-				AttempAVPComplain(mt);
+				AttempAVPComplain(grade == 4 ? ComplainType.AVP_Mood4 : ComplainType.AVP_Mood3);
 				break;
 			default:
 				break;

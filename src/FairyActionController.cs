@@ -441,8 +441,7 @@ public class FairyActionController : BaseActionController
 
 	public void ChangeChaAlpha(float fm,float to,float time,float delay,Action action = null){
 		TweenCenter.ValueTo (this.gameObject, fm, to, time,delay, (object obj) => {
-			float f = (float)obj;
-			SetChaAlpha(f);
+			SetChaAlpha((float)obj);
 		}, (object obj) => {
 			if(action != null){
 				action();
