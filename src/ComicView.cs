@@ -15,7 +15,7 @@ public class ComicView : UIView
         Dictionary<int, ComicData> comicDataDic = ParseParams(viewData, index++, new Dictionary<int, ComicData>());
         onShowFinish = ParseParams(viewData, index++, (Action)null);
         string bgm = ParseParams(viewData, index++, (string)null);
-        bool isWinterMode = ParseParams(viewData, index++, (bool)false);
+        bool isWinterMode = ParseParams(viewData, index++, false);
         comicViewController.init(comicDataDic, onShowFinish, bgm, isWinterMode);
     }
 

@@ -230,8 +230,7 @@ public class ComicViewController : MonoBehaviour {
         currentStepId = stepId;
         if (comicDataDic.ContainsKey(currentStepId))
         {
-            ComicData thisData = comicDataDic[currentStepId];
-            currentComic = thisData;
+            currentComic = comicDataDic[currentStepId];
 
             FrameSetup();
             float fromValue = 0, toValue = 0;
