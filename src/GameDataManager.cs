@@ -186,8 +186,7 @@ public class GameDataManager : MonoBehaviour {
 	/// </summary>
 	/// <param name="id">Identifier.随机数</param>
 	public BaseEventData GetDayEventData(int id){
-        var dayEvent = GetEventDataById(id);
-        return dayEvent;
+        return GetEventDataById(id);
     }
     /// <summary>
     /// 获取事件
@@ -533,8 +532,7 @@ public class GameDataManager : MonoBehaviour {
     {
         // Throws KeyNotFoundException for an id that no item table loaded. The stored item is a
         // template and is never handed out; callers get a copy.
-        var item = objsDic[id];
-        return (Item)item.GetCopy();
+        return objsDic[id].GetCopy();
     }
 	#endregion
 
