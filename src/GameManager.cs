@@ -1075,8 +1075,6 @@ public class GameManager : MonoBehaviour
             // 15, day 6 gives 6/13, about 0.46.
             if (!user.isWinterAfter && data.timerRatio != 0)
             {
-                var wholeDay = (user.LeadCha.chaData.winterStart);
-
                 var ratio = currentDay / (float)(user.LeadCha.chaData.winterStart - 2);
 
                 if (ratio < data.timerRatio / 100f)
@@ -1387,13 +1385,13 @@ public class GameManager : MonoBehaviour
 
                     user.dayChooseEventId.Add(evt.id);
 
-                    var evt1 = new RepeatEvent(DayLogicEvent.GetEvent(evt), 0);
+                    var repeatEvent = new RepeatEvent(DayLogicEvent.GetEvent(evt), 0);
 
-                    evt1.Run();
+                    repeatEvent.Run();
 
                     instance.user.AddEventFilter(evt.id);
 
-                    repeatEventList.Add(evt1);
+                    repeatEventList.Add(repeatEvent);
                 }
 
             }
@@ -1845,9 +1843,7 @@ public class GameManager : MonoBehaviour
 
         var parameterEvent = listEvents.Select(dt => (BaseEventData)dt).ToList();
 
-        var choose22 = ChooseEvent(count, parameterEvent);
-
-        var choose = choose22.Select(evt => (DayEventData)evt).ToList();
+        var choose = ChooseEvent(count, parameterEvent).Select(evt => (DayEventData)evt).ToList();
 
 
 
@@ -1875,9 +1871,7 @@ public class GameManager : MonoBehaviour
 
         var parameterEvent = listEvents.Select(dt => (BaseEventData)dt).ToList();
 
-        var choose22 = ChooseEvent(count, parameterEvent);
-
-        var choose = choose22.Select(evt => (DayEventData)evt).ToList();
+        var choose = ChooseEvent(count, parameterEvent).Select(evt => (DayEventData)evt).ToList();
 
 
         if (choose.Count > 0)
@@ -2214,10 +2208,8 @@ public class GameManager : MonoBehaviour
 
     }
 
-    void GetAdr(ref List<string> result, string pt)
+    void GetAdr(ref List<string> result, string path)
     {
-
-        var path = pt;
 
         var dir = new DirectoryInfo(path);
 
