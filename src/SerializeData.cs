@@ -58,16 +58,14 @@ public class SerializeData : MonoBehaviour {
 
 	public void PreContinueGame(){
 		string key = "LastHour";
-		User user = new User ();
-		GameManager.instance.user =  user;
+		GameManager.instance.user =  new User ();
 		// PreDeSerializValue loads only part of the save; ContinueGame below loads all of it.
 		GameManager.instance.user.PreDeSerializValue(PlayerPrefs.GetString (key));
 	}
 
 	public void ContinueGame(){
 		string key = "LastHour";
-		User user = new User ();
-		GameManager.instance.user =  user;
+		GameManager.instance.user =  new User ();
 		GameManager.instance.user.DeSerializValue(PlayerPrefs.GetString (key));
 	}
 
@@ -119,16 +117,16 @@ public class SerializeData : MonoBehaviour {
 		}
 		PlayerPrefs.SetString (key , value);
 
-		string valueKey = GameManager.instance.user.SerializValue ();
+		string userValue = GameManager.instance.user.SerializValue ();
 
-        string keyValue = "LastHour";
-		if (PlayerPrefs.HasKey (keyValue)) {
-			PlayerPrefs.DeleteKey (keyValue);
+        string userKey = "LastHour";
+		if (PlayerPrefs.HasKey (userKey)) {
+			PlayerPrefs.DeleteKey (userKey);
 		}
-        PlayerPrefs.SetString(keyValue, valueKey);
+        PlayerPrefs.SetString(userKey, userValue);
 		
 		if (newDay) {
-			SaveCurrentDay (valueKey);
+			SaveCurrentDay (userValue);
 		}
 	}
 
@@ -210,9 +208,9 @@ public class SerializeData : MonoBehaviour {
 			PlayerPrefs.DeleteKey (key);
 		}
 
-		string keyValue = "LastHour";
-		if (PlayerPrefs.HasKey (keyValue)) {
-			PlayerPrefs.DeleteKey (keyValue);
+		string userKey = "LastHour";
+		if (PlayerPrefs.HasKey (userKey)) {
+			PlayerPrefs.DeleteKey (userKey);
 		}
 
 		string pre = "LastHourPreView";
