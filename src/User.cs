@@ -146,9 +146,9 @@ public class User : ISerializeData
             // mood<=20, 0.5 chance.
             int[] paraList = cha.chaData.suicidal.Split(',').Select(int.Parse).ToArray();
             int hp = paraList[0];
-            int mod = paraList[1];
+            int mood = paraList[1];
             float ratio = paraList[2] / 100f;
-            if (cha.hp <= hp && cha.mood <= mod && Common.RandomHit(ratio))
+            if (cha.hp <= hp && cha.mood <= mood && Common.RandomHit(ratio))
             {
                 attempDeadChas.Add(cha);
             }
@@ -158,9 +158,9 @@ public class User : ISerializeData
         {
             // leave is "mood,percent". For example, "10,25" means mood<=10 with a 0.25 chance.
             int[] paraList = cha.chaData.leave.Split(',').Select(int.Parse).ToArray();
-            int mod = paraList[0];
+            int mood = paraList[0];
             float ratio = paraList[1] / 100f;
-            if (cha.mood <= mod && Common.RandomHit(ratio))
+            if (cha.mood <= mood && Common.RandomHit(ratio))
             {
                 attempLeaveChas.Add(cha);
             }
@@ -298,8 +298,7 @@ public class User : ISerializeData
     {
         if (gitRuinesDic.ContainsKey(ruinesId))
         {
-            RuinesProgress process = gitRuinesDic[ruinesId];
-            process.RefreshExploreRatio();
+            gitRuinesDic[ruinesId].RefreshExploreRatio();
         }
     }
 
@@ -477,7 +476,7 @@ public class User : ISerializeData
         SceneEffectMangager.instance.RefreshGrave();
         MainUI.instance.ShowIceEffect();
         bool isDayStart = false;
-        bool IsWinterStart = false;
+        bool isWinterStart = false;
         if (!GameManager.instance.exploreController.isExplore)
         {
             // Checks run in this order: day 29 at the last hour plays the 30-day effect, the night
@@ -494,7 +493,7 @@ public class User : ISerializeData
             else if (GameManager.instance.isLastHour() && GameManager.instance.user.currentDay == (GameManager.instance.user.LeadCha.chaData.winterStart - 1))
             {
                 GameManager.instance.StartWinterNight(true);
-                IsWinterStart = true;
+                isWinterStart = true;
             }
             else if (GameManager.instance.isLastHour() || GameManager.instance.user.currentDay == 0)
             {
@@ -519,7 +518,7 @@ public class User : ISerializeData
 
         // The branches that start a day or winter are left out here because the weather and day
         // audio are assumed to be set up by those branches.
-        if (!isDayStart && !IsWinterStart)
+        if (!isDayStart && !isWinterStart)
         {
             GameManager.instance.InitWeather();
             AudioManager.ExecuteDayAudio();
