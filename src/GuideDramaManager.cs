@@ -206,11 +206,11 @@ public class GuideDramaManager : MonoBehaviour
         {
             avpAction.ChangeDirection("l");
 
-            Furnace Furna = (Furnace)CollisionModeManager.instance.GetDeskById(501);
-            Furna.bigFire.Play();
+            Furnace furnace = (Furnace)CollisionModeManager.instance.GetDeskById(501);
+            furnace.bigFire.Play();
             ShowChat(299, () =>
            {
-               Furna.bigFire.Stop();
+               furnace.bigFire.Stop();
                GuildIceBox();
            }, 3);
         }, () =>
@@ -306,16 +306,16 @@ public class GuideDramaManager : MonoBehaviour
         CameraController.instance.SetMovePos(v3);
     }
 
-    private void ShowChat(int id, Action complete = null, float f = 3f)
+    private void ShowChat(int id, Action complete = null, float secondsPerLine = 3f)
     {
         string text = GetChat(id);
-        // Display time grows with the text: 3 lines at f = 3 stay 9 seconds.
-        float timeLen = BubbleWidget.Line(text, 30) * f;
+        // Display time grows with the text: 3 lines at secondsPerLine = 3 stay 9 seconds.
+        float timeLen = BubbleWidget.Line(text, 30) * secondsPerLine;
         ShowChat(text, complete, timeLen);
     }
 
-    private void ShowChat(string str, Action complete = null, float f = 3f)
+    private void ShowChat(string str, Action complete = null, float seconds = 3f)
     {
-        avpAction.fairy.chatBullel.Show(str, null, null, f, complete);
+        avpAction.fairy.chatBullel.Show(str, null, null, seconds, complete);
     }
 }
