@@ -163,11 +163,11 @@ public class GameManager : MonoBehaviour
     public void SaveGameTime()
     {
 
-        var TimeNodeStr = SerializeData.instance.GetValue("TimeNode");
+        var timeNodeStr = SerializeData.instance.GetValue("TimeNode");
 
         DateTime time;
 
-        if (!string.IsNullOrEmpty(TimeNodeStr) && DateTime.TryParse(TimeNodeStr, out time))
+        if (!string.IsNullOrEmpty(timeNodeStr) && DateTime.TryParse(timeNodeStr, out time))
         {
             var deltaData = DateTime.UtcNow - time;
 
@@ -363,15 +363,15 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            var randomPos_ = new List<Vector3>();
+            var freePos = new List<Vector3>();
 
-            randomPos_.AddRange(randomPos);
+            freePos.AddRange(randomPos);
 
             foreach (var v in chaIds)
             {
-                var tempV3 = randomPos_[UnityEngine.Random.Range(0, randomPos_.Count)];
+                var tempV3 = freePos[UnityEngine.Random.Range(0, freePos.Count)];
                 user.chas.Add(new Character(v, tempV3));
-                randomPos_.Remove(tempV3);
+                freePos.Remove(tempV3);
             }
         }
     }
