@@ -12,7 +12,7 @@ public class DayWidgetLanguage : MonoBehaviour
         dayImage.transform.localScale = Vector3.one;
         dayImage.transform.localPosition = new Vector3(-15f, 0, 0);
 
-        var dayNumber = transform.Find("Day").GetComponent<Transform>();
+        var dayNumber = transform.Find("Day");
         dayNumber.localPosition = new Vector3(77f, 0, 0);
     }
 }
