@@ -92,11 +92,11 @@ public class ItemWidgetGroup : MonoBehaviour
         drag.enabled = true;
     }
 
-    public void ChangeBoxsState(bool b)
+    public void ChangeBoxsState(bool isEnabled)
     {
         foreach (BoxCollider box in boxs)
         {
-            box.enabled = b;
+            box.enabled = isEnabled;
         }
     }
 
@@ -171,18 +171,18 @@ public class ItemWidgetGroup : MonoBehaviour
         {
             if (GameInput.isEndTouch)
             {
-                GameObject obj2 = Common.Raycast(GameInput.touchPosition);
-                if (obj2 != null)
+                GameObject hitObject = Common.Raycast(GameInput.touchPosition);
+                if (hitObject != null)
                 {
                     // Item 101 can also be used on the object named SO_501, with no character
                     // given.
-                    if (widget.item.id == 101 && obj2.name.Equals("SO_501"))
+                    if (widget.item.id == 101 && hitObject.name.Equals("SO_501"))
                     {
                         EventManager.instance.OnEvent(EventEnum.UseConsumItem, null, obj);
                     }
-                    else if (obj2.name.StartsWith("NO_"))
+                    else if (hitObject.name.StartsWith("NO_"))
                     {
-                        EventManager.instance.OnEvent(EventEnum.UseConsumItem, obj2.GetComponent<CharacterActionController>().cha, obj);
+                        EventManager.instance.OnEvent(EventEnum.UseConsumItem, hitObject.GetComponent<CharacterActionController>().cha, obj);
                     }
                 }
             }
