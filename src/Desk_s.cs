@@ -23,8 +23,7 @@ public class Desk_s  {
 		schedule = desk.schedule;
 		isShabby = desk.isShabby;
 		mapPointId = desk.mapPoint != null ? desk.mapPoint.mapPointId : 0 ;
-		// The cast to int truncates continuousWork toward zero.
-		continuousWork = (int)(desk.continuousWork);
+		continuousWork = desk.continuousWork;
 		equReward = desk.equReward;
 	}
 }
