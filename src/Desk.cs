@@ -983,16 +983,16 @@ public class Desk : BaseDesk, ISerializeData
 
     private bool hasFreeCharacter()
     {
-        bool flag = false;
+        bool found = false;
         foreach (Character c in GameManager.instance.user.chas)
         {
             if (!c.hasJob)
             {
-                flag = true;
+                found = true;
                 break;
             }
         }
-        return flag;
+        return found;
     }
 
     public void ForceCreateDeskReward() {
@@ -1270,8 +1270,7 @@ public class Desk : BaseDesk, ISerializeData
         }
         else
         {
-            Item aimItem = deskAimItem;
-            int rewardCount = aimItem.rewardCount;
+            int rewardCount = deskAimItem.rewardCount;
             int id = createAim;
             if (id != 0)
             {
@@ -1412,7 +1411,7 @@ public class Desk : BaseDesk, ISerializeData
         progressWidget.SetProgress(progress);
     }
 
-    public void ChangeMarkState(bool b) {
+    public void ChangeMarkState(bool showMark) {
     }
     public virtual Vector3 TurnPos()
     {
@@ -1425,21 +1424,21 @@ public class Desk : BaseDesk, ISerializeData
         {
             return;
         }
-        bool b = false;
+        bool showMark = false;
         if (isResolveState || isCreateState)
         {
-            ChangeMarkState(b);
+            ChangeMarkState(showMark);
             return;
         }
         if (GameManager.instance.isWait && !isShowInventory)
         {
-            b = true;
+            showMark = true;
         }
         else if (GameManager.instance.isRun && isShowInventory)
         {
-            b = true;
+            showMark = true;
         }
-        ChangeMarkState(b);
+        ChangeMarkState(showMark);
     }
 
     [ContextMenu("Test")]
@@ -1464,20 +1463,20 @@ public class Desk : BaseDesk, ISerializeData
     {
         // Reads JSON into Desk_s, not the comma format SerializValue writes. The saved mapPointId
         // must name an existing point.
-        Desk_s deskData = JsonUtility.FromJson<Desk_s>(value);
-        createAim = deskData.createAim;
-        globalId = deskData.globalId;
+        Desk_s saved = JsonUtility.FromJson<Desk_s>(value);
+        createAim = saved.createAim;
+        globalId = saved.globalId;
         // Assigning state resets schedule, so schedule must be restored after it.
-        state = deskData.state;
-        schedule = deskData.schedule;
-        isShabby = deskData.isShabby;
-        if (deskData.mapPointId != 0)
+        state = saved.state;
+        schedule = saved.schedule;
+        isShabby = saved.isShabby;
+        if (saved.mapPointId != 0)
         {
-            mapPoint = CollisionModeManager.instance.mapManager.GetMapPoint(deskData.mapPointId);
+            mapPoint = CollisionModeManager.instance.mapManager.GetMapPoint(saved.mapPointId);
             gameObject.transform.position = mapPoint.transform.position;
             mapPoint.SetDesk(this);
         }
-        continuousWork = deskData.continuousWork;
-        equReward = deskData.equReward;
+        continuousWork = saved.continuousWork;
+        equReward = saved.equReward;
     }
 }
