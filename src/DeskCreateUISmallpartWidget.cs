@@ -31,9 +31,9 @@ public class DeskCreateUISmallpartWidget : MonoBehaviour
         this.bigBg.spriteName = index.ToString();
     }
 
-    public void ChangeChooseState(bool b)
+    public void ChangeChooseState(bool isChosen)
     {
-        if (b)
+        if (isChosen)
         {
             this.bigIcon.transform.localScale = Vector3.one;
             this.bigBg.transform.localScale = Vector3.one;

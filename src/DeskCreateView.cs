@@ -161,16 +161,16 @@ public class DeskCreateView : UIView
       if (initItemId != 0)
       {
         deskInfo.InitDeskScroll();
-        DeskCreateUISmallpartWidget ss = itemContainer.GetFrist().GetComponent<DeskCreateUISmallpartWidget>();
-        foreach (DeskCreateUISmallpartWidget sw in itemContainer.listObj.Select(obj=>obj.GetComponent<DeskCreateUISmallpartWidget>()).ToList())
+        DeskCreateUISmallpartWidget chosenWidget = itemContainer.GetFrist().GetComponent<DeskCreateUISmallpartWidget>();
+        foreach (DeskCreateUISmallpartWidget widget in itemContainer.listObj.Select(obj=>obj.GetComponent<DeskCreateUISmallpartWidget>()).ToList())
         {
-          if (sw != null && sw.item.id == initItemId)
+          if (widget != null && widget.item.id == initItemId)
           {
-            ss = sw;
+            chosenWidget = widget;
             break;
           }
         }
-        OnChooseWidget(ss, initJobNumber);
+        OnChooseWidget(chosenWidget, initJobNumber);
       }
       else if (currentWidget == null || isRefresh)
       {
@@ -453,13 +453,13 @@ public class DeskCreateView : UIView
   }
 
   //刷新模式
-  private void RefreshMode(bool b)
+  private void RefreshMode(bool isCreateMode)
   {
-    isCreateDeskMode = b;
+    isCreateDeskMode = isCreateMode;
     createPanel.gameObject.SetActive(!isCreateDeskMode);
     createBtnGroup.gameObject.SetActive(isCreateDeskMode);
     // The camera stays locked while browsing, and is free only while placing furniture.
-    CameraController.isLock = !b;
+    CameraController.isLock = !isCreateMode;
   }
 
   public bool isSelect()
