@@ -223,8 +223,7 @@ public class InventoryView : UIView
 		if (widget == null)
 		{
 			// Null falls back to the first character widget; throws if the list is empty.
-			GameObject gameObject = backpackItemContainer.itemContainer.listObj[0];
-			widget = gameObject.GetComponent<CharacterHeadItemWidget>();
+			widget = backpackItemContainer.itemContainer.listObj[0].GetComponent<CharacterHeadItemWidget>();
 		}
 		// Reselecting the same character is ignored so selection state is not rebuilt.
 		if (widget.character != currentCharacter)
@@ -277,7 +276,7 @@ public class InventoryView : UIView
 			}
 			else
 			{
-				SetEquipment((Equipment)widget.item);
+				SetEquipment(equipment);
 				AudioManager.PlaySFX(SoundID.UI_select_d);
 			}
 		}
@@ -306,7 +305,7 @@ public class InventoryView : UIView
 			{
 				return;
 			}
-			UnsetEquipment(((Equipment)widget.item).equType);
+			UnsetEquipment(equipment.equType);
 			AudioManager.PlaySFX(SoundID.UI_select_d);
 		}
 	}
