@@ -44,11 +44,10 @@ public class InventoryManager : ISerializeData
     {
         // Starting stock comes from the first character's "id*amount,id*amount" string, for
         // example "101*5,406*1". A malformed pair throws from int.Parse.
-        string str = GameDataManager.instance.initChaResource[GameManager.instance.chaIds[0]];
-        string[] strs = str.Split(',');
-        foreach (var item in strs)
+        string[] pairs = GameDataManager.instance.initChaResource[GameManager.instance.chaIds[0]].Split(',');
+        foreach (var pair in pairs)
         {
-            string[] idAmount = item.Split('*');
+            string[] idAmount = pair.Split('*');
             int itemid = int.Parse(idAmount[0]);
             int amount = int.Parse(idAmount[1]);
             CreateItem(itemid, amount);
@@ -209,8 +208,7 @@ public class InventoryManager : ISerializeData
             else
             {
                 totalCost += item.cost;
-                Item retItem = CreateItem(item.id);
-                ret.Add(retItem.GetCopy());
+                ret.Add(CreateItem(item.id).GetCopy());
             }
         }
 
