@@ -123,9 +123,9 @@ public class DeskInfo : MonoBehaviour
     if (SpecialDeskDescDic.ContainsKey(desk.deskId))
     {
       // The localized text must contain a '|' so that both parts exist.
-      string[] str = Common.L(SpecialDeskDescDic[desk.deskId]).Split('|');
-      name.text = str[0];
-      desc.text = str[1];
+      string[] nameAndDesc = Common.L(SpecialDeskDescDic[desk.deskId]).Split('|');
+      name.text = nameAndDesc[0];
+      desc.text = nameAndDesc[1];
     }
     else
     {

@@ -88,9 +88,9 @@ public class Item : GameBaseData
 
     public static Item GetItemByParameter(string value)
     {
-        string[] parame = value.Split('*');
-        int id = int.Parse(parame[0]);
-        int count = int.Parse(parame[1]);
+        string[] idCount = value.Split('*');
+        int id = int.Parse(idCount[0]);
+        int count = int.Parse(idCount[1]);
 
         Item aim = GameDataManager.instance.objsDic[id].GetCopy();
         aim.amount = count;
