@@ -7,7 +7,7 @@ public class BaseDesk : BaseObject
     {
         // Events aimed at another object are ignored; a non-GameObject payload or this object's
         // own GameObject falls through.
-        if(obj is GameObject gameObject && gameObject != this.gameObject)
+        if(obj is GameObject target && target != this.gameObject)
         {
             return;
         }
