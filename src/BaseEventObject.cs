@@ -42,7 +42,7 @@ public class BaseEventObject : BaseObject
 
     public virtual void CreatEffect(int id)
     {
-        var go = (GameObject)ResourcesManager.LoadGameObject(string.Format("Prefab/Effect/{0}Effect", id.ToString()));
+        var go = ResourcesManager.LoadGameObject(string.Format("Prefab/Effect/{0}Effect", id.ToString()));
         go.transform.parent = transform;
         go.transform.localScale = Vector3.one;
         go.transform.localPosition = Vector3.zero;
@@ -53,7 +53,7 @@ public class BaseEventObject : BaseObject
     {
         // The season suffix goes after "Effect": id 10030 loads "Prefab/Effect/10030Effect" plus
         // the value of GetSeasonTrail.
-        var go = (GameObject)ResourcesManager.LoadGameObject(string.Format("Prefab/Effect/{0}Effect" + SceneStyleController.GetSeasonTrail()  , id.ToString()));
+        var go = ResourcesManager.LoadGameObject(string.Format("Prefab/Effect/{0}Effect" + SceneStyleController.GetSeasonTrail()  , id.ToString()));
 
         go.transform.parent = transform;
         go.transform.localScale = Vector3.one;
@@ -88,7 +88,7 @@ public class BaseEventObject : BaseObject
     /// </summary>
     void CreatEffect()
     {
-        var go = (GameObject)ResourcesManager.LoadGameObject(string.Format("Prefab/Effect/{0}Effect", logic.id.ToString()));
+        var go = ResourcesManager.LoadGameObject(string.Format("Prefab/Effect/{0}Effect", logic.id.ToString()));
         if (go != null)
         {
             effect = go.GetComponent<EffectsController>();

@@ -511,7 +511,7 @@ public class RewardPoint : MonoBehaviour, IEventHandler
     {
         iTween.ValueTo(gameObject, new Hashtable() 
             {
-                { "from", (float)0}, 
+                { "from", 0f}, 
                 { "to", 1f }, 
 		        { "time", 1f},
                 { "onupdate", (Action<System.Object>)(obj =>
@@ -529,7 +529,7 @@ public class RewardPoint : MonoBehaviour, IEventHandler
     {
         iTween.ValueTo(gameObject, new Hashtable() 
             {
-                { "from", (float)1}, 
+                { "from", 1f}, 
                 { "to", 0f }, 
                 { "time", 1f},
                 { "onupdate", (Action<System.Object>)(obj =>
