@@ -46,11 +46,11 @@ public class BugEvent : DayLogicEvent
                 return;
             }
 
-            var position2 = nearCha.actionController.transform.position;
+            var chaPosition = nearCha.actionController.transform.position;
             // The reached character becomes the event's sole target.
             chaTargetList.Clear();
             chaTargetList.Add(nearCha);
-            bug.actionController.MoveToTarget(position2, delegate
+            bug.actionController.MoveToTarget(chaPosition, delegate
             {
                 bug.actionController.StartAction(BaseActionController.ActionType.die, delegate
                 {

@@ -48,13 +48,13 @@ public class Enemy : Fairy
     /// </summary>
     public void ShowEnemy(float f)
     {
-        var list = this.fairyActionController.outlineController.outlineRenderer;
-        foreach (var item in list)
+        var renderers = this.fairyActionController.outlineController.outlineRenderer;
+        foreach (var renderer in renderers)
         {
-            var mats = item.materials;
-            foreach (var item1 in mats)
+            var materials = renderer.materials;
+            foreach (var material in materials)
             {
-                item1.SetFloat("_Alpha", f);
+                material.SetFloat("_Alpha", f);
             }
         }
     }

@@ -266,11 +266,11 @@ public class ExploreLogicEvent : LogicEvent
 			int id = chatList[chatIndex];
 			// Speakers alternate, starting with the other fairy: even indices (0, 2, 4) speak as
 			// this.fairy and odd ones as the explored character.
-			Fairy fairy = ((chatIndex % 2 != 0) ? cha : this.fairy);
+			Fairy speaker = ((chatIndex % 2 != 0) ? cha : this.fairy);
 			// The chat's completion callback re-enters this method to show the next line;
 			// chatIndex is advanced after the call, so the callback must fire asynchronously or it
 			// would read the same index again.
-			ShowChaChat(fairy, GameDataManager.instance.chatDataDic[id].task, _WhileShowFairyChat);
+			ShowChaChat(speaker, GameDataManager.instance.chatDataDic[id].task, _WhileShowFairyChat);
 			chatIndex++;
 		}
 	}
@@ -375,9 +375,9 @@ public class ExplorePYEvent : ExploreLogicEvent
 			cha.fairyActionController.ChangeDirection("r");
 			WalkToPosition(pyFairy.fairyActionController, scene.enemyBasePos, delegate
 			{
-				string text = GameDataManager.instance.objsDic[data.eventSuccessReward.lootItemId].name;
+				string lootItemName = GameDataManager.instance.objsDic[data.eventSuccessReward.lootItemId].name;
 				int lootItemCount = data.eventSuccessReward.lootItemCount;
-				string chat = string.Format(Common.L("ExplorePYEvent_1"), text, lootItemCount, aimItem.name, aimItem.amount) + "\n" + GameDataManager.instance.chatDataDic[data.chatId].ask;
+				string chat = string.Format(Common.L("ExplorePYEvent_1"), lootItemName, lootItemCount, aimItem.name, aimItem.amount) + "\n" + GameDataManager.instance.chatDataDic[data.chatId].ask;
 				view.SetChat(chat);
 				view.SetBtnInfo(OnSure, Common.L("ExploreAlmsEvent_2"), OnCancel, Common.L("ExploreAlmsEvent_3"));
 			});
@@ -443,10 +443,10 @@ public class ExploreSmallDamageEvent : ExploreLogicEvent
 		// throws; an empty value skips the animation and applies the result straight away.
 		if (!string.IsNullOrEmpty(data.eventPars))
 		{
-			BaseActionController.ActionType eventPars = (BaseActionController.ActionType)Enum.Parse(typeof(BaseActionController.ActionType), data.eventPars);
-			if (eventPars == BaseActionController.ActionType.hurt)
+			BaseActionController.ActionType actionType = (BaseActionController.ActionType)Enum.Parse(typeof(BaseActionController.ActionType), data.eventPars);
+			if (actionType == BaseActionController.ActionType.hurt)
 			{
-				cha.actionController.StartAction(eventPars, eventPars, delegate
+				cha.actionController.StartAction(actionType, actionType, delegate
 				{
 					ProcessResult();
 					Timer.RunTimer(delegate
@@ -457,7 +457,7 @@ public class ExploreSmallDamageEvent : ExploreLogicEvent
 			}
 			else
 			{
-				cha.actionController.StartAction(eventPars, delegate
+				cha.actionController.StartAction(actionType, delegate
 				{
 					ProcessResult();
 					Timer.RunTimer(delegate
@@ -658,12 +658,12 @@ public class LogicEvent
 	{
 		if (value.Contains(","))
 		{
-			string[] array = value.Split(',');
+			string[] values = value.Split(',');
 			for (int i = 0; i < chaTargetList.Count; i++)
 			{
 				Character character = chaTargetList[i];
-				int num = int.Parse(array[i]);
-				character.changeLivePar(livePara, num);
+				int change = int.Parse(values[i]);
+				character.changeLivePar(livePara, change);
 			}
 		}
 		else
@@ -736,20 +736,20 @@ public class LogicEvent
 		}
 		if (baseData.eventSuccessReward.itemCost != 0)
 		{
-			List<Item> items2 = null;
+			List<Item> costItems = null;
 			if (baseData.eventSuccessReward.itemCost > 0)
 			{
-				items2 = GameManager.instance.inventory.AddItemByCost(baseData.eventSuccessReward.itemCost);
-				UIController.instance.Show<LootItemView>(items2, Common.L("WildAnimalEvent_4"), hideLootView);
+				costItems = GameManager.instance.inventory.AddItemByCost(baseData.eventSuccessReward.itemCost);
+				UIController.instance.Show<LootItemView>(costItems, Common.L("WildAnimalEvent_4"), hideLootView);
 			}
 			else
 			{
-				items2 = GameManager.instance.inventory.LoseItemByCost(baseData.eventSuccessReward.itemCost);
+				costItems = GameManager.instance.inventory.LoseItemByCost(baseData.eventSuccessReward.itemCost);
 				// Losses are only shown to the player for daytime day events; at night or for
 				// other event types items are removed silently.
 				if (baseData is DayEventData && !((DayEventData)baseData).isNight)
 				{
-					UIController.instance.Show<LootItemView>(items2, Common.L("LogiceEvent_Lost"), hideLootView);
+					UIController.instance.Show<LootItemView>(costItems, Common.L("LogiceEvent_Lost"), hideLootView);
 				}
 			}
 		}
@@ -778,24 +778,24 @@ public class TaskBattleBuryEvent : TaskBattleEvent
 
 	public override void OnCompleteEventGitReward()
 	{
-		bool flag = false;
+		bool isItemGiven = false;
 		// The bag must hold at least the demanded count; otherwise the equipment check decides.
 		if (exploreController.getItemCountById(taskData.demandTaskItemId) >= taskData.demandTaskItemCount)
 		{
 			exploreController.RemoveItem(taskData.demandTaskItemId, taskData.demandTaskItemCount);
-			flag = true;
+			isItemGiven = true;
 		}
 		else if (exploreController.cha.HasEquipment(taskData.demandTaskItemId))
 		{
-			Equipment item = GameDataManager.instance.equipmentDic[taskData.demandTaskItemId];
-			exploreController.exploreView.bagWidget.TakeOffEquipment(item);
+			Equipment equipment = GameDataManager.instance.equipmentDic[taskData.demandTaskItemId];
+			exploreController.exploreView.bagWidget.TakeOffEquipment(equipment);
 			exploreController.RemoveItem(taskData.demandTaskItemId, taskData.demandTaskItemCount);
-			flag = true;
+			isItemGiven = true;
 		}
 		view.bagWidget.RefreshBag();
 		// The task is only marked complete when an item was actually given up; isEventing is
 		// cleared either way.
-		if (flag)
+		if (isItemGiven)
 		{
 			GameManager.instance.user.task.AddTaskToComplete(taskData.id);
 			Debug.Log("丢弃了物品" + taskData.demandTaskItemId);
@@ -908,15 +908,15 @@ public class TaskBattleEvent : TaskEvent
 		// to complete.
 		if (!string.IsNullOrEmpty(taskData.taskParam) && taskData.taskParam.StartsWith("Will"))
 		{
-			string[] array = taskData.taskParam.Split(',');
-			if (array.Length != 2)
+			string[] pars = taskData.taskParam.Split(',');
+			if (pars.Length != 2)
 			{
 				Watchdog.LogError("TaskE", "Task taskParam error\t" + taskData.id);
 				return;
 			}
 			else
 			{
-				int id = int.Parse(array[1]);
+				int id = int.Parse(pars[1]);
 				if (!GameManager.instance.user.task.isWillComplete(id))
 				{
 					return;

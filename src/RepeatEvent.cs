@@ -10,11 +10,11 @@ public class RepeatEvent
         this.evt = evt;
         // A single time point of 2 on the day action timer, so OnRptTrigge gets index 0 once per
         // run.
-        float c = 2;
+        float triggerTime = 2;
         timer = Timer.Create();
         // The timestamp keeps timers for the same event apart by name.
         timer.name = evt.baseData.name + "\t" + DateTimeUtility.unifiedTimestamp;
-        timer.timeArr = new List<float>() { c };
+        timer.timeArr = new List<float>() { triggerTime };
         timer.timeSpan = GameManager.dayActionTimer;
         timer.onTimeArrIndexChanged = (int index) => { OnRptTrigge(index); };
         evt.SetRptEvent(this);

@@ -76,13 +76,13 @@ public class Road : MonoBehaviour
     IEnumerator Start_IEn()
     {
         int count = StepsList.Count;
-        int temp = 0;
+        int step = 0;
         // Each step jumps straight to the listed fill fraction and then waits StepsTime; an empty
         // list finishes at once.
-        while (temp < count)
+        while (step < count)
         {
-            sprite.fillAmount = StepsList[temp];
-            temp += 1;
+            sprite.fillAmount = StepsList[step];
+            step += 1;
             UIController.instance.GetUI<MapView>().roadController.isShowing = true;
             yield return new WaitForSeconds(StepsTime);
         }

@@ -54,19 +54,19 @@ public class RuinesPointData : GameBaseData, ISerializeData
     /// </summary>
     public void RemoveReward(LootData loot)
     {
-        LootData lootData = null;
-        foreach (var lootData2 in rewards)
+        LootData matched = null;
+        foreach (var lootData in rewards)
         {
-            if (lootData2.itemId == loot.itemId)
+            if (lootData.itemId == loot.itemId)
             {
-                lootData2.itemCount -= loot.itemCount;
-                lootData = lootData2;
+                lootData.itemCount -= loot.itemCount;
+                matched = lootData;
             }
         }
 
-        if (lootData != null && lootData.itemCount <= 0)
+        if (matched != null && matched.itemCount <= 0)
         {
-            rewards.Remove(lootData);
+            rewards.Remove(matched);
         }
     }
 
@@ -90,13 +90,13 @@ public class RuinesPointData : GameBaseData, ISerializeData
 
     public int RewardItemAmount()
     {
-        int num = 0;
+        int amount = 0;
         foreach (var lootData in rewards)
         {
-            num += lootData.itemCount;
+            amount += lootData.itemCount;
         }
 
-        return num;
+        return amount;
     }
 
     public string SerializValue()

@@ -39,9 +39,9 @@ public class RuinesRewardData : GameBaseData
             agoDic.Add(keyValuePair.Key, keyValuePair.Value.GetCopy());
         }
 
-        foreach (var keyValuePair2 in self.afterDic)
+        foreach (var keyValuePair in self.afterDic)
         {
-            afterDic.Add(keyValuePair2.Key, keyValuePair2.Value.GetCopy());
+            afterDic.Add(keyValuePair.Key, keyValuePair.Value.GetCopy());
         }
     }
 
@@ -63,23 +63,23 @@ public class RuinesRewardData : GameBaseData
         audioName = audioName.Replace("\r", string.Empty);
         // Comma lists of point ids; an unparsable entry becomes 0, and ids missing from the point
         // table are dropped silently.
-        foreach (var valuesp in 
+        foreach (var pointId in 
             (from str in winterAgo.Split(',') where !string.IsNullOrEmpty(str) select (!int.TryParse(str, out tempID) ? 0 : tempID)).ToList())
         {
-            if (GameDataManager.instance.ruinesPointDic.ContainsKey(valuesp))
+            if (GameDataManager.instance.ruinesPointDic.ContainsKey(pointId))
             {
                 // Each ruin gets its own point copy, so reward changes in one ruin never reach the
                 // shared point table.
-                agoDic.Add(valuesp, GameDataManager.instance.ruinesPointDic[valuesp].GetCopy());
+                agoDic.Add(pointId, GameDataManager.instance.ruinesPointDic[pointId].GetCopy());
             }
         }
 
-        foreach (var valuesp2 in 
+        foreach (var pointId in 
             (from str in winterAfter.Split(',') where !string.IsNullOrEmpty(str) select (!int.TryParse(str, out tempID) ? 0 : tempID)).ToList())
         {
-            if (GameDataManager.instance.ruinesPointDic.ContainsKey(valuesp2))
+            if (GameDataManager.instance.ruinesPointDic.ContainsKey(pointId))
             {
-                afterDic.Add(valuesp2, GameDataManager.instance.ruinesPointDic[valuesp2].GetCopy());
+                afterDic.Add(pointId, GameDataManager.instance.ruinesPointDic[pointId].GetCopy());
             }
         }
 

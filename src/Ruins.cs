@@ -117,10 +117,10 @@ public class Ruins : MonoBehaviour
     {
         // Only the first mesh renderer found is hidden at once; the whole object is turned off a
         // second later.
-        MeshRenderer temp = RuinsObj.transform.GetComponentInChildren<MeshRenderer>();
-        if (temp != null)
+        MeshRenderer meshRenderer = RuinsObj.transform.GetComponentInChildren<MeshRenderer>();
+        if (meshRenderer != null)
         {
-            temp.enabled = false;
+            meshRenderer.enabled = false;
         }
         Timer.RunTimer(() =>
         {

@@ -140,10 +140,10 @@ public class TaskEvent : ExploreLogicEvent
                 Item itemdata = Item.GetItemByParameter(pramStr);
                 int itemId = itemdata.id;
                 int itemCount = itemdata.amount;
-                LootData lootData1 = new LootData();
-                lootData1.itemId = itemId;
-                lootData1.itemCount = itemCount;
-                exploreController.WillPickLootData(lootData1);
+                LootData lootData = new LootData();
+                lootData.itemId = itemId;
+                lootData.itemCount = itemCount;
+                exploreController.WillPickLootData(lootData);
             }
         }
     }
@@ -159,19 +159,19 @@ public class TaskEvent : ExploreLogicEvent
         {
             int itemId = taskData.rewardItemIds[i];
             int itemCount = taskData.rewardItemCounts[i];
-            LootData lootData1 = new LootData();
-            lootData1.itemId = itemId;
-            lootData1.itemCount = itemCount;
+            LootData lootData = new LootData();
+            lootData.itemId = itemId;
+            lootData.itemCount = itemCount;
 
-            exploreController.WillPickLootData(lootData1);
+            exploreController.WillPickLootData(lootData);
         }
         // newChaId 0 means no recruit. Otherwise the new character joins at the fixed point (-5,
         // -1.2, -1) and starts walking.
         if (taskData.newChaId != 0)
         {
-            var itemEntity = new Character(taskData.newChaId, new Vector3(-5, -1.2f, -1));
-            GameManager.instance.JoinCha(itemEntity);
-            itemEntity.actionController.RandomWlak();
+            var newCha = new Character(taskData.newChaId, new Vector3(-5, -1.2f, -1));
+            GameManager.instance.JoinCha(newCha);
+            newCha.actionController.RandomWlak();
         }
     }
 
@@ -217,13 +217,13 @@ public class TaskEvent : ExploreLogicEvent
             string[] itemStrs = taskData.taskTempItem.Split(',');
             for (int i = 0; i < itemStrs.Length; i++)
             {
-                int[] eventPars = itemStrs[i].Split('*').Select(int.Parse).ToArray();
-                int itemId = eventPars[0];
-                int itemCount = eventPars[1];
-                LootData lootData1 = new LootData();
-                lootData1.itemId = itemId;
-                lootData1.itemCount = itemCount;
-                exploreController.WillPickLootData(lootData1);
+                int[] idAndCount = itemStrs[i].Split('*').Select(int.Parse).ToArray();
+                int itemId = idAndCount[0];
+                int itemCount = idAndCount[1];
+                LootData lootData = new LootData();
+                lootData.itemId = itemId;
+                lootData.itemCount = itemCount;
+                exploreController.WillPickLootData(lootData);
             }
         }
     }

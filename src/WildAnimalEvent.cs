@@ -133,10 +133,10 @@ public class WildAnimalEvent : DayLogicEvent
             follow.SetMovePos(new Vector3(-0.5f, 3.8f, 0));
             follow.RefreshFollow();
 
-            FollowGameObject follow1 = MainUI.instance.escapeBtn.GetComponent<FollowGameObject>();
-            follow1.SetAim(wild.fairyActionController.gameObject);
-            follow1.SetMovePos(new Vector3(0, -1f, 0));
-            follow1.RefreshFollow();
+            FollowGameObject escapeFollow = MainUI.instance.escapeBtn.GetComponent<FollowGameObject>();
+            escapeFollow.SetAim(wild.fairyActionController.gameObject);
+            escapeFollow.SetMovePos(new Vector3(0, -1f, 0));
+            escapeFollow.RefreshFollow();
 
             if (audiosource == null)
             {
