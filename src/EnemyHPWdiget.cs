@@ -31,8 +31,8 @@ public class EnemyHPWdiget : MonoBehaviour
         hp.fillAmount = fairy.hp / 200f - 0.05f;
         // Marker angle: hp 200 gives -161.6 degrees, each lost point adds 1.8, so hp 100 gives
         // 18.4.
-        float num = -161.6f + (1 - fairy.hp / 200f) * 360;
-        hpEffect.transform.localRotation = Quaternion.Euler(0, 0, num);
+        float angle = -161.6f + (1 - fairy.hp / 200f) * 360;
+        hpEffect.transform.localRotation = Quaternion.Euler(0, 0, angle);
     }
 
     public void Hide()

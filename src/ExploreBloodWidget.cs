@@ -40,10 +40,10 @@ public class ExploreBloodWidget  : MonoBehaviour {
             lastPos = followObj.transform.position;
             // Projects a point 3 units above the object through the exploration camera, then back
             // into UI space.
-            Vector3 v = CameraManager.instance.exploreCamera.WorldToScreenPoint(followObj.transform.position + offPos);
-            Vector3 v2 = UICamera.mainCamera.ScreenToWorldPoint(v);
-            v2.z = 0;
-            this.gameObject.transform.position = v2;
+            Vector3 screenPos = CameraManager.instance.exploreCamera.WorldToScreenPoint(followObj.transform.position + offPos);
+            Vector3 uiPos = UICamera.mainCamera.ScreenToWorldPoint(screenPos);
+            uiPos.z = 0;
+            this.gameObject.transform.position = uiPos;
         }
     }
 

@@ -65,9 +65,9 @@ public class ExploreRecView : UIView
         // On iPad the view's top and bottom anchors are pulled in by fixed offsets.
         if (Common.isIpad())
         {
-            UIRect UIRccss =  ((RectTransform)transform).GetComponent<UIRect>();
-            UIRccss.topAnchor.absolute = -120;
-            UIRccss.bottomAnchor.absolute = 105;
+            UIRect rect =  ((RectTransform)transform).GetComponent<UIRect>();
+            rect.topAnchor.absolute = -120;
+            rect.bottomAnchor.absolute = 105;
         }
     }
 
@@ -558,17 +558,17 @@ public class ExploreRecView : UIView
         }
 
         GameManager.instance.exploreController.RefreshItemList();
-        GameObject it = Instantiate(Resources.Load("Prefab/UI/Widget/RecItemWidget")) as GameObject;
-        it.transform.parent = transform.Find("RewardItem");
-        it.transform.localPosition = Vector3.zero;
-        it.transform.localScale = Vector3.one;
-        ItemWidget showItemWidget = it.GetComponent<ItemWidget>();
+        GameObject widgetObj = Instantiate(Resources.Load("Prefab/UI/Widget/RecItemWidget")) as GameObject;
+        widgetObj.transform.parent = transform.Find("RewardItem");
+        widgetObj.transform.localPosition = Vector3.zero;
+        widgetObj.transform.localScale = Vector3.one;
+        ItemWidget showItemWidget = widgetObj.GetComponent<ItemWidget>();
         showItemWidget.SetExploreMode();
         showItemWidget.transform.localScale = Vector3.one*0.6f;
         // Turns the character's world position into a point for the UI camera, then raises the
         // floating icon 240 units above it.
-        Vector3 temp = Camera.main.WorldToScreenPoint(cha.actionController.transform.position);
-        Vector3 end = UICamera.mainCamera.ScreenToWorldPoint(temp);
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(cha.actionController.transform.position);
+        Vector3 end = UICamera.mainCamera.ScreenToWorldPoint(screenPos);
         end.z = 0;
         showItemWidget.transform.position = end;
         showItemWidget.SetData(itm);
@@ -985,15 +985,15 @@ public class ItemContainer
             // Slots fill row by row with lineCount per row; y grows downward and is negated for
             // local space. Example: lineCount 4, w 100, h 120, x 0, y 0 places index 5 at (100,
             // -120). The default int.MaxValue keeps everything on one row.
-            int tempX = x + i % lineCount * w;
-            int tempY = (y + i / lineCount * h) * -1;
-            obj.transform.localPosition = new Vector3(tempX, tempY, 0);
+            int posX = x + i % lineCount * w;
+            int posY = (y + i / lineCount * h) * -1;
+            obj.transform.localPosition = new Vector3(posX, posY, 0);
             obj.transform.localScale = new Vector3(scale, scale, scale);
 
-            UIDragScrollView sc = obj.GetComponent<UIDragScrollView>();
-            if (sc != null)
+            UIDragScrollView itemDragView = obj.GetComponent<UIDragScrollView>();
+            if (itemDragView != null)
             {
-                dragScrollView.Add(sc);
+                dragScrollView.Add(itemDragView);
             }
             // OnUpdate is called without a null check, so the container needs a non-null callback
             // before ExcuteContainer or Refresh runs.
@@ -1011,18 +1011,18 @@ public class ItemContainer
                     dragView.enabled = enable;
                 }
             }
-            UIDragScrollView DragView = parent.GetComponent<UIDragScrollView>();
-            if (DragView != null)
+            UIDragScrollView parentDragView = parent.GetComponent<UIDragScrollView>();
+            if (parentDragView != null)
             {
-                DragView.enabled = enable;
+                parentDragView.enabled = enable;
             }
         }
-        var container =  parent.GetComponent<UIProgressBar>();
-        if (container!=null)
+        var progressBar =  parent.GetComponent<UIProgressBar>();
+        if (progressBar!=null)
         {
             // When the parent has a UIProgressBar, such as a scroll bar, its value goes back to 0
             // after each rebuild.
-            container.value = 0;
+            progressBar.value = 0;
         }
     }
 

@@ -113,18 +113,18 @@ public class ExploreRuinChestWidget : MonoBehaviour
         }
         // Widgets are built from the user's saved reward list, not the static ruin data, so taken
         // items stay gone.
-        var tempList = GameManager.instance.user.gitRuinesDic[data.id].rewards[rewardPoint.data.id].rewards;
-        if (tempList != null && tempList.Count > 0)
+        var rewardList = GameManager.instance.user.gitRuinesDic[data.id].rewards[rewardPoint.data.id].rewards;
+        if (rewardList != null && rewardList.Count > 0)
         {
-            foreach (var temp in tempList)
+            foreach (var reward in rewardList)
             {
                 GameObject obj = Object.Instantiate(ResourcesManager.LoadCache<GameObject>("Prefab/UI/Widget/WarehouseItemWidget"));
                 WarehouseItemWidget widget = obj.GetComponent<WarehouseItemWidget>();
                 items.Add(widget);
-                Item item = GameDataManager.instance.objsDic[temp.itemId].GetCopy();
-                item.amount = temp.itemCount;
+                Item item = GameDataManager.instance.objsDic[reward.itemId].GetCopy();
+                item.amount = reward.itemCount;
 				// Keeps this iteration's entry for the click handler.
-				var doData = temp;
+				var clickedReward = reward;
                 widget.SetData(item);
                 widget.SetGou(false);
                 widget.OnClickAction = delegate (WarehouseItemWidget ware)
@@ -147,7 +147,7 @@ public class ExploreRuinChestWidget : MonoBehaviour
                     else
 					{
 						var loot = new LootData();
-						loot.itemId = doData.itemId;
+						loot.itemId = clickedReward.itemId;
 						loot.itemCount = 1;
 						// A full bag blocks the transfer and plays a refusal sound, with nothing
 						// removed from the chest.
@@ -170,8 +170,8 @@ public class ExploreRuinChestWidget : MonoBehaviour
 							}
 							else
 							{
-								var tempArr = GameManager.instance.user.gitRuinesDic[data.id].rewards[rewardPoint.data.id].rewards;
-								var matches = tempArr.Where(r => r.itemId == loot.itemId).ToList();
+								var pointRewards = GameManager.instance.user.gitRuinesDic[data.id].rewards[rewardPoint.data.id].rewards;
+								var matches = pointRewards.Where(r => r.itemId == loot.itemId).ToList();
 								// Exactly one reward entry per item id is expected here; any other
 								// count leaves the label as it was.
 								if (matches != null && matches.Count == 1)

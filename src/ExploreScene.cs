@@ -92,17 +92,17 @@ public class ExploreScene : MonoBehaviour
 
     public void HideReward()
     {
-        foreach(var t in rewardPointList)
+        foreach(var point in rewardPointList)
         {
-            t.TweenHide();
+            point.TweenHide();
         }
     }
 
     public void ShowReward()
     {
-        foreach (var t in rewardPointList)
+        foreach (var point in rewardPointList)
         {
-            t.TweenShow();
+            point.TweenShow();
         }
     }
 
@@ -162,13 +162,13 @@ public class ExploreScene : MonoBehaviour
         rewardPointList.Clear();
         // One point per reward entry of the current ruin; the ruin id must be a key of the
         // dictionary or this throws.
-        foreach(var t in GameManager.instance.user.gitRuinesDic[exploreController.data.id].rewards)
+        foreach(var reward in GameManager.instance.user.gitRuinesDic[exploreController.data.id].rewards)
         {
             var go = ResourcesManager.LoadGameObject( "Prefab/Explore/RewardPoint");
-            var po = go.GetComponent<RewardPoint>();
+            var point = go.GetComponent<RewardPoint>();
             go.transform.parent = points;
-            po.Init(t.Key);
-            rewardPointList.Add(po);
+            point.Init(reward.Key);
+            rewardPointList.Add(point);
         }
     }
 
@@ -256,9 +256,9 @@ public class ExploreScene : MonoBehaviour
 
     public void ClearRewardPosint()
     {
-        foreach(var t in rewardPointList)
+        foreach(var point in rewardPointList)
         {
-            t.Clear();
+            point.Clear();
         }
         rewardPointList.Clear();
     }
@@ -398,11 +398,11 @@ public class ExploreScene : MonoBehaviour
         // Duration is distance over 2, i.e. a speed of 2 units per second; from playBasePos
         // (3,1.5,0) to playInitPos (-3,1.5,0) that is 3 s. The caller gets it to time what
         // follows.
-        float f = (Vector3.Distance(cha.actionController.transform.localPosition, playInitPos) / 2);
-        TweenCenter.LocalMove(cha.actionController.gameObject, playInitPos, f, obj => 
+        float moveTime = (Vector3.Distance(cha.actionController.transform.localPosition, playInitPos) / 2);
+        TweenCenter.LocalMove(cha.actionController.gameObject, playInitPos, moveTime, obj => 
         {
         });
-        return f;
+        return moveTime;
     }
 
     public void MoveOverEnterExplore()
@@ -556,8 +556,8 @@ public class RewardPoint : MonoBehaviour, IEventHandler
     {
         // Offset is toward the approaching side: a target to the right gives x + 0.5, and y is
         // always 1.5 lower.
-        float p = v3.x > transform.localPosition.x ? -0.5f : 0.5f;
-        return transform.localPosition - new Vector3(p, 1.5f, 0);
+        float offsetX = v3.x > transform.localPosition.x ? -0.5f : 0.5f;
+        return transform.localPosition - new Vector3(offsetX, 1.5f, 0);
     }
 
     public void RewardOver()

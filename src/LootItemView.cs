@@ -104,8 +104,8 @@ public class LootItemView : UIView
 
 	private void OnUpdateItem(int index, GameObject obj)
 	{
-		WarehouseItemWidget component = obj.GetComponent<WarehouseItemWidget>();
-		component.SetFontSize(15);
-		component.SetData(itemList[index]);
+		WarehouseItemWidget widget = obj.GetComponent<WarehouseItemWidget>();
+		widget.SetFontSize(15);
+		widget.SetData(itemList[index]);
 	}
 }
