@@ -76,15 +76,15 @@ public class ExploreController : ISerializeData
 		// Throws if itemId is not in objsDic. The headroom loop uses each slot's own exploreBagMax
 		// rather than this template's.
 		Item objData = GameDataManager.instance.objsDic [itemId];
-		int count = maxBagCount - itemList.Count;
-		int res = count*objData.exploreBagMax;
+		int freeSlots = maxBagCount - itemList.Count;
+		int capacity = freeSlots*objData.exploreBagMax;
 		
 		foreach(Item item in itemList)
 		{
 			if(itemId == item.id)
-				res += item.exploreBagMax - item.amount;
+				capacity += item.exploreBagMax - item.amount;
 		}
-		return res;
+		return capacity;
 	}
 	
 	/// <summary>
@@ -113,7 +113,7 @@ public class ExploreController : ISerializeData
 	public void RefreshItemList()
 	{
 		Debug.Log ("RefreshItemList");
-		List<Item> res = new List<Item>();
+		List<Item> slots = new List<Item>();
 		foreach(Item item in items.Values)
 		{
 			if(item.amount > item.exploreBagMax)
@@ -121,29 +121,29 @@ public class ExploreController : ISerializeData
 				// Splits one merged stack into bag slots of at most exploreBagMax each; e.g.
 				// amount 23 with max 10 gives slots of 10, 10 and 3. An item whose max is zero or
 				// less would break the division here.
-				int n = item.amount/item.exploreBagMax;
-				while(n > 0)
+				int fullStacks = item.amount/item.exploreBagMax;
+				while(fullStacks > 0)
 				{
-					n--;
+					fullStacks--;
 					Item newItem = item.GetCopy();
 					newItem.amount = item.exploreBagMax;
-					res.Add(newItem);
+					slots.Add(newItem);
 				}
 				if(item.amount % item.exploreBagMax > 0)
 				{
 					Item newItem = item.GetCopy();
 					newItem.amount = item.amount % item.exploreBagMax;
-					res.Add(newItem);
+					slots.Add(newItem);
 				}
 			}
 			else
 			if(item.amount > 0)
-				res.Add(item.GetCopy());
+				slots.Add(item.GetCopy());
 		}
 		
 		// itemList is replaced as a whole and holds copies, so editing a slot in it never changes
 		// the matching entry in items.
-		itemList = res;
+		itemList = slots;
 	}
 	
 	public ExploreScene exploreScene{ get { return ExploreScene.instance; } }
@@ -479,8 +479,8 @@ public class ExploreController : ISerializeData
     {
         // Throws when the ruin has no entry in gitRuinesDic; InitRewardData must have run for
         // data.id first.
-        foreach(var rpd in GameManager.instance.user.gitRuinesDic[data.id].rewards.Values)
-            if(rpd.rewards.Count() > 0)
+        foreach(var pointData in GameManager.instance.user.gitRuinesDic[data.id].rewards.Values)
+            if(pointData.rewards.Count() > 0)
                 return false;
         return true;
     }
@@ -490,12 +490,12 @@ public class ExploreController : ISerializeData
 		RewardPoint point = null;
 		// Finds the reward point nearest the character, so discarded loot can be picked up there
 		// again. With no reward points, point stays null and the lookup after it throws.
-		foreach(var ins in exploreScene.rewardPointList)
+		foreach(var candidate in exploreScene.rewardPointList)
 		{
 			if(point == null || Vector3.Distance(point.transform.localPosition, cha.actionController.transform.localPosition) 
-				> Vector3.Distance(ins.transform.localPosition, cha.actionController.transform.localPosition))
+				> Vector3.Distance(candidate.transform.localPosition, cha.actionController.transform.localPosition))
 			{
-				point = ins;
+				point = candidate;
 			}
 		}
 		
@@ -543,8 +543,8 @@ public class ExploreController : ISerializeData
     public void PauseAllExplore()
     {
         PauseExplore();
-        FairyActionController[] res = exploreScene.chaParent.GetComponentsInChildren<FairyActionController>();
-        foreach(FairyActionController fac in res)
+        FairyActionController[] controllers = exploreScene.chaParent.GetComponentsInChildren<FairyActionController>();
+        foreach(FairyActionController fac in controllers)
         {
             fac.PauseAction();
             iTween.Pause(fac.gameObject);
@@ -555,8 +555,8 @@ public class ExploreController : ISerializeData
     public void ResumeAllExplore()
     {
         ResumeExplore();
-        FairyActionController[] res = exploreScene.chaParent.GetComponentsInChildren<FairyActionController>();
-        foreach(FairyActionController fac in res)
+        FairyActionController[] controllers = exploreScene.chaParent.GetComponentsInChildren<FairyActionController>();
+        foreach(FairyActionController fac in controllers)
         {
             fac.ResumeAction();
             iTween.Resume(fac.gameObject);
@@ -992,19 +992,19 @@ public class ExploreController : ISerializeData
     {
         if(string.IsNullOrEmpty(value))
             return;
-        ExploreController_s data = JsonUtility.FromJson<ExploreController_s>(value);
+        ExploreController_s saved = JsonUtility.FromJson<ExploreController_s>(value);
         
-        cha = GameManager.instance.GetChaById(data.chaId);
+        cha = GameManager.instance.GetChaById(saved.chaId);
         
-        state = data.state;
-        schedule= data.schedule;
+        state = saved.state;
+        schedule= saved.schedule;
         
-        if (data.dataId != 0)
-            this.data = GameDataManager.instance.ruinesDic[data.dataId].GetCopy();
+        if (saved.dataId != 0)
+            this.data = GameDataManager.instance.ruinesDic[saved.dataId].GetCopy();
         
         // itemsIds and itemsAmount are parallel lists of the same length.
-        for(int i = 0; i < data.itemsIds.Count; i ++)
-            CreateItem(data.itemsIds[i], data.itemsAmount[i]);
+        for(int i = 0; i < saved.itemsIds.Count; i ++)
+            CreateItem(saved.itemsIds[i], saved.itemsAmount[i]);
         
         RefreshItemList();
         if(cha != null)
@@ -1075,9 +1075,9 @@ public class PendingExploreEvent : ISerializeData
     
     public void DeSerializValue(string value)
     {
-        PendingExploreEvent_s eventData = JsonUtility.FromJson<PendingExploreEvent_s>(value);
-        isExecute = eventData.isExecute;
-        this.eventData = GameDataManager.instance.exploreEventDic[eventData.dataId];
+        PendingExploreEvent_s saved = JsonUtility.FromJson<PendingExploreEvent_s>(value);
+        isExecute = saved.isExecute;
+        this.eventData = GameDataManager.instance.exploreEventDic[saved.dataId];
     }
     #endregion
 }
@@ -1118,27 +1118,27 @@ public class RuinesProgress : ISerializeData
     /// </summary>
     public void RefreshExploreRatio()
     {
-        float totals = 0;
+        float total = 0;
         foreach (RuinesPointData d in GameDataManager.instance.ruinesDic[ruinesId].lootPointList.Values)
         {
-            totals += d.RewardItemAmount();
+            total += d.RewardItemAmount();
         }
-        float cashes = 0;
+        float remaining = 0;
         foreach (RuinesPointData r in rewards.Values)
         {
-            cashes += r.RewardItemAmount();
+            remaining += r.RewardItemAmount();
         }
         
-        if (totals == 0)
+        if (total == 0)
         {
             ratio = 100;
             return;
         }
-        ratio = (int)(cashes/totals*100);
+        ratio = (int)(remaining/total*100);
         ratio = Math.Max(ratio, 0);
         ratio = 100 - Math.Min(ratio, 100);
         
-        Debug.Log(cashes + "\t" + totals + "\t" + ratio);
+        Debug.Log(remaining + "\t" + total + "\t" + ratio);
     }
     
     #region Serialize
@@ -1149,14 +1149,14 @@ public class RuinesProgress : ISerializeData
     
     public void DeSerializValue(string value)
     {
-        RuinesProgress_s v = JsonUtility.FromJson<RuinesProgress_s>(value);
-        ruinesId = v.ruinesId;
-        ratio = v.ratio;
-        foreach (string pv in v.rewards)
+        RuinesProgress_s saved = JsonUtility.FromJson<RuinesProgress_s>(value);
+        ruinesId = saved.ruinesId;
+        ratio = saved.ratio;
+        foreach (string json in saved.rewards)
         {
-            RuinesPointData pd = new RuinesPointData();
-            pd.DeSerializValue(pv);
-            rewards.Add(pd.id, pd);
+            RuinesPointData point = new RuinesPointData();
+            point.DeSerializValue(json);
+            rewards.Add(point.id, point);
         }
     }
     #endregion
