@@ -23,8 +23,7 @@ public class AirborneEvent : DayLogicEvent
         // The one-second delay lets the drop appear after the warning and sound.
         Timer.RunTimer(() =>
         {
-            var component = LoadPrefab(string.Empty).GetComponent<AirborneEventObject>();
-            signObj = component.gameObject;
+            signObj = LoadPrefab(string.Empty).GetComponent<AirborneEventObject>().gameObject;
         }, 1f);
     }
 

@@ -31,8 +31,7 @@ public class EventManager : MonoBehaviour {
         initEventDic();
     }
     void initEventDic() {
-        var arr = Enum.GetValues(typeof(EventEnum));
-        foreach (EventEnum e in arr) {
+        foreach (EventEnum e in Enum.GetValues(typeof(EventEnum))) {
             eventDic.Add(e, new List<IEventHandler>());
         }
     }

@@ -92,8 +92,7 @@ public class ExploreController : ISerializeData
 	/// </summary>
 	public bool isItemFull(int itemId, int count = 1)
 	{
-		int res = itemCapacity(itemId);
-		return res < count;
+		return itemCapacity(itemId) < count;
 	}
 	
 	public Dictionary<Equipment.EquipmentType, Equipment> WearEquipmentDic

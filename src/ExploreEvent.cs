@@ -386,8 +386,7 @@ public class ExplorePYEvent : ExploreLogicEvent
 
 	private Item GetAimItem()
 	{
-		Item itemByParameter = Item.GetItemByParameter(data.eventPars);
-		return itemByParameter;
+		return Item.GetItemByParameter(data.eventPars);
 	}
 
 	private void JoinChaCancel()

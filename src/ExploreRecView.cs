@@ -137,8 +137,7 @@ public class ExploreRecView : UIView
             {
                 // The item is removed from the bag only when UseConsumeItem reports success.
                 // Consumables that are not for the character are left untouched.
-                bool suc = cha.UseConsumeItem(item);
-                if (suc)
+                if (cha.UseConsumeItem(item))
                 {
                     GameManager.instance.exploreController.RemoveItem(currentWidget.item.id, 1);
                     RefreshCurrentWidget();
@@ -713,8 +712,7 @@ public class ExploreRecView : UIView
     private void OnDiscardLootData(List<Item> discardList)
     {
         // Each discarded item is recorded with its whole amount.
-        var list = discardList.Select(itm => new LootData(itm.id, 1, itm.amount)).ToList();
-        foreach (var lootData in list)
+        foreach (var lootData in discardList.Select(itm => new LootData(itm.id, 1, itm.amount)).ToList())
         {
             GameManager.instance.exploreController.DiscardItemForPoint(lootData);
         }

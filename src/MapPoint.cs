@@ -63,8 +63,7 @@ public class MapPoint : MonoBehaviour, IEventHandler
     public void RefreshDesk(int deskId)
     {
         // Points that refuse the desk, or are taken, are hidden.
-        bool result = (!refuseDeskId.Contains(deskId) && CanUse(GameManager.instance.chooseCha));
-        this.gameObject.SetActive(result);
+        this.gameObject.SetActive(!refuseDeskId.Contains(deskId) && CanUse(GameManager.instance.chooseCha));
     }
 
     public bool isRight(int deskId)

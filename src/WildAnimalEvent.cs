@@ -473,8 +473,7 @@ public class WildAnimalEvent : DayLogicEvent
 
         foreach (var cha in helpList)
         {
-            Character tempCha = cha;
-            _ResumeJob(tempCha);
+            _ResumeJob(cha);
 
         }
     }
