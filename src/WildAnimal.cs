@@ -13,8 +13,8 @@ public class WildAnimal : Fairy
     /// </summary>
     protected override void initPrefab()
     {
-        GameObject WildAnimalObj = ResourcesManager.LoadGameObject(prefabPath());
-        this.fairyActionController = WildAnimalObj.GetComponent<FairyActionController>();
+        GameObject wildAnimalObj = ResourcesManager.LoadGameObject(prefabPath());
+        this.fairyActionController = wildAnimalObj.GetComponent<FairyActionController>();
         AddDirection();
 
         initOutline();
