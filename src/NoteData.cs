@@ -21,10 +21,10 @@ public class NoteData:ISerializeData
     public void AddTimeLine(NoteTimeLineData dt)
     {
         // Entries with the same timeStr and pointStr are fused, so each pair appears at most once.
-        NoteTimeLineData last = GetTimeLineData(dt);
-        if (last != null)
+        NoteTimeLineData existing = GetTimeLineData(dt);
+        if (existing != null)
         {
-            last.Fuse(dt);
+            existing.Fuse(dt);
             return;
         }
         timeLines.Add(dt);
