@@ -60,10 +60,10 @@ public class ComplainManager : ISerializeData
 
 	public void DeSerializValue(string value)
 	{
-		ComplainManager_s s = JsonUtility.FromJson<ComplainManager_s>(value);
-		currentType = s.currentType;
-		dayAVPShowList = s.dayAVPShowList;
-		exploreJoin = s.exploreJoin;
+		ComplainManager_s complainManager_s = JsonUtility.FromJson<ComplainManager_s>(value);
+		currentType = complainManager_s.currentType;
+		dayAVPShowList = complainManager_s.dayAVPShowList;
+		exploreJoin = complainManager_s.exploreJoin;
 	}
 
 	public void OnEndDayAction()
