@@ -480,13 +480,13 @@ public class Character : Fairy , ISerializeData
     /// <summary>
     /// 更改头顶状态
     /// </summary>
-    /// <param name="b"></param>
-    public void ChangeHeadState(bool b = true)
+    /// <param name="hideSelection"></param>
+    public void ChangeHeadState(bool hideSelection = true)
 	{
         // The arrow and the selected effect follow the flag inversely: false shows the selection
         // and true hides it.
-        stateWidget.SetArrowTopState(!b);
-        if (!b)
+        stateWidget.SetArrowTopState(!hideSelection);
+        if (!hideSelection)
         {
             chaStatusEffectCon.PlayEffect(CharacterStatusEffectController.statusEffect.selected, 1.35f);
 		}
