@@ -178,8 +178,7 @@ public class ExploreBagWidget : MonoBehaviour
 
 	public void RefreshBagEquipment()
 	{
-		var dic = GameManager.instance.user.exploreController.WearEquipmentDic;
-		foreach (var item in dic) {
+		foreach (var item in GameManager.instance.user.exploreController.WearEquipmentDic) {
 			RefreshEquipmentIcon(item.Key, item.Value);
 		}
 		RefreshNamtLbl(null);

@@ -14,8 +14,7 @@ public class ExploreCameraController : MonoBehaviour
 
     public void Search(GameObject obj)
     {
-        string name = obj.name;
-        if (name.StartsWith("RewardPoint"))
+        if (obj.name.StartsWith("RewardPoint"))
         {
             EventManager.instance.OnEvent(EventEnum.ClickExploreReward, obj);
         }

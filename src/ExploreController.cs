@@ -246,8 +246,7 @@ public class ExploreController : ISerializeData
                 if (audioChannel == null)
                     audioChannel = AudioManager.instance.GetChannel(AudioManager.ChannelID.BSFX);
                 audioChannel.Stop();
-                var evChannel = AudioManager.instance.GetChannel(AudioManager.ChannelID.ENV);
-				evChannel.Stop(false);
+                AudioManager.instance.GetChannel(AudioManager.ChannelID.ENV).Stop(false);
 				audioChannel.PlayLoop(data.audioName);
 
 				if (GameManager.instance.user.weatherEffect.Equals ("Null") == false) {
@@ -921,8 +920,7 @@ public class ExploreController : ISerializeData
     {
         if (items.Count > 0)
         {
-            List<Item> itemList = items.Values.ToList();
-            foreach (Item item in itemList)
+            foreach (Item item in items.Values.ToList())
             {
                 if (item.amount == 0) continue;
                 GameManager.instance.inventory.CreateItem(item.id, item.amount);
