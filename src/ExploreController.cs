@@ -654,8 +654,8 @@ public class ExploreController : ISerializeData
 						if (items.Count > 0) {
 							isAVP = false;
 							// Makes a list from the values; the filter lets every item through.
-							var itemViews = items.Values.Where(itm => true).ToList();
-							UIController.instance.Show<LootItemView>(itemViews, string.Format(Common.L(this, 2), cha.chaData.fristName), new Action(() =>
+							var lootItems = items.Values.Where(itm => true).ToList();
+							UIController.instance.Show<LootItemView>(lootItems, string.Format(Common.L(this, 2), cha.chaData.fristName), new Action(() =>
 								{
 									GameManager.instance.user.task.AttempCompleteAVPTask();
 								}));
