@@ -283,11 +283,11 @@ public class CameraController : MonoBehaviour
         if (!GameManager.isGuideState && !GameManager.isLockHomePage)
         {
 			if (GameInput.isScroll) {				
-			float distance = GameInput.scrollDistance;				
-				if (distance != 0) {					
+			float scrollDistance = GameInput.scrollDistance;				
+				if (scrollDistance != 0) {					
 					// Each scroll step moves the distance by a fixed distanceChange whatever the
 					// scroll size; only its sign counts.
-					currentDistance += distance > 0 ? distanceChange : distanceChange * -1;				
+					currentDistance += scrollDistance > 0 ? distanceChange : distanceChange * -1;				
 				}
 			} 
         }
