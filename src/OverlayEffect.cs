@@ -25,22 +25,22 @@ public class OverlayEffect : MonoBehaviour
     /// <summary>
     /// The argument is used as the peak alpha of the pulse, not as a duration.
     /// </summary>
-    public void ShowIce(float time)
+    public void ShowIce(float alpha)
     {
         // Only one overlay is shown at a time, so the other texture is hidden first.
         if (bloodTexture.gameObject.activeSelf)
             bloodTexture.gameObject.SetActive(false);
 
         iceTexture.gameObject.SetActive(true);
-        TweenAlpha(iceTexture, time);
+        TweenAlpha(iceTexture, alpha);
     }
-    public void ShowBlood(float time)
+    public void ShowBlood(float alpha)
     {
         if (iceTexture.gameObject.activeSelf)
             iceTexture.gameObject.SetActive(false);
 
         bloodTexture.gameObject.SetActive(true);
-        TweenAlpha(bloodTexture, time);
+        TweenAlpha(bloodTexture, alpha);
     }
     public void HideAll()
     {
